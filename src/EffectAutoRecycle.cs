@@ -1,0 +1,64 @@
+using UnityEngine;
+using UnityEngine.Events;
+using System.Collections;
+
+public class EffectAutoRecycle : ObjectBase
+{
+  public float duration;
+
+  private UnityAction callback;
+
+  private GameObject targetObject;
+
+  private float callTime;
+
+  private float deltaTime;
+
+  private void OnEnable()
+  {
+    this.StopAllCoroutines();
+    this.StartCoroutine("recycleUpdate");
+  }
+
+  public void SetCallback(UnityAction action, GameObject target, float time = 0.0f)
+  {
+    this.callback = action;
+    this.targetObject = target;
+    this.callTime = time;
+  }
+
+  /// <summary>
+  /// Delayed callback mode applies only when callTime is nonzero and the target object still
+  /// exists.
+  /// </summary>
+  private void Update()
+  {
+    if (Mathf.Approximately(this.callTime, 0.0f) || !((Object) this.targetObject != (Object) null))
+      return;
+    if ((double) this.deltaTime >= (double) this.callTime)
+    {
+      // Setting deltaTime to -2 makes the callback fire once; later frames return at the -1 check.
+      this.deltaTime = -2f;
+      this.callback.Invoke();
+    }
+    else
+    {
+      if ((double) this.deltaTime <= -1.0)
+        return;
+      this.deltaTime += Time.deltaTime * GameManager.timeScale;
+    }
+  }
+
+  private IEnumerator recycleUpdate()
+  {
+    while (true)
+    {
+      yield return (object) new WaitForSeconds(this.duration);
+      ObjectPool.Recycle(this.name, this.cachedGameObject);
+      // With no delay set, the callback fires right after the effect is recycled.
+      if (this.callback != null && (Object) this.targetObject != (Object) null && Mathf.Approximately(this.callTime, 0.0f))
+        this.callback.Invoke();
+      break;
+    }
+  }
+}
