@@ -28,7 +28,7 @@ public class Bunker : ObjectBase {
         CharacterManager.instance.CreateCharacter(Character.TYPE.RESCUE, cachedTransform.position - new Vector3(0,0.8f,0));
         // Current and max HP both start at the Aegis stat plus 1000, so the bar starts full; e.g.
         // Aegis 200 gives 1200/1200.
-        this.m_curHP = this.m_maxHP = Singleton<StatManager>.instance.getValue(StatManager.SkillName.Aegis)+1000;
+        this.m_curHP = this.m_maxHP = (float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Aegis)+1000;
         // The HP bar object is parented to the in-game field rather than the bunker, so it must be
         // destroyed explicitly in destroyBunker.
         GameObject bunkerInfomationObject = Object.Instantiate(Resources.Load<GameObject>("Prefabs/@BunkerInformation"), cachedTransform.position, Quaternion.identity);
@@ -145,9 +145,9 @@ public class Bunker : ObjectBase {
         populationCountText.text = cachedCivilians.ToString();
         // Each civilian raises both max and current HP by the Fort stat, so the missing HP stays
         // the same.
-        m_maxHP += Singleton<StatManager>.instance.getValue(StatManager.SkillName.Fort);
-        m_curHP += Singleton<StatManager>.instance.getValue(StatManager.SkillName.Fort);
-        if (Singleton<StatManager>.instance.getValue(StatManager.SkillName.Thanks) != 0)
+        m_maxHP += (float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Fort);
+        m_curHP += (float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Fort);
+        if ((float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Thanks) != 0)
         {
             int gold =  (int)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Thanks);
 
@@ -234,7 +234,7 @@ public class Bunker : ObjectBase {
         {
             CharacterManager.instance.CreateCharacter(Character.TYPE.CIVILIAN, cachedTransform.position );
         }
-        float burstDamage = Singleton<StatManager>.instance.getValue(StatManager.SkillName.BunkerBurst);
+        float burstDamage = (float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.BunkerBurst);
 
         // Stun time is 10 percent of burst damage; the knockback range is 6 plus 0.2 per level of
         // skill 204.

@@ -66,7 +66,7 @@ public abstract class Character : ObjectBase, IQuadTreeObject
 		NONE,
 		ALLY,
 		ENEMY,
-        RESCUETEAM
+        RESCUETEAM, ALL
     }
 
     public enum TYPE {

@@ -92,7 +92,7 @@ public class CharacterCivilian : Character
 
         // Walking speed comes from a stat value, not a constant, so it follows whatever the stat
         // manager returns for that skill.
-        MoveSpeed = Singleton<StatManager>.instance.getValue(StatManager.SkillName.FastEvasion);
+        MoveSpeed = (float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.FastEvasion);
         MaxHP = 50;
         _stance = STANCE.AROUND;
 

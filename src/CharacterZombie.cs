@@ -203,7 +203,7 @@ public class CharacterZombie : Character
   {
     base.Dead();
     ObjectPool.Recycle("@EnemyHP", this.m_cachedEnemyHP.cachedGameObject);
-    this.m_cachedEnemyHP = (EnemyHPController) null;
+    this.m_cachedEnemyHP = (EnemyHP) null;
     Singleton<CharacterManager>.instance.ZombieList.Remove(this);
   }
 

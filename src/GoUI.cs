@@ -14,7 +14,7 @@ public class GoUI : ObjectBase
     /// <summary>
     /// Both parts start hidden; the flag is stored but not read in this class.
     /// </summary>
-    public void Init(bool active)
+    public void Init(bool active = false)
     {
         activeInStage = active;
 

@@ -23,6 +23,7 @@ public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T> {
             return _instance;
         }
     }
+    public static T Instance { get { return instance; } }
 
     protected virtual void init() { }
 

@@ -48,7 +48,7 @@ public class SkillZombieRange : Skill
         {
             // With no bunker targeted, damage goes to everything the projectile overlaps on
             // landing except itself.
-            var enemies = CollisionManager.instance.GetCollisionList(proj);
+            var enemies = CollisionManager.instance.GetCollisionList(proj, Vector2.one * 4);
             enemies.Remove(proj);
             if (enemies != null)
             {

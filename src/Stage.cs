@@ -589,7 +589,7 @@ public class Stage : ObjectBase
         yield return null;
     }
 
-    public void ClearStage(bool isStageStart)
+    public void ClearStage(bool isStageStart = true)
     {
         for(int i=0; i< indicatorList.Count; i++) {
             indicatorList[i].ClearIndicator();

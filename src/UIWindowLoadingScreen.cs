@@ -62,7 +62,7 @@ public class UIWindowLoadingScreen : UIWindow
 
     }
 
-    public void Loading(UIWindow[] openUI, LoadingAction loading, UIWindow[] closeUI)
+    public void Loading(UIWindow[] openUI, LoadingAction loading, params UIWindow[] closeUI)
     {
         gameObject.SetActive(false);
         this.m_closewindows = closeUI;

@@ -1,0 +1,47 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// Runs the start (example/) as a player does: a fresh process fed typed commands, its printout
+/// returned. Each run gets its own save folder unless one is given.
+/// </summary>
+public static class Play
+{
+    /// <summary>Commands that go from the splash through the title to the hero screen.</summary>
+    public const string ToHeroScreen = "tick 130\nclick Canvas/Title UI/Start\ntick 90\n";
+
+    /// <summary>Then the world map, theme 1 and stage 1 picked twice: stage 1 runs.</summary>
+    public const string ToStage1 = ToHeroScreen + "click Canvas/Outgame UI/Play\ntick 5\nclick Canvas/Outgame UI/WorldMap UI/Stage_1\ntick 5\n" +
+        "click Canvas/StageSelect UI/Stages/Stage_1\nclick Canvas/StageSelect UI/Stages/Stage_1\ntick 120\n";
+
+    public static string NewSave()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "zombie-rescue-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    public static string Run(string commands, string save = null, bool online = true)
+    {
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        start.Environment["UNITY_PERSISTENT_DATA_PATH"] = save ?? NewSave();
+        start.Environment["UNITY_INTERNET_REACHABILITY"] = online ? "ReachableViaLocalAreaNetwork" : "NotReachable";
+        start.Environment["UNITY_SYSTEM_LANGUAGE"] = "English";
+        using (var process = Process.Start(start))
+        {
+            var error = process.StandardError.ReadToEndAsync();
+            process.StandardInput.Write(commands + "\nquit\n");
+            process.StandardInput.Close();
+            string output = process.StandardOutput.ReadToEnd();
+            if (!process.WaitForExit(120000)) process.Kill();
+            return output + error.Result;
+        }
+    }
+}
