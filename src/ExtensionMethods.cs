@@ -11,10 +11,10 @@ public static class ExtensionMethods
     /// </summary>
     public static T ToEnum<T>(this string value, T fallback) where T : struct
     {
-        T result;
-        if (!string.IsNullOrEmpty(value) && Enum.TryParse<T>(value, out result) && Enum.IsDefined(typeof(T), result))
+        // IsDefined with a string matches member names only, so digits and "A,B" lists fall back.
+        if (value != null && Enum.IsDefined(typeof(T), value))
         {
-            return result;
+            return (T)Enum.Parse(typeof(T), value);
         }
         return fallback;
     }
