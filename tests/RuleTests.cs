@@ -177,9 +177,11 @@ public class RuleTests
             all.Add(s);
             tree.Insert(s);
         }
-        for (int k = 0; k < 50; k++)
+        // Random areas, and areas starting on node edges (x 32 and 64, y 16).
+        var areas = Enumerable.Range(0, 50).Select(k => new Rect((float)(rng.NextDouble() * 70 - 10), (float)(rng.NextDouble() * 70 - 10), (float)(rng.NextDouble() * 40), (float)(rng.NextDouble() * 40)))
+            .Concat(new[] { new Rect(64, 0, 10, 20), new Rect(32, 16, 8, 8), new Rect(0, 16, 32, 16) });
+        foreach (var area in areas)
         {
-            var area = new Rect((float)(rng.NextDouble() * 70 - 10), (float)(rng.NextDouble() * 70 - 10), (float)(rng.NextDouble() * 40), (float)(rng.NextDouble() * 40));
             var found = tree.RetrieveObjectsInArea(area);
             var expected = all.Where(s => area.Contains(s.p)).ToList();
             Assert.Equal(expected.Count, found.Count);
@@ -187,8 +189,9 @@ public class RuleTests
         }
         var whole = new Rect(-10, -10, 100, 100);
         var list = tree.RetrieveObjectsInArea(whole);
+        var other = tree.RetrieveObjectsInArea(new Rect(0, 0, 1, 1));
+        other.Clear(); // callers remove from the list they get
         Assert.Equal(all.Count, list.Count);
-        list.Clear(); // callers remove from the list they get
         Assert.Equal(all.Count, tree.RetrieveObjectsInArea(whole).Count);
         tree.Clear();
         Assert.Empty(tree.RetrieveObjectsInArea(whole));
