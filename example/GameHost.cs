@@ -49,6 +49,8 @@ public class GameHost
                 case "stick": stick(rest); break;
                 case "key": EngineHost.KeysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
                 case "show": Show(); break;
+                case "look": look(rest); break;
+                case "gui": EngineHost.GuiClicks.Add(rest); break;
                 case "quit": return false;
                 default: m_out.WriteLine("unknown command: " + command); break;
             }
@@ -166,6 +168,7 @@ public class GameHost
                 m_out.WriteLine("  " + relative(text.transform, window.transform) + ": " + text.text.Replace("\n", " | "));
             }
         }
+        foreach (var label in EngineHost.GuiLabels.Where(l => l.Length > 0)) m_out.WriteLine("[GUI] " + label.Replace("\n", " | "));
         var splash = UnityEngine.Object.FindObjectOfType<UISplash>();
         if (splash != null) m_out.WriteLine("[Splash] " + splash.spriteRenderer.sprite.name);
         var game = UnityEngine.Object.FindObjectOfType<GameManager>();
@@ -174,6 +177,24 @@ public class GameHost
         m_out.WriteLine(string.Format("gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}",
             game.Gold, Singleton<LevelManager>.instance.getHeroLevel(), game.currentStageNumber, game.state,
             characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount));
+    }
+
+    /// <summary>What a player sees of one object: its picture, tint, button, slider, sound and children.</summary>
+    void look(string path)
+    {
+        var go = Find(path) ?? throw new ArgumentException("no active object " + path);
+        var parts = new List<string>();
+        var graphic = go.GetComponent<Graphic>();
+        var sprite = go.GetComponent<Image>()?.sprite ?? go.GetComponent<SpriteRenderer>()?.sprite;
+        if (sprite != null) parts.Add("sprite " + sprite.name);
+        if (graphic != null && graphic.color != Color.white) parts.Add("color " + graphic.color);
+        foreach (var b in go.GetComponents<Selectable>()) parts.Add((b.interactable && b.enabled ? "on" : "off") + (b is Slider s ? " " + s.value.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+        foreach (var a in go.GetComponents<AudioSource>()) parts.Add((a.isPlaying ? "playing " + a.clip?.name : "silent") + " volume " + a.volume.ToString("0.##", CultureInfo.InvariantCulture));
+        var children = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).Where(c => c.activeSelf).Select(c => c.name);
+        var group = go.GetComponent<CanvasGroup>();
+        if (group != null) parts.Add("alpha " + group.alpha.ToString("0.##", CultureInfo.InvariantCulture));
+        if (children.Any()) parts.Add("children " + string.Join(", ", children));
+        m_out.WriteLine(path + ": " + string.Join("; ", parts));
     }
 
     static void number(Transform t, Dictionary<Transform, int> order)

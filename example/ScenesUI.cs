@@ -129,6 +129,7 @@ public static partial class Scenes
     static UIWindowWorldMap worldMap(Transform canvas)
     {
         var w = window<UIWindowWorldMap>("WorldMap UI", canvas);
+        w.isAbleToCloseWithEsc = true;
         w.worldMap = Ui("Road", w.transform).transform;
         var map = w.gameObject.AddComponent<WorldmapUI>();
         map.TargetObj = (RectTransform)Ui("Target", w.transform).transform;
@@ -150,6 +151,7 @@ public static partial class Scenes
     static void stageSelect(Transform canvas)
     {
         var w = window<UIWindowStageSelect>("StageSelect UI", canvas);
+        w.isAbleToCloseWithEsc = true;
         w.titleText = text("Title", w.transform);
         w.worldDesc = Ui("Description", w.transform, typeof(Text), typeof(TypingText)).GetComponent<TypingText>();
         w.worldDesc.targetText = w.worldDesc.GetComponent<Text>();
@@ -230,6 +232,7 @@ public static partial class Scenes
     static void setSkill(Transform canvas)
     {
         var w = window<UIWindowSetSkill>("SetSkill UI", canvas);
+        w.isAbleToCloseWithEsc = true;
         w.skillIconImage = Ui<Image>("Icon", w.transform);
         w.slots = new GameObject[3];
         for (int i = 0; i < 3; i++)
@@ -242,11 +245,18 @@ public static partial class Scenes
             w.slots[i] = slot.gameObject;
         }
         button("Close", w.transform, w.close);
+        // UIWindowSetSkill.instance is set only in its Awake, so the editor left the window active
+        // in the scene; the clip of the scene's start switches it off once it has woken.
+        w.gameObject.SetActive(true);
+        var hide = clip(Ui("SetSkill Start", canvas), null, 0f, null);
+        hide.shows = new[] { w.gameObject };
+        hide.show = false;
     }
 
     static void setting(Transform canvas)
     {
         var w = window<UIWindowSetting>("Setting UI", canvas);
+        w.isAbleToCloseWithEsc = true;
         w.rtLanguages = new[] { (RectTransform)Ui("Korean", w.transform).transform, (RectTransform)Ui("English", w.transform).transform };
         w.rtSelected = (RectTransform)Ui("Selected", w.rtLanguages[0]).transform;
         button("LanguageLeft", w.transform, w.OnClickLanguageLeft);
@@ -266,6 +276,7 @@ public static partial class Scenes
     static void credit(Transform canvas)
     {
         var w = window<UIWindow>("Credit UI", canvas);
+        w.isAbleToCloseWithEsc = true;
         var list = CreditList(w.transform);
         list.canvasGroup = list.gameObject.AddComponent<CanvasGroup>();
     }

@@ -37,6 +37,8 @@ namespace UnityEngine
         public static bool[] MouseButton = new bool[3];
         /// <summary>GUILayout.Button labels to "click": each returns true once.</summary>
         public static List<string> GuiClicks = new List<string>();
+        /// <summary>The GUILayout.Label texts drawn in the last frame's OnGUI.</summary>
+        public static List<string> GuiLabels = new List<string>();
 
         // ---- events ----
         public static event Action<Animator, string> AnimatorTrigger;
@@ -73,6 +75,7 @@ namespace UnityEngine
             foreach (var b in snap) if (b.m_on && b.m_started && !b.m_destroyed) Send(b, "Update");
             foreach (var c in s_coroutines.ToArray()) if (c.Ready) c.Advance();
             foreach (var b in snap) if (b.m_on && b.m_started && !b.m_destroyed) Send(b, "LateUpdate");
+            GuiLabels.Clear();
             foreach (var b in snap) if (b.m_on && !b.m_destroyed) Send(b, "OnGUI");
             ProcessDestroys();
             s_coroutines.RemoveAll(c => c.m_done);

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.GUILayout (immediate-mode GUI), UnityEngine.Social with
 // UnityEngine.SocialPlatforms, and UnityEngine.Assertions (Unity engine, not available here).
-// GUILayout draws nothing: Button returns true once for a label the host put in EngineHost.GuiClicks.
+// GUILayout draws nothing: Button returns true once for a label the host put in EngineHost.GuiClicks;
+// Label texts are kept in EngineHost.GuiLabels for the host to print.
 // Sign-in answers "not signed in": Authenticate calls back false and the user stays unauthenticated.
 using System;
 using UnityEngine.SocialPlatforms;
@@ -14,7 +15,7 @@ namespace UnityEngine
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) { EngineHost.GuiLabels.Add(text); }
         public static bool Button(string text, params GUILayoutOption[] options) { return EngineHost.GuiClicks.Remove(text); }
     }
 
