@@ -123,6 +123,7 @@ public static partial class Scenes
             s.GetComponent<Button>().onClick.AddListener(() => s.SelectStyle(style));
         }
         w.HeroSkillContents = SkillList(panel.transform);
+        OldSkillSelector(panel.transform, w);
         return w;
     }
 
@@ -311,6 +312,49 @@ public static partial class Scenes
             Fill(root);
         }, true).GetComponent<ScrollSkillCell>();
         return list;
+    }
+
+    /// <summary>The older skill selector left on the panel: each style's active skills as items (a press selects
+    /// the item and redraws the style's items) and three active slots that take the selected item.</summary>
+    static void OldSkillSelector(Transform panel, UIWindowOutgame w)
+    {
+        int[][] skills = { new[] { 2, 4, 8 }, new[] { 2, 5, 8 }, new[] { 6, 7, 8 } };
+        int[][] locks = { new[] { 3, 7, 18 }, new[] { 3, 9, 18 }, new[] { 12, 15, 18 } };
+        for (int s = 0; s < 3; s++)
+        {
+            var style = w.HeroStyleList[s];
+            style.skillButton = new SkillSelectItem[3];
+            for (int k = 0; k < 3; k++)
+            {
+                int idx = skills[s][k];
+                var item = style.skillButton[k] = Ui("Item_" + (idx + 1), style.transform, typeof(Image), typeof(Button), typeof(SkillSelectItem)).GetComponent<SkillSelectItem>();
+                item.skillStyle = s;
+                item.LevelLock = locks[s][k];
+                item.ButtonBg = item.GetComponent<Image>();
+                item.SpriteBg = Sprites("UI/skill_item", 2);
+                item.ActiveBg = Ui<Image>("ActiveBg", item.transform);
+                item.SpriteActive = Sprites("UI/skill_item_active", 3);
+                item.SkillIcon = Ui<Image>("Icon", item.transform);
+                item.SkillIcon.sprite = style.skillSprites[idx];
+                item.TextLevel = text("Level", item.transform);
+                var items = style.skillButton;
+                item.GetComponent<Button>().onClick.AddListener(() =>
+                {
+                    item.Select(idx);
+                    for (int i = 0; i < items.Length; i++) items[i].Reload(skills[items[i].skillStyle][i]);
+                });
+            }
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            int slot = i;
+            var active = Ui("ActiveSlot_" + (i + 1), panel, typeof(Image), typeof(Button), typeof(Animation), typeof(SkillSelectActive)).GetComponent<SkillSelectActive>();
+            active.buttonImage = active.GetComponent<Image>();
+            active.buttonSprites = Sprites("UI/active_slot", 2);
+            active.iconIamge = Ui<Image>("Icon", active.transform);
+            active.GetComponent<Animation>().clip = new AnimationClip { name = "ActiveSlotPrompt" };
+            active.GetComponent<Button>().onClick.AddListener(() => active.OnClickSkill(slot));
+        }
     }
 
     /// <summary>The credits: one rolling row in a scroll view that fades as it rises.</summary>

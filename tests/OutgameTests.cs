@@ -111,6 +111,26 @@ public class OutgameTests
     }
 
     [Fact]
+    public void OlderSelectorPutsTheSelectedActiveSkillInASlotAndEmptiesItAgain()
+    {
+        const string style = Panel + "Style_1/";
+        string save = Play.NewSave();
+        string output = Play.Run(Play.ToHeroScreen + "click Canvas/Outgame UI/Cheat\nclick Canvas/Outgame UI/Skills\ntick 30\n" +
+            "click " + style + "Item_3\nclick " + style + "Item_5\ntick 1\nshow\nlook " + style + "Item_3\nlook " + style + "Item_5\n" +
+            "click " + Panel + "ActiveSlot_1\nlook " + Panel + "ActiveSlot_1\nlook " + Panel + "ActiveSlot_1/Icon\n" +
+            "click " + Panel + "ActiveSlot_1\nlook " + Panel + "ActiveSlot_1", save);
+        // Reaching its lock level grants the item level 1; Thor (lock level 7) stays locked at level 6.
+        Assert.Contains("Style_1/Item_3/Level: 1/5", output);
+        Assert.Contains("Style_1/Item_5/Level: 0/5", output);
+        Assert.Contains("Item_3: sprite skill_item_1", output);
+        Assert.Contains("Item_5: sprite skill_item_0", output);
+        Assert.Contains("ActiveSlot_1: sprite active_slot_1; on; children Icon\n" + Panel + "ActiveSlot_1/Icon: sprite style1_2", output);
+        Assert.Contains("ActiveSlot_1: sprite active_slot_0", After(output, "Icon: sprite style1_2"));
+        Assert.Contains("PlayerSelectedSkill\t2\n", Prefs(save));
+        Assert.Contains("PlayerActiveSkill0\t0\n", Prefs(save));
+    }
+
+    [Fact]
     public void WorldMapOpensUnlockedThemesAndStageSelectSelectsThenStarts()
     {
         const string map = "Canvas/Outgame UI/WorldMap UI/";
