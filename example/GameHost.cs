@@ -179,20 +179,23 @@ public class GameHost
             characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount));
     }
 
-    /// <summary>What a player sees of one object: its picture, tint, button, slider, sound and children.</summary>
+    /// <summary>What a player sees of one object: its picture and fill, tint, button (on/off), slider value,
+    /// sound, fade (CanvasGroup alpha) and active children.</summary>
     void look(string path)
     {
         var go = Find(path) ?? throw new ArgumentException("no active object " + path);
         var parts = new List<string>();
         var graphic = go.GetComponent<Graphic>();
-        var sprite = go.GetComponent<Image>()?.sprite ?? go.GetComponent<SpriteRenderer>()?.sprite;
+        var image = go.GetComponent<Image>();
+        var sprite = image?.sprite ?? go.GetComponent<SpriteRenderer>()?.sprite;
         if (sprite != null) parts.Add("sprite " + sprite.name);
+        if (image != null && image.fillAmount < 1f) parts.Add("fill " + image.fillAmount.ToString("0.###", CultureInfo.InvariantCulture));
         if (graphic != null && graphic.color != Color.white) parts.Add("color " + graphic.color);
         foreach (var b in go.GetComponents<Selectable>()) parts.Add((b.interactable && b.enabled ? "on" : "off") + (b is Slider s ? " " + s.value.ToString("0.##", CultureInfo.InvariantCulture) : ""));
         foreach (var a in go.GetComponents<AudioSource>()) parts.Add((a.isPlaying ? "playing " + a.clip?.name : "silent") + " volume " + a.volume.ToString("0.##", CultureInfo.InvariantCulture));
-        var children = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).Where(c => c.activeSelf).Select(c => c.name);
         var group = go.GetComponent<CanvasGroup>();
         if (group != null) parts.Add("alpha " + group.alpha.ToString("0.##", CultureInfo.InvariantCulture));
+        var children = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).Where(c => c.activeSelf).Select(c => c.name);
         if (children.Any()) parts.Add("children " + string.Join(", ", children));
         m_out.WriteLine(path + ": " + string.Join("; ", parts));
     }

@@ -27,9 +27,15 @@ public class OutgameTests
     [Fact]
     public void GoldCheatAddsGoldAndExperienceShownOnTheHeroScreen()
     {
-        string output = Play.Run(Play.ToHeroScreen + "click Canvas/Outgame UI/Cheat\ntick 1\nshow");
+        string save = Play.NewSave();
+        string output = Play.Run(Play.ToHeroScreen + "click Canvas/Outgame UI/Cheat\ntick 1\nshow\nlook Canvas/Outgame UI/expFull", save);
         Assert.Contains("Gold: 108720", output);
         // 3000 experience from level 1: 581.9 + 684 + 856.9 + ... leaves level 6 at 5.3%.
+        Assert.Contains("Level: LV.6", output);
+        Assert.Contains("Exp: 5.3%", output);
+        Assert.Contains("expFull: fill 0.053", output);
+        // Level and experience are read back from the saved prefs at the next launch.
+        output = Play.Run(Play.ToHeroScreen + "show", save);
         Assert.Contains("Level: LV.6", output);
         Assert.Contains("Exp: 5.3%", output);
     }
