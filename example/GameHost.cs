@@ -165,6 +165,9 @@ public class GameHost
                 if (!text.enabled || string.IsNullOrEmpty(text.text)) continue;
                 m_out.WriteLine("  " + relative(text.transform, window.transform) + ": " + text.text.Replace("\n", " | "));
             }
+            // Pictures that tell the outcome (the result's clear or defeated title and its rank).
+            foreach (var image in window.GetComponentsInChildren<Image>().Where(i => (i.name == "Clear" || i.name == "Rank") && i.sprite != null))
+                m_out.WriteLine("  " + image.name + ": " + image.sprite.name);
         }
         var splash = UnityEngine.Object.FindObjectOfType<UISplash>();
         if (splash != null) m_out.WriteLine("[Splash] " + splash.spriteRenderer.sprite.name);
@@ -174,6 +177,20 @@ public class GameHost
         m_out.WriteLine(string.Format("gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}",
             game.Gold, Singleton<LevelManager>.instance.getHeroLevel(), game.currentStageNumber, game.state,
             characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount));
+        if (!game.WindowInGame.gameObject.activeInHierarchy) return;
+        // What the field shows over the characters: damage and gold popups, enemy HP bars; then the hero.
+        foreach (Transform t in game.ingameFieldTransform)
+        {
+            if (!t.gameObject.activeInHierarchy) continue;
+            var bar = t.GetComponent<EnemyHP>();
+            var texts = t.GetComponentsInChildren<Text>().Where(x => x.text != "").Select(x => x.text);
+            if (bar != null || texts.Any()) m_out.WriteLine("  " + t.name + ": " + (bar != null ? bar.enemyHPFull.fillAmount.ToString("P0", CultureInfo.InvariantCulture) : string.Join(" ", texts)));
+        }
+        var hero = characters.Player;
+        var map = ((RectTransform)UnityEngine.Object.FindObjectOfType<UIMinimapButton>().transform).sizeDelta;
+        m_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "hero {0:0.0},{1:0.0}  hp {2:0}  kills {3}  camera {4:0.0},{5:0.0}  indicators {6}  minimap {7}x{8}",
+            hero.cachedTransform.position.x, hero.cachedTransform.position.y, hero.GetHP(), game.killCount, Camera.main.transform.position.x,
+            Camera.main.transform.position.y, UnityEngine.Object.FindObjectsOfType<DangerIndicator>().Length, map.x, map.y));
     }
 
     static void number(Transform t, Dictionary<Transform, int> order)

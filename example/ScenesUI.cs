@@ -218,6 +218,7 @@ public static partial class Scenes
     {
         var w = window<UIWindowResult>("Result UI", canvas);
         w.clearDefeatedSprites = new[] { Sprite("UI/result_clear"), Sprite("UI/result_defeated") };
+        w.clearImage = Ui<Image>("Clear", w.transform);
         w.RankSprites = Sprites("UI/rank", 5);
         w.SpritesButton = Sprites("UI/result_button", 2);
         w.ObjText = new[] { text("Continue", w.transform, "CONTINUE").gameObject, text("Resume", w.transform, "RESUME").gameObject };
