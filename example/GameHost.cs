@@ -157,23 +157,36 @@ public class GameHost
         foreach (var root in EngineHost.SceneObjects.Where(g => g.transform.parent == null)) number(root.transform, order);
         var windows = UnityEngine.Object.FindObjectsOfType<UIWindow>().Where(w => w.gameObject.activeInHierarchy)
             .OrderByDescending(w => order.TryGetValue(w.transform, out int i) ? i : 0);
-        foreach (var window in windows)
-        {
-            m_out.WriteLine("[" + window.name + "]");
-            foreach (var text in window.GetComponentsInChildren<Text>())
-            {
-                if (!text.enabled || string.IsNullOrEmpty(text.text)) continue;
-                m_out.WriteLine("  " + relative(text.transform, window.transform) + ": " + text.text.Replace("\n", " | "));
-            }
-        }
+        foreach (var window in windows) print(window.name, window.transform);
         var splash = UnityEngine.Object.FindObjectOfType<UISplash>();
         if (splash != null) m_out.WriteLine("[Splash] " + splash.spriteRenderer.sprite.name);
         var game = UnityEngine.Object.FindObjectOfType<GameManager>();
         if (game == null) return;
+        // The in-game field: the UI that follows the world (bunker HP, damage numbers, HP bars).
+        if (game.ingameFieldTransform != null && game.ingameFieldTransform.gameObject.activeInHierarchy) print("Field", game.ingameFieldTransform);
         var characters = Singleton<CharacterManager>.instance;
-        m_out.WriteLine(string.Format("gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}",
+        var hero = characters.Player;
+        m_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}{7}",
             game.Gold, Singleton<LevelManager>.instance.getHeroLevel(), game.currentStageNumber, game.state,
-            characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount));
+            characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount,
+            hero != null && hero.gameObject.activeInHierarchy ? string.Format(CultureInfo.InvariantCulture, "  hero {0:0.0},{1:0.0}", hero.transform.position.x, hero.transform.position.y) : ""));
+    }
+
+    /// <summary>A window's active texts; what a text can't say: a gauge's fill, the icon a button shows.</summary>
+    void print(string title, Transform root)
+    {
+        m_out.WriteLine("[" + title + "]");
+        foreach (var text in root.GetComponentsInChildren<Text>())
+        {
+            if (!text.enabled || string.IsNullOrEmpty(text.text)) continue;
+            m_out.WriteLine("  " + relative(text.transform, root) + ": " + text.text.Replace("\n", " | "));
+        }
+        foreach (var image in root.GetComponentsInChildren<Image>())
+        {
+            if (!image.enabled) continue;
+            if (image.fillAmount < 1f) m_out.WriteLine("  " + relative(image.transform, root) + ": fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            else if (image.sprite != null && image.GetComponent<IPointerDownHandler>() != null) m_out.WriteLine("  " + relative(image.transform, root) + ": <" + image.sprite.name + ">");
+        }
     }
 
     static void number(Transform t, Dictionary<Transform, int> order)

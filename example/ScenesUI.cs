@@ -201,6 +201,12 @@ public static partial class Scenes
         {
             var skill = Ui("Skill_" + (i + 1), w.transform, typeof(Image), typeof(Button), typeof(SkillButton)).GetComponent<SkillButton>();
             skill.slotIndex = i;
+            skill.skillIcon = skill.GetComponent<Image>();
+            skill.emptySprite = Sprite("UI/slot_empty");
+            // The cooldown cover, shown while the skill cools: a fill over the icon and the seconds left.
+            skill.coolTimeObject = Ui("CoolTime", skill.transform);
+            skill.cooltimeImage = Ui<Image>("Fill", skill.coolTimeObject.transform);
+            skill.coolTimeCountText = text("Count", skill.coolTimeObject.transform);
         }
         button("Pause", w.transform, game.OnClickPause);
         button("Follow", w.transform, w.OnClickFollowButton);
