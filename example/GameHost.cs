@@ -169,7 +169,7 @@ public class GameHost
         m_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}{7}",
             game.Gold, Singleton<LevelManager>.instance.getHeroLevel(), game.currentStageNumber, game.state,
             characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount,
-            hero != null && hero.gameObject.activeInHierarchy ? string.Format(CultureInfo.InvariantCulture, "  hero {0:0.0},{1:0.0}", hero.transform.position.x, hero.transform.position.y) : ""));
+            hero != null && hero.gameObject.activeInHierarchy ? string.Format(CultureInfo.InvariantCulture, "  hero {0:0.0},{1:0.0} {2}", hero.transform.position.x, hero.transform.position.y, hero.GetState()) : ""));
     }
 
     /// <summary>A window's active texts; what a text can't say: a gauge's fill, the icon a button shows.</summary>

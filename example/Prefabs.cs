@@ -112,8 +112,11 @@ public static class Prefabs
         {
             r.GetComponent<ThunderBolt>().damage = 30f;
             r.GetComponent<SpriteRenderer>().sprite = Sprite("thunderbolt");
-            r.GetComponent<EffectAutoRecycle>().duration = 3f; // SkillThor spawns bolts without shooting them
-        }, false, typeof(SpriteRenderer), typeof(ThunderBolt), typeof(EffectAutoRecycle));
+            // The strike clip hits as the bolt lands (SkillThor only spawns them); the bolt recycles itself.
+            var clip = r.GetComponent<ClipEvents>();
+            clip.times = new[] { 0f };
+            clip.methods = new[] { "shootThunderBolt" };
+        }, false, typeof(SpriteRenderer), typeof(ThunderBolt), typeof(ClipEvents));
         foreach (var hit in new[] { "@HitEffect", "@HitEffect2", "@HitEffect3", "@HitEffect4", "@HitEffect5", "@PushEffect", "@DieEffect" })
             fx(hit, "fx_hit", 0.5f, false);
         foreach (var boom in new[] { "@ExplosionEffect", "@ExplosionEffect2", "@ExplosionEffect3", "@BunkerDestroyEffect", "@BunkerBombEffect", "@CarpetBomb" })

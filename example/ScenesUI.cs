@@ -190,6 +190,7 @@ public static partial class Scenes
         {
             var item = w.ItemButtons[i] = Ui("Item_" + (i + 1), w.transform, typeof(Image), typeof(Button), typeof(UIButtonItem)).GetComponent<UIButtonItem>();
             item.ItemImage = item.GetComponent<Image>();
+            item.TempItemImage = Sprite("UI/item_grenade");
             item.GetComponent<Button>().onClick.AddListener(item.OnClickItemButton);
         }
         player.controller = Ui("Joystick", w.transform, typeof(Image), typeof(JoyStickController)).GetComponent<JoyStickController>();
