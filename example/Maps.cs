@@ -77,6 +77,7 @@ public static class Maps
         frame(n, 100, 14, 0, new Vector2(4f, 7f), new Vector2(95f, 7f));
         var data = s_stage.SpawnData;
         data.IndicatorTargetList.Add(pickup("id4_grenade", 8f, 5f, "grenade").transform);
+        pickup("id2_box", 13f, 5f, "box"); // in the first grenade's reach: it breaks and drops another
         int count = 3 + n / 15;
         for (int k = 0; k < count; k++)
         {

@@ -249,6 +249,9 @@ public static partial class Scenes
             w.slots[i] = slot.gameObject;
         }
         button("Close", w.transform, w.close);
+        // The skill cells' Equip buttons call UIWindowSetSkill.instance before the window was ever open (so
+        // before its Awake): in the editor's scene it had woken with the scene, which this stands in for.
+        UIWindowSetSkill.instance = w;
     }
 
     static void setting(Transform canvas)

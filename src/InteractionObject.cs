@@ -195,7 +195,7 @@ public class InteractionObject : StageObject
                 }
             }
         }
-        Singleton<CollisionManager>.instance.RemoveObject(this);
+        Singleton<CollisionManager>.instance.RemoveObject(proj);
         // Returns this held grenade and its projectile to their pools.
         ObjectPool.Recycle("id4_grenade", this.gameObject);
         ObjectPool.Recycle("@GrenadeProjectile", proj.gameObject);

@@ -48,10 +48,10 @@ public class ThunderBolt : ObjectBase {
 
         yield return new WaitForSeconds(0.6f);
 
-        // The camera is released only if it still points at this bolt and not at the player.
+        // The camera goes back to the player if it still points elsewhere (at this bolt).
         if (Singleton<CameraFollow>.instance.playerTransform != Singleton<CharacterManager>.instance.Player.cachedTransform)
         {
-            Singleton<CameraFollow>.instance.playerTransform = null;
+            Singleton<CameraFollow>.instance.playerTransform = Singleton<CharacterManager>.instance.Player.cachedTransform;
         }
         ObjectPool.Recycle(name, cachedGameObject);
 

@@ -1,0 +1,176 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+/// <summary>
+/// Stage play with skills and items: active skills from the saved slots, passive skill levels, and
+/// the grenade on a SCROLL stage. Most runs start from a returning player's save (level 20, the
+/// first ten stages open) with the skill levels and slots that the hero screen writes.
+/// </summary>
+public class SkillTests
+{
+    const string Ingame = "Canvas/Ingame UI/";
+
+    /// <summary>A save folder whose prefs are a level-20 player's plus the given "i|s KEY VALUE" lines.</summary>
+    static string Save(params string[] prefs)
+    {
+        string save = Play.NewSave();
+        var lines = new[] { "i Selected_Language 1", "i Gold 98720", "i Level 20", "i Max_Stage 10" }.Concat(prefs);
+        File.WriteAllLines(Path.Combine(save, "playerprefs.txt"), lines.Select(l => l.Replace(' ', '\t')));
+        return save;
+    }
+
+    /// <summary>From the hero screen to stage n of the first theme.</summary>
+    static string ToStage(int n) => "click Canvas/Outgame UI/Play\ntick 5\nclick Canvas/Outgame UI/WorldMap UI/Stage_1\ntick 5\n" +
+        $"click Canvas/StageSelect UI/Stages/Stage_{n}\nclick Canvas/StageSelect UI/Stages/Stage_{n}\ntick 120\n";
+
+    /// <summary>Stage 3 (SCROLL): down to the first spawner's row and right until it starts; its zombies come at the hero.</summary>
+    const string ToZombies = "stick 0 -1\ntick 30\nstick 1 0\ntick 95\nstick 0 0\n";
+
+    /// <summary>A skill button pressed and let go a few times: the hero may be reeling from a hit at first.</summary>
+    static string Cast(int slot) => string.Concat(Enumerable.Repeat($"press {Ingame}Skill_{slot}\nrelease {Ingame}Skill_{slot}\ntick 5\n", 6));
+
+    /// <summary>Punches, facing right then left (a stick too small to walk turns the hero).</summary>
+    static string Punches(int n) => string.Concat(Enumerable.Range(0, n).Select(i =>
+        $"stick {(i % 2 == 0 ? "0.05" : "-0.05")} 0\npress {Ingame}Attack\nrelease {Ingame}Attack\nstick 0 0\ntick 20\nshow\n"));
+
+    static int[] Damage(string output) => Regex.Matches(output, @"damageText: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToArray();
+
+    static string Last(string output, string marker) => output.Substring(output.LastIndexOf(marker));
+
+    [Fact]
+    public void ChargeUpgradedAndEquippedOnTheHeroScreenIsHeldThenDashesThroughTheZombies()
+    {
+        const string cell = "Canvas/Outgame UI/SkillSelect/Panel/SkillList/Content/SkillCell(Clone)#3/";
+        string output = Play.Run(Play.ToHeroScreen + $"click Canvas/Outgame UI/Skills\ntick 30\nclick {cell}Upgrade\nclick {cell}Equip\n" +
+            "click Canvas/SetSkill UI/Slot_1\nshow\nclick Canvas/SetSkill UI/Close\nclick Canvas/Outgame UI/SkillSelect/Panel/Close\ntick 30\n" +
+            ToStage(3) + "show\n" + ToZombies + $"press {Ingame}Skill_1\ntick 480\nshow\nrelease {Ingame}Skill_1\ntick 60\nshow", Save());
+        Assert.Contains("Slot_1: <icon_skill_charge>", output);
+        Assert.Contains("gold 95220", output); // Charge level 1 cost 3500
+        Assert.Contains("Skill_1: <icon_skill_charge>", output);
+        Assert.Contains("Skill_2: <slot_empty>", output);
+        Assert.Matches(@"zombies 2 .* ATTACKREADY", output); // held: charging while the zombies come
+        string after = Last(output, "[Ingame UI]");
+        Assert.Contains("Skill_1/CoolTime/Count: 4", after);
+        Assert.Contains("Skill_1/CoolTime/Fill: fill 0.8", after);
+        Assert.Contains("zombies 0", after);
+        Assert.Contains("gold 95700", after); // 240 a zombie
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void StunAllHoldsTheZombiesThenThorAndBombingStrikeThem()
+    {
+        var runs = new[] { "308,104,0", "108,0,0" }.Select(slots => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
+            "tick 600\nshow\n" + Cast(1) + "tick 30\nshow\ntick 150\nshow\n" + Cast(2) + "tick 60\nshow",
+            Save("s Skill_Slot " + slots, "i PlayerSkillLevel308 1", "i PlayerSkillLevel104 1", "i PlayerSkillLevel108 1")))).ToArray();
+        string stun = runs[0].Result, bombing = runs[1].Result;
+
+        // Stunned for 4.25 s: the zombies stop hitting the hero, and the button counts down from 64.
+        var hp = Regex.Matches(stun, @"playerHP: fill (\S+)").Select(m => m.Groups[1].Value).ToArray();
+        Assert.Contains("Skill_1/CoolTime/Count: 64", stun);
+        Assert.Equal(hp[hp.Length - 2], hp[hp.Length - 3]);
+        // Thor: 50 at level 1, doubled, on every zombie around the hero.
+        Assert.Contains("Skill_2/CoolTime/Count: 24", stun);
+        Assert.Contains(Damage(stun), d => d >= 90 && d <= 112);
+        Assert.Contains("zombies 0", Last(stun, "[Ingame UI]"));
+
+        // Bombing at level 1: a third of 1500 a bomb.
+        Assert.Contains("Skill_1/CoolTime/Count: 59", bombing);
+        Assert.Contains(Damage(bombing), d => d >= 450 && d <= 560);
+        Assert.Contains("zombies 0", Last(bombing, "[Ingame UI]"));
+    }
+
+    [Fact]
+    public void WarpTakesTheHeroBelowTheBunkerAndEachButtonShowsItsOwnCooldown()
+    {
+        string output = Play.Run(Play.ToHeroScreen + ToStage(1) + "show\n" + Cast(1) + "tick 60\nshow\n" + Cast(3) + "tick 60\nshow\n" + Cast(2) + "tick 60\nshow",
+            Save("s Skill_Slot 205,202,306", "i PlayerSkillLevel205 2", "i PlayerSkillLevel202 1", "i PlayerSkillLevel306 1"));
+        Assert.Contains("hero 4.0,8.0", output);
+        string warped = output.Split("[Ingame UI]")[2];
+        Assert.Contains("hero 12.0,10.0", warped); // the bunker stands at (12, 12)
+        Assert.Contains("Skill_1/CoolTime/Count: 17", warped); // 20 less a second a level
+        Assert.Contains("Skill_2: <icon_skill_heal>", warped);
+        Assert.Contains("Skill_3: <icon_skill_go_bunker>", warped);
+        // GoBunker's cooldown is negative: the cover goes as soon as it shows.
+        Assert.DoesNotContain("Skill_3/CoolTime", output);
+        Assert.Contains("Skill_2/CoolTime/Count: 79", Last(output, "[Ingame UI]"));
+        Assert.Contains("@BunkerInformation(Clone)/Text: 1000/1000", Last(output, "[Ingame UI]"));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void StrikeEvasionBeatDownAndFalconPunchLevelsChangeThePunchesAndTheSpeed()
+    {
+        var runs = new[] { new[] { "i PlayerSkillLevel100 5", "i PlayerSkillLevel103 10" }, new[] { "i PlayerSkillLevel105 1", "i PlayerSkillLevel106 1" } }
+            .Select(prefs => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies + "show\ntick 600\n" + Punches(12), Save(prefs)))).ToArray();
+        string strong = runs[0].Result, combo = runs[1].Result;
+
+        // Evasion 10: 5 + 0.15 a level, so the same walk goes further.
+        Assert.Contains("hero 14.3,3.9", strong);
+        Assert.Contains("hero 11.9,4.6", combo);
+        // Strike 5: 25 + 5 a level.
+        Assert.All(Damage(strong), d => Assert.InRange(d, 45, 56));
+        Assert.NotEmpty(Damage(strong));
+        // BeatDown 1 makes two beats; with FalconPunch learned the second is a MegaFist of 100 + 30 a level.
+        Assert.All(Damage(combo), d => Assert.True(d >= 22 && d <= 28 || d >= 118 && d <= 144, "damage " + d));
+        Assert.Contains(Damage(combo), d => d >= 118);
+    }
+
+    const string PickGrenade = "stick 0.894 -0.447\ntick 50\nstick 0 0\ntick 2\nshow\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\ntick 2\nshow\n";
+
+    [Fact]
+    public void GrenadeIsPickedIntoAnItemSlotAndThrownItBreaksTheBoxWhichDropsAnother()
+    {
+        string output = Play.Run(Play.ToHeroScreen + ToStage(3) + "show\n" + PickGrenade + $"click {Ingame}Item_1\ntick 60\nrelease {Ingame}Attack\ntick 30\nshow\n" +
+            $"stick 1 0\ntick 62\nstick 0 0\ntick 2\nshow\npress {Ingame}Attack\nrelease {Ingame}Attack\ntick 2\nshow", Save());
+        string[] shows = output.Split("[Ingame UI]");
+        Assert.Contains("Attack: <attack_button_0>", shows[1]);
+        Assert.DoesNotContain("Item_1:", shows[1]);
+        Assert.Contains("Attack: <attack_button_1>", shows[2]); // the grenade is in reach
+        Assert.Contains("Item_1: <item_grenade>", shows[3]);
+        Assert.Contains("Attack: <attack_button_0>", shows[3]);
+        Assert.DoesNotContain("Item_", shows[4]); // thrown: the slot is empty
+        Assert.Contains("Attack: <attack_button_1>", shows[5]); // where the box stood lies a grenade
+        Assert.Contains("Item_1: <item_grenade>", shows[6]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void GrenadeBlastHurtsTheZombiesWhereItLands()
+    {
+        // The player's cached tables, with the grenade thrown at the hero's feet (range 0): the
+        // zombies at him are in the blast.
+        string save = Save();
+        Directory.CreateDirectory(Path.Combine(save, "Data"));
+        foreach (var table in new[] { "StageObject", "Stage", "Item" })
+            File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), File.ReadAllText(Path.Combine("Data", table + ".tsv")).Replace("EQUIP\t1/80/5/0", "EQUIP\t1/80/0/0"));
+        string output = Play.Run(Play.ToHeroScreen + ToStage(3) + PickGrenade + $"release {Ingame}Attack\ntick 30\n" + "stick 1 -0.1\ntick 60\nstick 0 0\ntick 600\nshow\n" +
+            $"click {Ingame}Item_1\ntick 40\nshow", save, online: false);
+        Assert.Contains("zombies 2", output);
+        string after = Last(output, "[Ingame UI]");
+        Assert.DoesNotContain("Item_", after);
+        Assert.Contains(Damage(after), d => d >= 72 && d <= 90);
+        Assert.Contains("zombies 0", after);
+    }
+
+    [Fact]
+    public void ThunderBoltsThatHitGiveTheCameraBackToTheHero()
+    {
+        // The hero steps back from the zombies and calls Thor: bolts fall around him and those
+        // landing near a zombie strike it (30). Each run where one struck must end with the camera
+        // on the hero (CameraFollow throws every frame once its target is null).
+        var runs = Enumerable.Range(0, 4).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
+            "tick 600\nstick -1 0\ntick 30\n" + Cast(2) + "stick 0 0\ntick 60\nshow\nstick 1 0\ntick 60\nshow",
+            Save("s Skill_Slot 0,104,0", "i PlayerSkillLevel104 1")))).Select(t => t.Result).ToArray();
+        var struck = runs.Where(r => Damage(r).Any(d => d >= 27 && d <= 34)).ToArray();
+        Assert.NotEmpty(struck);
+        foreach (var run in struck)
+        {
+            Assert.DoesNotContain("NullReferenceException", run);
+            Assert.Contains("zombies 0", run);
+        }
+    }
+}
