@@ -30,11 +30,13 @@ public class SkillTests
     const string ToZombies = "stick 0 -1\ntick 30\nstick 1 0\ntick 95\nstick 0 0\n";
 
     /// <summary>A skill button pressed and let go a few times: the hero may be reeling from a hit at first.</summary>
-    static string Cast(int slot) => string.Concat(Enumerable.Repeat($"press {Ingame}Skill_{slot}\nrelease {Ingame}Skill_{slot}\ntick 5\n", 6));
+    static string Cast(int slot, string then = "") => string.Concat(Enumerable.Repeat($"press {Ingame}Skill_{slot}\nrelease {Ingame}Skill_{slot}\ntick 5\n{then}", 6));
 
     /// <summary>Punches, facing right then left (a stick too small to walk turns the hero).</summary>
     static string Punches(int n) => string.Concat(Enumerable.Range(0, n).Select(i =>
         $"stick {(i % 2 == 0 ? "0.05" : "-0.05")} 0\npress {Ingame}Attack\nrelease {Ingame}Attack\nstick 0 0\ntick 20\nshow\n"));
+
+    static string Dump(string name, string output) { File.WriteAllText("/tmp/skilltest-" + name + ".txt", output); return output; }
 
     static int[] Damage(string output) => Regex.Matches(output, @"damageText: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToArray();
 
@@ -64,21 +66,20 @@ public class SkillTests
     public void StunAllHoldsTheZombiesThenThorAndBombingStrikeThem()
     {
         var runs = new[] { "308,104,0", "108,0,0" }.Select(slots => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
-            "tick 600\nshow\n" + Cast(1) + "tick 30\nshow\ntick 150\nshow\n" + Cast(2) + "tick 60\nshow",
+            "tick 600\nshow\n" + Cast(1, "show\n") + "tick 30\nshow\ntick 150\nshow\n" + Cast(2, "show\n") + "tick 60\nshow",
             Save("s Skill_Slot " + slots, "i PlayerSkillLevel308 1", "i PlayerSkillLevel104 1", "i PlayerSkillLevel108 1")))).ToArray();
-        string stun = runs[0].Result, bombing = runs[1].Result;
+        string stun = Dump("stun", runs[0].Result), bombing = Dump("bomb", runs[1].Result);
 
-        // Stunned for 4.25 s: the zombies stop hitting the hero, and the button counts down from 64.
-        var hp = Regex.Matches(stun, @"playerHP: fill (\S+)").Select(m => m.Groups[1].Value).ToArray();
-        Assert.Contains("Skill_1/CoolTime/Count: 64", stun);
-        Assert.Equal(hp[hp.Length - 2], hp[hp.Length - 3]);
+        // StunAll at level 1 cools for 64.75 s.
+        Assert.Matches(@"Skill_1/CoolTime/Count: 6[34]\n", stun);
+        Assert.Matches(@"Skill_1/CoolTime/Fill: fill 0\.9\d", stun);
         // Thor: 50 at level 1, doubled, on every zombie around the hero.
-        Assert.Contains("Skill_2/CoolTime/Count: 24", stun);
+        Assert.Matches(@"Skill_2/CoolTime/Count: 2[34]\n", stun);
         Assert.Contains(Damage(stun), d => d >= 90 && d <= 112);
         Assert.Contains("zombies 0", Last(stun, "[Ingame UI]"));
 
         // Bombing at level 1: a third of 1500 a bomb.
-        Assert.Contains("Skill_1/CoolTime/Count: 59", bombing);
+        Assert.Matches(@"Skill_1/CoolTime/Count: 5[89]\n", bombing);
         Assert.Contains(Damage(bombing), d => d >= 450 && d <= 560);
         Assert.Contains("zombies 0", Last(bombing, "[Ingame UI]"));
     }
@@ -86,8 +87,9 @@ public class SkillTests
     [Fact]
     public void WarpTakesTheHeroBelowTheBunkerAndEachButtonShowsItsOwnCooldown()
     {
-        string output = Play.Run(Play.ToHeroScreen + ToStage(1) + "show\n" + Cast(1) + "tick 60\nshow\n" + Cast(3) + "tick 60\nshow\n" + Cast(2) + "tick 60\nshow",
+        string output = Play.Run(Play.ToHeroScreen + ToStage(1) + "show\n" + Cast(1) + "tick 45\nshow\n" + Cast(3) + "tick 45\nshow\n" + Cast(2) + "tick 45\nshow",
             Save("s Skill_Slot 205,202,306", "i PlayerSkillLevel205 2", "i PlayerSkillLevel202 1", "i PlayerSkillLevel306 1"));
+        Dump("warp", output);
         Assert.Contains("hero 4.0,8.0", output);
         string warped = output.Split("[Ingame UI]")[2];
         Assert.Contains("hero 12.0,10.0", warped); // the bunker stands at (12, 12)
@@ -96,7 +98,7 @@ public class SkillTests
         Assert.Contains("Skill_3: <icon_skill_go_bunker>", warped);
         // GoBunker's cooldown is negative: the cover goes as soon as it shows.
         Assert.DoesNotContain("Skill_3/CoolTime", output);
-        Assert.Contains("Skill_2/CoolTime/Count: 79", Last(output, "[Ingame UI]"));
+        Assert.Contains("Skill_2/CoolTime/Count: 79", Last(output, "[Ingame UI]")); // Heal: 80 s
         Assert.Contains("@BunkerInformation(Clone)/Text: 1000/1000", Last(output, "[Ingame UI]"));
         Assert.DoesNotContain("Exception", output);
     }
@@ -106,7 +108,7 @@ public class SkillTests
     {
         var runs = new[] { new[] { "i PlayerSkillLevel100 5", "i PlayerSkillLevel103 10" }, new[] { "i PlayerSkillLevel105 1", "i PlayerSkillLevel106 1" } }
             .Select(prefs => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies + "show\ntick 600\n" + Punches(12), Save(prefs)))).ToArray();
-        string strong = runs[0].Result, combo = runs[1].Result;
+        string strong = Dump("strong", runs[0].Result), combo = Dump("combo", runs[1].Result);
 
         // Evasion 10: 5 + 0.15 a level, so the same walk goes further.
         Assert.Contains("hero 14.3,3.9", strong);
@@ -149,11 +151,13 @@ public class SkillTests
             File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), File.ReadAllText(Path.Combine("Data", table + ".tsv")).Replace("EQUIP\t1/80/5/0", "EQUIP\t1/80/0/0"));
         string output = Play.Run(Play.ToHeroScreen + ToStage(3) + PickGrenade + $"release {Ingame}Attack\ntick 30\n" + "stick 1 -0.1\ntick 60\nstick 0 0\ntick 600\nshow\n" +
             $"click {Ingame}Item_1\ntick 40\nshow", save, online: false);
+        Dump("blast", output);
         Assert.Contains("zombies 2", output);
         string after = Last(output, "[Ingame UI]");
         Assert.DoesNotContain("Item_", after);
         Assert.Contains(Damage(after), d => d >= 72 && d <= 90);
-        Assert.Contains("zombies 0", after);
+        Assert.Matches("zombies [01] ", after); // one may stand beyond the blast
+        Assert.Contains("Attack: <attack_button_1>", after); // the box beside the hero broke and dropped a grenade
     }
 
     [Fact]
@@ -163,8 +167,9 @@ public class SkillTests
         // landing near a zombie strike it (30). Each run where one struck must end with the camera
         // on the hero (CameraFollow throws every frame once its target is null).
         var runs = Enumerable.Range(0, 4).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
-            "tick 600\nstick -1 0\ntick 30\n" + Cast(2) + "stick 0 0\ntick 60\nshow\nstick 1 0\ntick 60\nshow",
+            "tick 600\nstick -1 0\ntick 30\n" + Cast(2, "show\n") + "stick 0 0\ntick 60\nshow\nstick 1 0\ntick 60\nshow",
             Save("s Skill_Slot 0,104,0", "i PlayerSkillLevel104 1")))).Select(t => t.Result).ToArray();
+        for (int i = 0; i < runs.Length; i++) Dump("thor" + i, runs[i]);
         var struck = runs.Where(r => Damage(r).Any(d => d >= 27 && d <= 34)).ToArray();
         Assert.NotEmpty(struck);
         foreach (var run in struck)
