@@ -32,9 +32,8 @@ public class SkillTests
     /// <summary>A skill button pressed and let go a few times: the hero may be reeling from a hit at first.</summary>
     static string Cast(int slot, string then = "") => string.Concat(Enumerable.Repeat($"press {Ingame}Skill_{slot}\nrelease {Ingame}Skill_{slot}\ntick 5\n{then}", 6));
 
-    /// <summary>Punches, facing right then left (a stick too small to walk turns the hero).</summary>
-    static string Punches(int n) => string.Concat(Enumerable.Range(0, n).Select(i =>
-        $"stick {(i % 2 == 0 ? "0.05" : "-0.05")} 0\npress {Ingame}Attack\nrelease {Ingame}Attack\nstick 0 0\ntick 20\nshow\n"));
+    /// <summary>Punches a third of a second apart, facing right (a stick too small to walk turns the hero).</summary>
+    static string Punches(int n) => string.Concat(Enumerable.Repeat($"stick 0.05 0\npress {Ingame}Attack\nrelease {Ingame}Attack\nstick 0 0\ntick 20\nshow\n", n));
 
     static string Dump(string name, string output) { File.WriteAllText("/tmp/skilltest-" + name + ".txt", output); return output; }
 
@@ -107,7 +106,7 @@ public class SkillTests
     public void StrikeEvasionBeatDownAndFalconPunchLevelsChangeThePunchesAndTheSpeed()
     {
         var runs = new[] { new[] { "i PlayerSkillLevel100 5", "i PlayerSkillLevel103 10" }, new[] { "i PlayerSkillLevel105 1", "i PlayerSkillLevel106 1" } }
-            .Select(prefs => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies + "show\ntick 600\n" + Punches(12), Save(prefs)))).ToArray();
+            .Select(prefs => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies + "show\ntick 120\n" + Punches(36), Save(prefs)))).ToArray();
         string strong = Dump("strong", runs[0].Result), combo = Dump("combo", runs[1].Result);
 
         // Evasion 10: 5 + 0.15 a level, so the same walk goes further.
