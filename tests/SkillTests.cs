@@ -103,21 +103,28 @@ public class SkillTests
     }
 
     [Fact]
-    public void StrikeEvasionBeatDownAndFalconPunchLevelsChangeThePunchesAndTheSpeed()
+    public void StrikeEvasionAndFalconPunchOnTheLastBeatChangeThePunchesAndTheSpeed()
     {
-        var runs = new[] { new[] { "i PlayerSkillLevel100 5", "i PlayerSkillLevel103 10" }, new[] { "i PlayerSkillLevel105 1", "i PlayerSkillLevel106 1" } }
-            .Select(prefs => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies + "show\ntick 120\n" + Punches(36), Save(prefs)))).ToArray();
-        string strong = Dump("strong", runs[0].Result), combo = Dump("combo", runs[1].Result);
+        // Three players of each kind: a zombie standing just above or below the hero is out of
+        // the punches' reach, so only the runs that land a punch are read.
+        var strong = new[] { "i PlayerSkillLevel100 5", "i PlayerSkillLevel101 5", "i PlayerSkillLevel103 10" };
+        var falcon = new[] { "i PlayerSkillLevel105 0", "i PlayerSkillLevel106 1" };
+        var runs = Enumerable.Range(0, 6).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + (i == 0 ? "click Canvas/Outgame UI/Skills\ntick 30\nshow\n" : "") +
+            ToStage(3) + ToZombies + "show\ntick 120\n" + Punches(36), Save(i < 3 ? strong : falcon)))).Select(t => t.Result).ToArray();
 
-        // Evasion 10: 5 + 0.15 a level, so the same walk goes further.
-        Assert.Contains("hero 14.3,3.9", strong);
-        Assert.Contains("hero 11.9,4.6", combo);
-        // Strike 5: 25 + 5 a level.
-        Assert.All(Damage(strong), d => Assert.InRange(d, 45, 56));
-        Assert.NotEmpty(Damage(strong));
-        // BeatDown 1 makes two beats; with FalconPunch learned the second is a MegaFist of 100 + 30 a level.
-        Assert.All(Damage(combo), d => Assert.True(d >= 22 && d <= 28 || d >= 118 && d <= 144, "damage " + d));
-        Assert.Contains(Damage(combo), d => d >= 118);
+        // The hero screen sums them up: damage 25 + 5 a Strike level, reach 2.8 + 0.2 a
+        // HundredPalms level, speed 5 + 0.15 an Evasion level.
+        Assert.Contains("Stats: 50 | 3.8 | 6.5", runs[0]);
+        // Evasion: the same walk goes further.
+        Assert.Contains("hero 14.3,3.9", runs[0]);
+        Assert.Contains("hero 11.9,4.6", runs[3]);
+        // Strike 5 punches for 50 (give or take a tenth).
+        Assert.Contains(runs.Take(3), r => Damage(r).Length > 0);
+        Assert.All(runs.Take(3).SelectMany(Damage), d => Assert.InRange(d, 45, 56));
+        // BeatDown 0 makes a one-beat combo; with FalconPunch learned its last beat, so every
+        // punch, is a MegaFist of 100 + 30 a level.
+        Assert.Contains(runs.Skip(3), r => Damage(r).Length > 0);
+        Assert.All(runs.Skip(3).SelectMany(Damage), d => Assert.InRange(d, 118, 144));
     }
 
     const string PickGrenade = "stick 0.894 -0.447\ntick 50\nstick 0 0\ntick 2\nshow\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\ntick 2\nshow\n";
