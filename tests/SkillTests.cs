@@ -35,8 +35,6 @@ public class SkillTests
     /// <summary>Punches a third of a second apart, facing right (a stick too small to walk turns the hero).</summary>
     static string Punches(int n) => string.Concat(Enumerable.Repeat($"stick 0.05 0\npress {Ingame}Attack\nrelease {Ingame}Attack\nstick 0 0\ntick 20\nshow\n", n));
 
-    static string Dump(string name, string output) { File.WriteAllText("/tmp/skilltest-" + name + ".txt", output); return output; }
-
     static int[] Damage(string output) => Regex.Matches(output, @"damageText: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToArray();
 
     static string Last(string output, string marker) => output.Substring(output.LastIndexOf(marker));
@@ -67,7 +65,7 @@ public class SkillTests
         var runs = new[] { "308,104,0", "108,0,0" }.Select(slots => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
             "tick 600\nshow\n" + Cast(1, "show\n") + "tick 30\nshow\ntick 150\nshow\n" + Cast(2, "show\n") + "tick 60\nshow",
             Save("s Skill_Slot " + slots, "i PlayerSkillLevel308 1", "i PlayerSkillLevel104 1", "i PlayerSkillLevel108 1")))).ToArray();
-        string stun = Dump("stun", runs[0].Result), bombing = Dump("bomb", runs[1].Result);
+        string stun = runs[0].Result, bombing = runs[1].Result;
 
         // StunAll at level 1 cools for 64.75 s.
         Assert.Matches(@"Skill_1/CoolTime/Count: 6[34]\n", stun);
@@ -88,7 +86,6 @@ public class SkillTests
     {
         string output = Play.Run(Play.ToHeroScreen + ToStage(1) + "show\n" + Cast(1) + "tick 45\nshow\n" + Cast(3) + "tick 45\nshow\n" + Cast(2) + "tick 45\nshow",
             Save("s Skill_Slot 205,202,306", "i PlayerSkillLevel205 2", "i PlayerSkillLevel202 1", "i PlayerSkillLevel306 1"));
-        Dump("warp", output);
         Assert.Contains("hero 4.0,8.0", output);
         string warped = output.Split("[Ingame UI]")[2];
         Assert.Contains("hero 12.0,10.0", warped); // the bunker stands at (12, 12)
@@ -157,7 +154,6 @@ public class SkillTests
             File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), File.ReadAllText(Path.Combine("Data", table + ".tsv")).Replace("EQUIP\t1/80/5/0", "EQUIP\t1/80/0/0"));
         string output = Play.Run(Play.ToHeroScreen + ToStage(3) + PickGrenade + $"release {Ingame}Attack\ntick 30\n" + "stick 1 -0.1\ntick 60\nstick 0 0\ntick 600\nshow\n" +
             $"click {Ingame}Item_1\ntick 40\nshow", save, online: false);
-        Dump("blast", output);
         Assert.Contains("zombies 2", output);
         string after = Last(output, "[Ingame UI]");
         Assert.DoesNotContain("Item_", after);
@@ -175,7 +171,6 @@ public class SkillTests
         var runs = Enumerable.Range(0, 4).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
             "tick 600\nstick -1 0\ntick 30\n" + Cast(2, "show\n") + "stick 0 0\ntick 60\nshow\nstick 1 0\ntick 60\nshow",
             Save("s Skill_Slot 0,104,0", "i PlayerSkillLevel104 1")))).Select(t => t.Result).ToArray();
-        for (int i = 0; i < runs.Length; i++) Dump("thor" + i, runs[i]);
         var struck = runs.Where(r => Damage(r).Any(d => d >= 27 && d <= 34)).ToArray();
         Assert.NotEmpty(struck);
         foreach (var run in struck)
@@ -183,5 +178,19 @@ public class SkillTests
             Assert.DoesNotContain("NullReferenceException", run);
             Assert.Contains("zombies 0", run);
         }
+    }
+
+    [Fact]
+    public void AThrownGrenadesProjectileLeavesTheCollisionTreeWithItsBlast()
+    {
+        // Nothing on screen tells: the start runs in this process and the tree is looked into.
+        UnityEngine.EngineHost.PersistentDataPath = Save();
+        Program.Start();
+        var host = new GameHost(new StringWriter());
+        foreach (var line in (Play.ToHeroScreen + ToStage(3) + PickGrenade + $"click {Ingame}Item_1\ntick 60").Split('\n')) host.Execute(line);
+        var tree = (System.Collections.Generic.List<IQuadTreeObject>)typeof(CollisionManager).GetField("allObjectList",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Singleton<CollisionManager>.instance);
+        Assert.Contains(tree, o => o is CharacterPlayer);
+        Assert.DoesNotContain(tree, o => o is Projectile);
     }
 }
