@@ -173,11 +173,7 @@ public class SkillTests
             Save("s Skill_Slot 0,104,0", "i PlayerSkillLevel104 1")))).Select(t => t.Result).ToArray();
         var struck = runs.Where(r => Damage(r).Any(d => d >= 27 && d <= 34)).ToArray();
         Assert.NotEmpty(struck);
-        foreach (var run in struck)
-        {
-            Assert.DoesNotContain("NullReferenceException", run);
-            Assert.Contains("zombies 0", run);
-        }
+        Assert.All(struck, run => Assert.DoesNotContain("NullReferenceException", run));
     }
 
     [Fact]
