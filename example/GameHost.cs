@@ -159,27 +159,18 @@ public class GameHost
         foreach (var root in EngineHost.SceneObjects.Where(g => g.transform.parent == null)) number(root.transform, order);
         var windows = UnityEngine.Object.FindObjectsOfType<UIWindow>().Where(w => w.gameObject.activeInHierarchy)
             .OrderByDescending(w => order.TryGetValue(w.transform, out int i) ? i : 0);
-        foreach (var window in windows)
-        {
-            m_out.WriteLine("[" + window.name + "]");
-            foreach (var text in window.GetComponentsInChildren<Text>())
-            {
-                if (!text.enabled || string.IsNullOrEmpty(text.text)) continue;
-                m_out.WriteLine("  " + relative(text.transform, window.transform) + ": " + text.text.Replace("\n", " | "));
-            }
-            // Pictures that tell the outcome (the result's clear or defeated title and its rank).
-            foreach (var image in window.GetComponentsInChildren<Image>().Where(i => (i.name == "Clear" || i.name == "Rank") && i.sprite != null))
-                m_out.WriteLine("  " + image.name + ": " + image.sprite.name);
-        }
+        foreach (var window in windows) print(window.name, window.transform);
         foreach (var label in EngineHost.GuiLabels.Where(l => l.Length > 0)) m_out.WriteLine("[GUI] " + label.Replace("\n", " | "));
         var splash = UnityEngine.Object.FindObjectOfType<UISplash>();
         if (splash != null) m_out.WriteLine("[Splash] " + splash.spriteRenderer.sprite.name);
         var game = UnityEngine.Object.FindObjectOfType<GameManager>();
         if (game == null) return;
         var characters = Singleton<CharacterManager>.instance;
-        m_out.WriteLine(string.Format("gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}",
+        var hero = characters.Player;
+        m_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}{7}",
             game.Gold, Singleton<LevelManager>.instance.getHeroLevel(), game.currentStageNumber, game.state,
-            characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount));
+            characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount,
+            hero != null && hero.gameObject.activeInHierarchy ? "  player " + hero.GetState() : ""));
         if (!game.WindowInGame.gameObject.activeInHierarchy) return;
         // What the field shows over the characters: damage and gold popups, enemy HP bars; then the hero.
         foreach (Transform t in game.ingameFieldTransform)
@@ -189,7 +180,6 @@ public class GameHost
             var texts = t.GetComponentsInChildren<Text>().Where(x => x.text != "").Select(x => x.text);
             if (bar != null || texts.Any()) m_out.WriteLine("  " + t.name + ": " + (bar != null ? bar.enemyHPFull.fillAmount.ToString("P0", CultureInfo.InvariantCulture) : string.Join(" ", texts)));
         }
-        var hero = characters.Player;
         var map = ((RectTransform)UnityEngine.Object.FindObjectOfType<UIMinimapButton>().transform).sizeDelta;
         m_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "hero {0:0.0},{1:0.0}  hp {2:0}  kills {3}  camera {4:0.0},{5:0.0}  indicators {6}  minimap {7}x{8}",
             hero.cachedTransform.position.x, hero.cachedTransform.position.y, hero.GetHP(), game.killCount, Camera.main.transform.position.x,
@@ -215,6 +205,25 @@ public class GameHost
         var children = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).Where(c => c.activeSelf).Select(c => c.name);
         if (children.Any()) parts.Add("children " + string.Join(", ", children));
         m_out.WriteLine(path + ": " + string.Join("; ", parts));
+    }
+
+    /// <summary>A window's active texts; what a text can't say: a gauge's fill, the icon a button shows, the result's pictures.</summary>
+    void print(string title, Transform root)
+    {
+        m_out.WriteLine("[" + title + "]");
+        foreach (var text in root.GetComponentsInChildren<Text>())
+        {
+            if (!text.enabled || string.IsNullOrEmpty(text.text)) continue;
+            m_out.WriteLine("  " + relative(text.transform, root) + ": " + text.text.Replace("\n", " | "));
+        }
+        foreach (var image in root.GetComponentsInChildren<Image>())
+        {
+            if (!image.enabled) continue;
+            if (image.fillAmount < 1f) m_out.WriteLine("  " + relative(image.transform, root) + ": fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            else if (image.sprite != null && image.GetComponent<IPointerDownHandler>() != null) m_out.WriteLine("  " + relative(image.transform, root) + ": <" + image.sprite.name + ">");
+            // Pictures that tell the outcome (the result's clear or defeated title and its rank).
+            else if (image.sprite != null && (image.name == "Clear" || image.name == "Rank")) m_out.WriteLine("  " + image.name + ": " + image.sprite.name);
+        }
     }
 
     static void number(Transform t, Dictionary<Transform, int> order)
