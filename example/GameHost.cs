@@ -170,7 +170,17 @@ public class GameHost
         if (splash != null) m_out.WriteLine("[Splash] " + splash.spriteRenderer.sprite.name);
         var game = UnityEngine.Object.FindObjectOfType<GameManager>();
         if (game == null) return;
+        // The stage's bunkers (the count over the door, the HP bar's text), the escape point and the
+        // vehicle's seats and HP bar when shown, and where zombies stand.
+        foreach (var bunker in UnityEngine.Object.FindObjectsOfType<Bunker>())
+            if (bunker.bunkerInformation != null) m_out.WriteLine("bunker " + bunker.populationCountText.text + " inside  hp " + bunker.bunkerInformation.bunkerHPText.text);
+        foreach (var point in UnityEngine.Object.FindObjectsOfType<EscapePoint>())
+            m_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "escape point {0:0},{1:0}", point.transform.position.x, point.transform.position.y));
+        foreach (var v in UnityEngine.Object.FindObjectsOfType<VehicleUI>())
+            m_out.WriteLine(string.Format(CultureInfo.InvariantCulture, "vehicle seats {0}  hp {1:0}%", v.SeatImageList.Count(i => i.gameObject.activeInHierarchy), v.VehicleHP.fillAmount * 100));
         var characters = Singleton<CharacterManager>.instance;
+        if (characters.ZombieList.Count > 0)
+            m_out.WriteLine("zombies at " + string.Join(" ", characters.ZombieList.Select(z => string.Format(CultureInfo.InvariantCulture, "{0:0},{1:0}", z.cachedTransform.position.x, z.cachedTransform.position.y))));
         m_out.WriteLine(string.Format("gold {0}  level {1}  stage {2}  state {3}  zombies {4}  civilians {5}  rescued {6}",
             game.Gold, Singleton<LevelManager>.instance.getHeroLevel(), game.currentStageNumber, game.state,
             characters.ZombieList.Count, characters.CivilList.Count, game.RescueCount));

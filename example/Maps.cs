@@ -67,7 +67,7 @@ public static class Maps
         spawner(-2f, 4f);
         spawner(-2f, 12f);
         spawner(32f, 4f);
-        spawner(32f, 12f); // Stage.SitinSpawnEnemy never picks the last spawner
+        spawner(32f, 12f);
         objects(n, new Vector2(8f, 5f), new Vector2(22f, 5f), new Vector2(15f, 2f));
     }
 

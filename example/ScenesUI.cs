@@ -180,6 +180,8 @@ public static partial class Scenes
         w.survivorsCount = text("Survivors", w.transform);
         w.ObjectiveText = text("Objective", w.transform);
         w.AlertText = text("Alert", w.transform);
+        w.WarningImage = Ui<Image>("BossWarning", w.transform); // shown by BossWarning, the text inside it
+        w.WarningText = text("Text", w.WarningImage.transform, "WARNING! Boss approaching");
         w.AttackButtonSprites = Sprites("UI/attack_button", 3);
         w.UIGo = Ui("Go", w.transform, typeof(GoUI)).GetComponent<GoUI>();
         w.StageProgress = Ui("Progress", w.transform, typeof(UIStageProgress)).GetComponent<UIStageProgress>();

@@ -149,7 +149,7 @@ public class Bunker : ObjectBase {
         m_curHP += (float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Fort);
         if ((float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Thanks) != 0)
         {
-            int gold =  (int)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Thanks);
+            int gold =  (int)(float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.Thanks);
 
             // Gold is the Thanks stat truncated to an integer, times 10; Thanks 3 pays 30 gold.
             gold = gold * 10;

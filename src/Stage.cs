@@ -559,7 +559,7 @@ public class Stage : ObjectBase
     {
         isSpawnComplete = true;
         while (spawnedEnemyCount < SpawnData.EnemyAmount) {
-            int spawnerListMaxCount = spawnerList.Count - 1;
+            int spawnerListMaxCount = spawnerList.Count;
             int idx = UnityEngine.Random.Range(0, spawnerListMaxCount);
 
             // Zombie types and pace follow the remaining time. Above 30 s one normal zombie comes

@@ -1,0 +1,140 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Civilians following the hero into bunkers and the rescue vehicle; the SITIN and SCROLL stages.
+/// Civilians wander and zombies pick spawners at random, so each check holds for any seed.
+/// </summary>
+public class RescueTests
+{
+    const string Theme1 = Play.ToHeroScreen + "click Canvas/Outgame UI/Play\ntick 5\nclick Canvas/Outgame UI/WorldMap UI/Stage_1\ntick 5\n";
+    const string Attack = "press Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\ntick 14\n";
+
+    static string Stage(int n)
+    {
+        return Theme1 + "click Canvas/StageSelect UI/Stages/Stage_" + n + "\nclick Canvas/StageSelect UI/Stages/Stage_" + n + "\ntick 120\n";
+    }
+
+    static string Repeat(string commands, int times)
+    {
+        return string.Concat(Enumerable.Repeat(commands, times));
+    }
+
+    /// <summary>The save folder of a player who has already played: these prefs, and the tables cached
+    /// offline with Stage.tsv's row "from" replaced by "to".</summary>
+    static string Save(string prefs, string from = null, string to = null)
+    {
+        string save = Play.NewSave();
+        File.WriteAllText(Path.Combine(save, "playerprefs.txt"), prefs);
+        Directory.CreateDirectory(Path.Combine(save, "Data"));
+        foreach (var table in new[] { "StageObject", "Stage", "Item" })
+        {
+            string text = File.ReadAllText(Path.Combine("Data", table + ".tsv"));
+            File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), from == null ? text : text.Replace(from, to));
+        }
+        return save;
+    }
+
+    /// <summary>Each show's printout, ending with its summary line.</summary>
+    static string[] Shows(string output)
+    {
+        return Regex.Split(output, @"(?<=rescued \d+)\n").Where(s => s.Contains("rescued ")).ToArray();
+    }
+
+    static int[] Numbers(string output, string pattern)
+    {
+        return Regex.Matches(output, pattern).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+    }
+
+    [Fact]
+    public void FollowToggleThenFollowersShelterInTheBunkerAndPayThanksGold()
+    {
+        // Thanks level 1 (5) pays 50 gold a civilian; before the mend its unboxing threw instead.
+        string output = Play.Run(Stage(1) +
+            // Following off: through the bunker's zone along the top row, nobody comes along.
+            "click Canvas/Ingame UI/Follow\nstick 0 1\ntick 60\nstick 1 0\ntick 96\nstick 0 0\ntick 30\nshow\n" +
+            // Following on: down, along the bottom row where civilians wander, back up into the zone.
+            "stick 0 -1\ntick 48\nclick Canvas/Ingame UI/Follow\ntick 72\nstick -1 0\ntick 72\nstick 1 0\ntick 108\nstick 0 1\ntick 108\nstick 0 0\ntick 180\nshow",
+            Save("i\tPlayerSkillLevel302\t1\n"), online: false);
+        int[] inside = Numbers(output, @"bunker (\d+) inside  hp 1000/1000");
+        int[] gold = Numbers(output, @"gold (\d+)  level");
+        Assert.Equal(2, inside.Length);
+        Assert.Equal(0, inside[0]);
+        Assert.Equal(98720, gold[0]);
+        Assert.True(inside[1] > 0, output);
+        Assert.Equal(98720 + 50 * inside[1], gold[1]);
+    }
+
+    [Fact]
+    public void FollowersAtTheEscapePointCallTheVehicleWhichLeavesFullAndComesBackAfterVehicleTime()
+    {
+        // Along the bottom row, up, a little back, then along the top row (clear of the bunker) to the point.
+        string output = Play.Run(Stage(1) + "stick 0 -1\ntick 60\nstick 1 0\ntick 240\nstick 0 1\ntick 120\nstick -1 0\ntick 80\n" +
+            "stick 1 0\ntick 216\nstick 0 -1\ntick 60\nstick 0 0\ntick 120\nshow\ntick 840\nshow\nclick Canvas/Ingame UI/Vehicle\ntick 90\nshow");
+        string[] shows = Shows(output);
+        Assert.Equal(3, shows.Length);
+        // VehicleMax 3 board, the vehicle leaves full; the rest wait until it is back VehicleTime (10 s) later.
+        Assert.Contains("Survivors: 3/6", shows[0]);
+        Assert.Contains("rescued 3", shows[0]);
+        int rescued = Numbers(shows[1], @"rescued (\d+)").Single();
+        Assert.True(rescued > 3, output);
+        Assert.Contains("Survivors: " + rescued + "/6", shows[1]);
+        // The vehicle button sends it off with the seats it has: they are emptied.
+        Assert.Contains("vehicle seats 0  hp", shows[2]);
+    }
+
+    [Fact]
+    public void SitinZombiesComeAfterVehicleTimeThenTheHelicopterTakesEveryCivilian()
+    {
+        string output = Play.Run(Stage(2) + "show\ntick 420\nshow\ntick 180\nshow\ntick 3300\nshow");
+        string[] shows = Shows(output);
+        Assert.Equal(4, shows.Length);
+        Assert.Contains("RescueText: Rescue in | 00:58", shows[0]);
+        Assert.Contains("zombies 0  civilians 5", shows[1]);
+        Assert.Matches("zombies [1-5]  civilians 5", shows[2]);
+        // All five (EnemyAmount) have come; at the end every civilian climbed the ladder: 5 of 5, won.
+        Assert.Contains("[Result UI]", output);
+        Assert.Contains("Survivors: 5/5", shows[3]);
+        Assert.Contains("state END  zombies 5  civilians 0  rescued 5", shows[3]);
+    }
+
+    [Fact]
+    public void SitinZombiesComeFromEverySpawnerIncludingTheLast()
+    {
+        // 30 zombies on stage 2; the last spawner is the top right one (32,12): its zombies walk in high on the right.
+        string output = Play.Run(Stage(2) + "tick 1500\n" + Repeat("tick 60\nshow\n", 35),
+            Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t30"), online: false);
+        var right = output.Split('\n').Where(l => l.StartsWith("zombies at ")).SelectMany(l => l.Substring(11).Split(' '))
+            .Select(p => p.Split(',').Select(int.Parse).ToArray()).Where(p => p[0] >= 27 && p[1] >= 10);
+        Assert.True(right.Any(), output);
+    }
+
+    [Fact]
+    public void ScrollKillsEverySpawnersZombiesThenTheEscapePointAppearsAndReachingItWins()
+    {
+        // Stage 3: spawners of 2, 2 and 1 zombies start as the hero walks right, attacking both ways.
+        string walk = "stick 1 0\ntick 8\nstick 0 0\n" + Attack + "stick -0.3 0\ntick 2\nstick 0 0\n" + Attack;
+        string output = Play.Run(Stage(3) + "show\n" + Repeat(walk, 20) + "show\n" + Repeat(walk, 110) + "show\nstick 1 0\ntick 600\nstick 0 0\nshow");
+        string[] shows = Shows(output);
+        Assert.Equal(4, shows.Length);
+        Assert.DoesNotContain("escape point", shows[0]);
+        Assert.Contains("escape point 95,7", shows[2]);
+        Assert.Contains("state END  zombies 0", shows[3]);
+        Assert.Contains("[Result UI]", output);
+    }
+
+    [Fact]
+    public void ScrollVehicleLeftToTheZombiesLosesAtZeroHP()
+    {
+        // The hero keeps clear (zombies go for the hero only within 4 units), so both go for the vehicle.
+        string output = Play.Run(Stage(3) + "stick 1 1\ntick 120\nstick 1 0\ntick 36\nstick 0 0\ntick 900\nshow\ntick 3000\nshow");
+        string[] shows = Shows(output);
+        int hp = Numbers(shows[0], @"vehicle seats 0  hp (\d+)%").Single();
+        Assert.InRange(hp, 1, 99);
+        Assert.DoesNotContain("vehicle seats", shows[1]);
+        Assert.Contains("state END  zombies 2", shows[1]);
+        Assert.Contains("[Result UI]", output);
+    }
+}
