@@ -87,8 +87,9 @@ public static class Maps
             s.SpawnData.FastZombie = n >= 9 && k % 2 == 0 ? 1 : 0;
             data.SpawnerList.Add(s);
         }
-        // A boss alone on the last spawner of stages 15, 30 and 45 (UIWindowGame.BossWarning queues it).
-        if (n % 15 == 0) { var boss = spawner(88f, 7f); boss.SpawnData.BossZombie = 1; data.SpawnerList.Add(boss); }
+        // A boss alone on the last spawner of stages 15, 30 and 45, met first, near the start
+        // (UIWindowGame.BossWarning queues it).
+        if (n % 15 == 0) { var boss = spawner(20f, 7f); boss.SpawnData.BossZombie = 1; data.SpawnerList.Add(boss); }
         objects(n, new Vector2(30f, 10f), new Vector2(45f, 4f), new Vector2(70f, 10f));
         pickup("id6_crate", 60f, 4f, "crate");
     }

@@ -126,6 +126,21 @@ public class RescueTests
     }
 
     [Fact]
+    public void BossSpawnerShowsTheBossWarningThenReleasesTheBoss()
+    {
+        // Stage 15 (theme 2, past the stage select's fixed progress): started as its stage button does.
+        string output = Play.Run(Play.ToHeroScreen + "click GameManager GameStart 15\ntick 120\nshow\nstick 1 0\ntick 60\nstick 0 0\ntick 30\nshow\ntick 150\nshow");
+        string[] shows = Shows(output);
+        Assert.Equal(3, shows.Length);
+        Assert.DoesNotContain("WARNING", shows[0]);
+        Assert.Contains("BossWarning/Text: WARNING! Boss approaching", shows[1]);
+        Assert.Contains("zombies 0", shows[1]);
+        // Queued when the blinking ends: the warning is gone and the boss is out.
+        Assert.DoesNotContain("WARNING", shows[2]);
+        Assert.Contains("stage 15  state PLAY  zombies 1", shows[2]);
+    }
+
+    [Fact]
     public void ScrollVehicleLeftToTheZombiesLosesAtZeroHP()
     {
         // The hero keeps clear (zombies go for the hero only within 4 units), so both go for the vehicle.
