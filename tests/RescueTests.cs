@@ -144,7 +144,7 @@ public class RescueTests
     public void ScrollVehicleLeftToTheZombiesLosesAtZeroHP()
     {
         // The hero keeps clear (zombies go for the hero only within 4 units), so both go for the vehicle.
-        string output = Play.Run(Stage(3) + "stick 1 1\ntick 120\nstick 1 0\ntick 36\nstick 0 0\ntick 900\nshow\ntick 3000\nshow");
+        string output = Play.Run(Stage(3) + "stick 1 1\ntick 120\nstick 1 0\ntick 36\nstick 0 0\ntick 1500\nshow\ntick 2700\nshow");
         string[] shows = Shows(output);
         int hp = Numbers(shows[0], @"vehicle seats 0  hp (\d+)%").Single();
         Assert.InRange(hp, 1, 99);
