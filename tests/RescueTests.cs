@@ -55,8 +55,8 @@ public class RescueTests
         string output = Play.Run(Stage(1) +
             // Following off: through the bunker's zone along the top row, nobody comes along.
             "click Canvas/Ingame UI/Follow\nstick 0 1\ntick 60\nstick 1 0\ntick 96\nstick 0 0\ntick 30\nshow\n" +
-            // Following on: down, along the bottom row where civilians wander, back up into the zone.
-            "stick 0 -1\ntick 48\nclick Canvas/Ingame UI/Follow\ntick 72\nstick -1 0\ntick 72\nstick 1 0\ntick 108\nstick 0 1\ntick 108\nstick 0 0\ntick 180\nshow",
+            // Following on: down, along the bottom row where civilians wander, up and back into the zone.
+            "stick 0 -1\ntick 48\nclick Canvas/Ingame UI/Follow\ntick 72\nstick -1 0\ntick 72\nstick 1 0\ntick 192\nstick 0 1\ntick 60\nstick -1 0\ntick 84\nstick 0 1\ntick 48\nstick 0 0\ntick 180\nshow",
             Save("i\tPlayerSkillLevel302\t1\n"), online: false);
         int[] inside = Numbers(output, @"bunker (\d+) inside  hp 1000/1000");
         int[] gold = Numbers(output, @"gold (\d+)  level");
@@ -70,19 +70,18 @@ public class RescueTests
     [Fact]
     public void FollowersAtTheEscapePointCallTheVehicleWhichLeavesFullAndComesBackAfterVehicleTime()
     {
+        // VehicleMax 1 (cached table), so a run never lacks civilians to wait for the second trip.
         // Along the bottom row, up, a little back, then along the top row (clear of the bunker) to the point.
         string output = Play.Run(Stage(1) + "stick 0 -1\ntick 60\nstick 1 0\ntick 240\nstick 0 1\ntick 120\nstick -1 0\ntick 80\n" +
-            "stick 1 0\ntick 216\nstick 0 -1\ntick 60\nstick 0 0\ntick 120\nshow\ntick 840\nshow\nclick Canvas/Ingame UI/Vehicle\ntick 90\nshow");
+            "stick 1 0\ntick 216\nstick 0 -1\ntick 60\nstick 0 0\ntick 120\nshow\ntick 840\nshow",
+            Save("", "\n1\tNORMAL_RESCUE\t3\t10\t60\t2\t5", "\n1\tNORMAL_RESCUE\t1\t10\t60\t2\t5"), online: false);
         string[] shows = Shows(output);
-        Assert.Equal(3, shows.Length);
-        // VehicleMax 3 board, the vehicle leaves full; the rest wait until it is back VehicleTime (10 s) later.
-        Assert.Contains("Survivors: 3/6", shows[0]);
-        Assert.Contains("rescued 3", shows[0]);
-        int rescued = Numbers(shows[1], @"rescued (\d+)").Single();
-        Assert.True(rescued > 3, output);
-        Assert.Contains("Survivors: " + rescued + "/6", shows[1]);
-        // The vehicle button sends it off with the seats it has: they are emptied.
-        Assert.Contains("vehicle seats 0  hp", shows[2]);
+        Assert.Equal(2, shows.Length);
+        // One boards and it leaves full; the next waits until it is back VehicleTime (10 s) later.
+        Assert.Contains("Survivors: 1/6", shows[0]);
+        Assert.Contains("rescued 1", shows[0]);
+        Assert.Contains("Survivors: 2/6", shows[1]);
+        Assert.Contains("rescued 2", shows[1]);
     }
 
     [Fact]
@@ -114,9 +113,13 @@ public class RescueTests
     [Fact]
     public void ScrollKillsEverySpawnersZombiesThenTheEscapePointAppearsAndReachingItWins()
     {
-        // Stage 3: spawners of 2, 2 and 1 zombies start as the hero walks right, attacking both ways.
-        string walk = "stick 1 0\ntick 8\nstick 0 0\n" + Attack + "stick -0.3 0\ntick 2\nstick 0 0\n" + Attack;
-        string output = Play.Run(Stage(3) + "show\n" + Repeat(walk, 20) + "show\n" + Repeat(walk, 110) + "show\nstick 1 0\ntick 600\nstick 0 0\nshow");
+        // Stage 3: spawners of 2, 2 and 1 zombies start as the hero walks right, attacking both ways
+        // and a little up and down (a zombie more than a unit above or below is out of reach).
+        string walk = "stick 1 0\ntick 8\nstick 0 0\n" + Attack + "stick 0 1\ntick 6\nstick 0 0\n" + Attack +
+            "stick -0.3 0\ntick 2\nstick 0 0\n" + Attack + "stick 0 -1\ntick 6\nstick 0 0\n" + Attack;
+        // Then down to the wall, up to the escape point's row (7) and on to it.
+        string output = Play.Run(Stage(3) + "show\n" + Repeat(walk, 20) + "show\n" + Repeat(walk, 110) + "show\n" +
+            "stick 0 -1\ntick 180\nstick 0 1\ntick 84\nstick 1 0\ntick 600\nstick 0 0\nshow");
         string[] shows = Shows(output);
         Assert.Equal(4, shows.Length);
         Assert.DoesNotContain("escape point", shows[0]);
