@@ -189,4 +189,46 @@ public class SkillTests
         Assert.Contains(tree, o => o is CharacterPlayer);
         Assert.DoesNotContain(tree, o => o is Projectile);
     }
+
+    /// <summary>What a player sees on the first civilian still out and on the last one: "@Invincible" among its children while shielded.</summary>
+    const string LookCivilians = "look Managers/CharacterManager/Civilian\nlook Managers/CharacterManager/Civilian#2\n";
+
+    [Fact]
+    public void FindBunkerSendsTheFollowersIntoTheBunkerAndInvincibleShieldsEveryCivilianForAWhile()
+    {
+        // Stage 1: along the lower row of civilians and back, out of the bunker's zone; those who
+        // follow are sent to the bunker at (12, 12). Fort 1 adds 10 HP to it for each who enters.
+        string output = Play.Run(Play.ToHeroScreen + ToStage(1) + "stick 0 -1\ntick 60\nstick 1 0\ntick 240\nstick 0 0\ntick 30\nstick -1 0\ntick 120\nstick 0 0\ntick 60\nshow\n" +
+            Cast(3) + "tick 600\nshow\n" + LookCivilians + Cast(1) + "tick 30\nshow\n" + LookCivilians + "tick 690\n" + LookCivilians,
+            Save("s Skill_Slot 307,0,306", "i PlayerSkillLevel307 1", "i PlayerSkillLevel306 1", "i PlayerSkillLevel206 1"));
+        string[] shows = output.Split("[Ingame UI]");
+        Assert.Contains("@BunkerInformation(Clone): 1000/1000", shows[1]);
+        var hp = Regex.Match(shows[2], @"@BunkerInformation\(Clone\): (\d+)/(\d+)");
+        Assert.Equal(hp.Groups[1].Value, hp.Groups[2].Value);
+        Assert.InRange(int.Parse(hp.Groups[2].Value), 1010, 1060);
+        // Invincible at level 1: every civilian shielded for 7.5 s, the shine gone 2 s later; a 58 s cooldown.
+        var looks = Regex.Matches(output, "(?m)^Managers/CharacterManager/Civilian.*$").Select(m => m.Value.Contains("@Invincible")).ToArray();
+        Assert.Equal(new[] { false, false, true, true, false, false }, looks);
+        Assert.Contains("Skill_1/CoolTime/Count: 5", shows[3]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void GetOutStunsAndPushesTheZombiesAroundTheBunkerSoTheHeroBesideItIsLeftAlone()
+    {
+        // Stage 49: the hero waits below the bunker at (12, 12) until the zombies are at him. Left
+        // alone, they take 120 HP or more from him in the next five seconds.
+        string output = Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 120\nstick 1 0.25\ntick 96\nstick 0 0\ntick 1500\nshow\n" +
+            Cast(2) + "tick 30\nshow\ntick 300\nshow", Save("s Skill_Slot 0,208,0", "i PlayerSkillLevel208 1"));
+        string[] shows = output.Split("[Ingame UI]");
+        Assert.DoesNotContain("@EnemyHP", shows[1]);
+        // Stunned without a blow: their HP bars show, full.
+        var bars = Regex.Matches(shows[2], "@EnemyHP: (.*)").Select(m => m.Groups[1].Value).ToArray();
+        Assert.NotEmpty(bars);
+        Assert.All(bars, bar => Assert.Equal("100 %", bar));
+        Assert.Contains("Skill_2/CoolTime/Count: 5", shows[2]); // 54.75 s
+        var hp = shows.Skip(2).Select(s => int.Parse(Regex.Match(s, @"hero \S+  hp (\d+)").Groups[1].Value)).ToArray();
+        Assert.InRange(hp[0] - hp[1], 0, 60);
+        Assert.DoesNotContain("Exception", output);
+    }
 }
