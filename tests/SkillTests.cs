@@ -231,4 +231,21 @@ public class SkillTests
         Assert.InRange(hp[0] - hp[1], 0, 60);
         Assert.DoesNotContain("Exception", output);
     }
+
+    [Fact]
+    public void BeatDownSetsTheComboLengthOnlyAFiveBeatComboReachesItsHeavyFifthPunch()
+    {
+        // Stage 49: the hero punches right and left into the crowd at him, a third of a second
+        // apart, so the combo runs on; HundredPalms 10 widens his reach so most punches land.
+        string punches = string.Concat(Enumerable.Repeat("stick 0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n" +
+            "stick -0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n", 20));
+        var runs = new[] { 4, 4, 3 }.Select(level => Task.Run(() => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 1320\n" + punches,
+            Save("i PlayerSkillLevel101 10", "i PlayerSkillLevel105 " + level)))).Select(t => t.Result).ToArray();
+        // BeatDown 4: five beats, the fifth 2.5 times the punch (25, give or take a tenth).
+        Assert.Contains(runs.Take(2), r => Damage(r).Any(d => d >= 56));
+        Assert.All(runs.Take(2).SelectMany(Damage), d => Assert.True(d >= 22 && d <= 28 || d >= 56 && d <= 70, "" + d));
+        // BeatDown 3: four beats, the combo starts again before a fifth.
+        Assert.NotEmpty(Damage(runs[2]));
+        Assert.All(Damage(runs[2]), d => Assert.InRange(d, 22, 28));
+    }
 }
