@@ -71,10 +71,13 @@ public static class Maps
         objects(n, new Vector2(8f, 5f), new Vector2(22f, 5f), new Vector2(15f, 2f));
     }
 
-    /// <summary>Long run to the right escorting the vehicle; no civilians; a grenade near the start.</summary>
+    /// <summary>Long run to the right escorting the vehicle; a grenade near the start; civilians on every other one.</summary>
     static void scroll(int n, int enemies)
     {
-        frame(n, 100, 14, 0, new Vector2(4f, 7f), new Vector2(95f, 7f));
+        frame(n, 100, 14, n % 6 == 0 ? 3 : 0, new Vector2(4f, 7f), new Vector2(95f, 7f));
+        // Every other scroll stage (6, 12, ...) has three civilians by the first spawner, in its
+        // zombies' way (zombies there go for a civilian within 4 units when the hero is not).
+        if (n % 6 == 0) { civilian(18f, 5f); civilian(21f, 6f); civilian(24f, 7f); }
         var data = s_stage.SpawnData;
         data.IndicatorTargetList.Add(pickup("id4_grenade", 8f, 5f, "grenade").transform);
         pickup("id2_box", 13f, 5f, "box"); // in the first grenade's reach: it breaks and drops another

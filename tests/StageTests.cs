@@ -176,4 +176,20 @@ public class StageTests
         string output = Play.Run(Play.ToStage1 + "click Canvas/Ingame UI/Minimap\ntick 30\nshow\nclick Canvas/Ingame UI/Minimap\ntick 30\nshow");
         Assert.Equal(new[] { "130x110", "310x155" }, Lines(output, "hero ").Select(l => l.Substring(l.LastIndexOf(' ') + 1)));
     }
+
+    [Fact]
+    public void ZombiesBiteACivilianTheHeroLeftAndTheBittenTurns()
+    {
+        // Stage 6 (SCROLL): the hero walks up to start the first spawner (two zombies), then steps
+        // back; the zombies meet the civilians standing in their way before him and bite them.
+        string output = Play.Run(Play.ToHeroScreen + "click GameManager GameStart 6\ntick 120\nshow\nstick 1 0\ntick 100\nstick -1 0\ntick 60\nstick 0 0\ntick 60\nshow\ntick 2400\nshow");
+        var status = Lines(output, "gold ");
+        Assert.Contains("state PLAY  zombies 0  civilians 3", status[0]);
+        Assert.Contains("zombies 2  civilians 3", status[1]);
+        // Each civilian bitten to death rose as a zombie; the hero killed none.
+        int civilians = Number(status[2], "civilians");
+        Assert.InRange(civilians, 0, 2);
+        Assert.Equal(2 + 3 - civilians, Number(status[2], "zombies"));
+        Assert.Equal(0, Number(Lines(output, "hero ").Last(), "kills"));
+    }
 }
