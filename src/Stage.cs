@@ -460,7 +460,7 @@ public class Stage : ObjectBase
                         // Indexes are collected first and then removed from the highest down, so a
                         // removal never shifts an index still waiting to be removed.
                         var getInter = indicatorList[i].GetTarget().GetComponent<InteractionObject>();
-                        if (!getInter.ObjectRenderer.enabled) {
+                        if (getInter != null && !getInter.ObjectRenderer.enabled) {
                             ObjectPool.Recycle("@DangerIndicator", indicatorList[i].gameObject);
                             indicatorRemoveList.Add(i);
                         }

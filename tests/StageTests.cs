@@ -191,5 +191,7 @@ public class StageTests
         Assert.InRange(civilians, 0, 2);
         Assert.Equal(2 + 3 - civilians, Number(status[2], "zombies"));
         Assert.Equal(0, Number(Lines(output, "hero ").Last(), "kills"));
+        // Civilians are indicator targets too, not only items (Stage.CheckIndicator threw each frame).
+        Assert.DoesNotContain("Exception", output);
     }
 }
