@@ -190,26 +190,36 @@ public class SkillTests
         Assert.DoesNotContain(tree, o => o is Projectile);
     }
 
-    /// <summary>What a player sees on the first civilian still out and on the last one: "@Invincible" among its children while shielded.</summary>
-    const string LookCivilians = "look Managers/CharacterManager/Civilian\nlook Managers/CharacterManager/Civilian#2\n";
-
     [Fact]
-    public void FindBunkerSendsTheFollowersIntoTheBunkerAndInvincibleShieldsEveryCivilianForAWhile()
+    public void FindBunkerSendsTheFollowersIntoTheBunker()
     {
         // Stage 1: along the lower row of civilians and back, out of the bunker's zone; those who
         // follow are sent to the bunker at (12, 12). Fort 1 adds 10 HP to it for each who enters.
         string output = Play.Run(Play.ToHeroScreen + ToStage(1) + "stick 0 -1\ntick 60\nstick 1 0\ntick 240\nstick 0 0\ntick 30\nstick -1 0\ntick 120\nstick 0 0\ntick 60\nshow\n" +
-            Cast(3) + "tick 600\nshow\n" + LookCivilians + Cast(1) + "tick 30\nshow\n" + LookCivilians + "tick 690\n" + LookCivilians,
-            Save("s Skill_Slot 307,0,306", "i PlayerSkillLevel307 1", "i PlayerSkillLevel306 1", "i PlayerSkillLevel206 1"));
+            Cast(3) + "tick 600\nshow", Save("s Skill_Slot 0,0,306", "i PlayerSkillLevel306 1", "i PlayerSkillLevel206 1"));
         string[] shows = output.Split("[Ingame UI]");
         Assert.Contains("@BunkerInformation(Clone): 1000/1000", shows[1]);
         var hp = Regex.Match(shows[2], @"@BunkerInformation\(Clone\): (\d+)/(\d+)");
         Assert.Equal(hp.Groups[1].Value, hp.Groups[2].Value);
         Assert.InRange(int.Parse(hp.Groups[2].Value), 1010, 1060);
-        // Invincible at level 1: every civilian shielded for 7.5 s, the shine gone 2 s later; a 58 s cooldown.
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    /// <summary>What a player sees on the first and second civilians: "@Invincible" among their children while shielded.</summary>
+    const string LookCivilians = "look Managers/CharacterManager/Civilian\nlook Managers/CharacterManager/Civilian#2\n";
+
+    [Fact]
+    public void InvincibleShieldsTheCiviliansTheZombiesBiteForAWhile()
+    {
+        // Stage 6 (SCROLL): the hero starts the first spawner and steps back, leaving its two zombies
+        // to the three civilians in their way, and calls the shield (7.5 s at level 1). Unshielded,
+        // a civilian dies in about nine bites; shielded, none is hurt until it is gone.
+        string output = Play.Run(Play.ToHeroScreen + "click GameManager GameStart 6\ntick 120\nstick 1 0\ntick 100\nstick -1 0\ntick 60\nstick 0 0\n" +
+            LookCivilians + Cast(1) + "tick 30\n" + LookCivilians + "tick 540\nshow\ntick 120\n" + LookCivilians, Save("s Skill_Slot 307,0,0", "i PlayerSkillLevel307 1"));
         var looks = Regex.Matches(output, "(?m)^Managers/CharacterManager/Civilian.*$").Select(m => m.Value.Contains("@Invincible")).ToArray();
         Assert.Equal(new[] { false, false, true, true, false, false }, looks);
-        Assert.Contains("Skill_1/CoolTime/Count: 5", shows[3]);
+        Assert.Contains("zombies 2  civilians 3", output);
+        Assert.Matches(@"Skill_1/CoolTime/Count: 4[78]\n", output); // 58 s, ten gone
         Assert.DoesNotContain("Exception", output);
     }
 
