@@ -189,4 +189,74 @@ public class SkillTests
         Assert.Contains(tree, o => o is CharacterPlayer);
         Assert.DoesNotContain(tree, o => o is Projectile);
     }
+
+    [Fact]
+    public void FindBunkerSendsTheFollowersIntoTheBunker()
+    {
+        // Stage 1: along the lower row of civilians and back, out of the bunker's zone; those who
+        // follow are sent to the bunker at (12, 12). Fort 1 adds 10 HP to it for each who enters.
+        string output = Play.Run(Play.ToHeroScreen + ToStage(1) + "stick 0 -1\ntick 60\nstick 1 0\ntick 240\nstick 0 0\ntick 30\nstick -1 0\ntick 120\nstick 0 0\ntick 60\nshow\n" +
+            Cast(3) + "tick 600\nshow", Save("s Skill_Slot 0,0,306", "i PlayerSkillLevel306 1", "i PlayerSkillLevel206 1"));
+        string[] shows = output.Split("[Ingame UI]");
+        Assert.Contains("@BunkerInformation(Clone): 1000/1000", shows[1]);
+        var hp = Regex.Match(shows[2], @"@BunkerInformation\(Clone\): (\d+)/(\d+)");
+        Assert.Equal(hp.Groups[1].Value, hp.Groups[2].Value);
+        Assert.InRange(int.Parse(hp.Groups[2].Value), 1010, 1060);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    /// <summary>What a player sees on the first and second civilians: "@Invincible" among their children while shielded.</summary>
+    const string LookCivilians = "look Managers/CharacterManager/Civilian\nlook Managers/CharacterManager/Civilian#2\n";
+
+    [Fact]
+    public void InvincibleShieldsTheCiviliansTheZombiesBiteForAWhile()
+    {
+        // Stage 6 (SCROLL): the hero starts the first spawner and steps back, leaving its two zombies
+        // to the three civilians in their way, and calls the shield (7.5 s at level 1). Unshielded,
+        // a civilian dies in about nine bites; shielded, none is hurt until it is gone.
+        string output = Play.Run(Play.ToHeroScreen + "click GameManager GameStart 6\ntick 120\nstick 1 0\ntick 100\nstick -1 0\ntick 60\nstick 0 0\n" +
+            LookCivilians + Cast(1) + "tick 30\n" + LookCivilians + "tick 540\nshow\ntick 120\n" + LookCivilians, Save("s Skill_Slot 307,0,0", "i PlayerSkillLevel307 1"));
+        var looks = Regex.Matches(output, "(?m)^Managers/CharacterManager/Civilian.*$").Select(m => m.Value.Contains("@Invincible")).ToArray();
+        Assert.Equal(new[] { false, false, true, true, false, false }, looks);
+        Assert.Contains("zombies 2  civilians 3", output);
+        Assert.Matches(@"Skill_1/CoolTime/Count: 4[78]\n", output); // 58 s, ten gone
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void GetOutStunsAndPushesTheZombiesAroundTheBunkerSoTheHeroBesideItIsLeftAlone()
+    {
+        // Stage 49: the hero waits below the bunker at (12, 12) until the first zombies are at him.
+        // Left alone, they take 40 HP or more from him in the next two and a half seconds.
+        var runs = Enumerable.Range(0, 2).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 120\nstick 1 0.25\ntick 96\nstick 0 0\ntick 1200\nshow\n" +
+            Cast(2) + "tick 30\nshow\ntick 150\nshow", Save("s Skill_Slot 0,208,0", "i PlayerSkillLevel208 1")))).Select(t => t.Result.Split("[Ingame UI]")).ToArray();
+        foreach (var shows in runs)
+        {
+            Assert.DoesNotContain("@EnemyHP", shows[1]);
+            // Those caught are stunned without a blow: their HP bars show, full.
+            Assert.All(Regex.Matches(shows[2], "@EnemyHP: (.*)"), m => Assert.Equal("100 %", m.Groups[1].Value));
+            Assert.DoesNotContain("Exception", string.Concat(shows));
+        }
+        // The hero may be reeling from blows all through the presses, and a zombie or two may come
+        // from beyond the bunker's reach: one run of the two is enough.
+        int Hp(string show) => int.Parse(Regex.Match(show, @"hero \S+  hp (\d+)").Groups[1].Value);
+        Assert.Contains(runs, shows => shows[2].Contains("Skill_2/CoolTime/Count: 54") && shows[2].Contains("@EnemyHP: 100 %") && Hp(shows[2]) - Hp(shows[3]) <= 30);
+    }
+
+    [Fact]
+    public void BeatDownSetsTheComboLengthOnlyAFiveBeatComboReachesItsHeavyFifthPunch()
+    {
+        // Stage 49: the hero punches right and left into the crowd at him, a third of a second
+        // apart, so the combo runs on; HundredPalms 10 widens his reach so most punches land.
+        string punches = string.Concat(Enumerable.Repeat("stick 0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n" +
+            "stick -0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n", 20));
+        var runs = new[] { 4, 4, 3 }.Select(level => Task.Run(() => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 1320\n" + punches,
+            Save("i PlayerSkillLevel101 10", "i PlayerSkillLevel105 " + level)))).Select(t => t.Result).ToArray();
+        // BeatDown 4: five beats, the fifth 2.5 times the punch (25, give or take a tenth).
+        Assert.Contains(runs.Take(2), r => Damage(r).Any(d => d >= 56));
+        Assert.All(runs.Take(2).SelectMany(Damage), d => Assert.True(d >= 22 && d <= 28 || d >= 56 && d <= 70, "" + d));
+        // BeatDown 3: four beats, the combo starts again before a fifth.
+        Assert.NotEmpty(Damage(runs[2]));
+        Assert.All(Damage(runs[2]), d => Assert.InRange(d, 22, 28));
+    }
 }
