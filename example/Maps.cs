@@ -33,9 +33,14 @@ public static class Maps
     static void normal(int n, int objective, int enemies)
     {
         int citizens = objective + 4;
-        frame(n, 40, 16, citizens, new Vector2(4f, 8f), new Vector2(35f, 8f));
+        // Stage 7 is wide: a far bunker at x 130 with the spawners and two civilians beside it,
+        // more than 100 units from the hero's start, so its zombies go for the bunker, not the hero.
+        bool wide = n == 7;
+        frame(n, wide ? 140 : 40, 16, citizens + (wide ? 2 : 0), new Vector2(4f, 8f), new Vector2(35f, 8f));
         for (int k = 0; k < citizens; k++) civilian(7f + k * 3.5f, k % 2 == 0 ? 3f : 13f);
-        var all = new List<Spawner> { spawner(42f, 4f), spawner(42f, 12f), spawner(26f, 18f), spawner(14f, -2f) };
+        var all = wide ? new List<Spawner> { spawner(142f, 4f), spawner(142f, 12f), spawner(134f, 18f), spawner(134f, -2f) }
+            : new List<Spawner> { spawner(42f, 4f), spawner(42f, 12f), spawner(26f, 18f), spawner(14f, -2f) };
+        if (wide) { civilian(124f, 3f); civilian(124f, 13f); bunker(130f, 8f); }
         for (int k = 0; k < 3; k++)
         {
             // The middle wave comes from the two right spawners only.
@@ -44,7 +49,7 @@ public static class Maps
             {
                 EnemyTime = k == 0 ? 8 : 15,
                 Cougher = enemies / 3 + (k == 2 ? enemies % 3 : 0),
-                Giant = k == 2 ? n / 12 : 0,
+                Giant = (k == 2 ? n / 12 : 0) + (wide ? 2 : 0), // the wide stage's bunker meets giants too
                 Range = k > 0 ? n / 16 : 0,
                 SpawnerList = used,
                 IndicatorTargetList = used.Count > 0 ? used : new List<Spawner>(all),

@@ -155,4 +155,49 @@ public class RescueTests
         Assert.Contains("state END  zombies 2", shows[1]);
         Assert.Contains("[Result UI]", output);
     }
+
+    /// <summary>Stage 7 (wide): the far bunker (130,8) has the spawners beside it, over 100 units from
+    /// the hero's start (4,8); the cached table gives it 600 s, so time does not run out first.</summary>
+    static string Wide(string prefs = "") => Save(prefs, "\n7\tNORMAL_RESCUE\t3\t11\t60\t", "\n7\tNORMAL_RESCUE\t3\t11\t600\t");
+
+    /// <summary>Started as its stage button does (the stage select shows stage 7 locked).</summary>
+    const string Wide7 = Play.ToHeroScreen + "click GameManager GameStart 7\ntick 120\n";
+
+    static int[] BunkerHP(string show) => Numbers(show, @"bunker \d+ inside  hp (\d+)/1000");
+
+    [Fact]
+    public void WideStageZombiesHuntTheFarBunkerUntilItFallsAndIsGone()
+    {
+        // The hero stays at the start: zombies out of his 100 units (and with no civilian in view) go
+        // for the nearest bunker, the far one; at 0 HP it is destroyed and leaves show.
+        string output = Play.Run(Wide7 + "show\ntick 4200\nshow\ntick 6000\nshow", Wide(), online: false);
+        string[] shows = Shows(output);
+        Assert.Equal(3, shows.Length);
+        Assert.Equal(new[] { 1000, 1000 }, BunkerHP(shows[0]));
+        // One bunker hit, the other whole; every zombie is over there, the hero untouched.
+        int[] hp = BunkerHP(shows[1]).OrderBy(h => h).ToArray();
+        Assert.Equal(2, hp.Length);
+        Assert.InRange(hp[0], 1, 990);
+        Assert.Equal(1000, hp[1]);
+        Assert.Equal(3, Regex.Matches(output, @"hero 4\.0,8\.0  hp 500  kills 0").Count);
+        Assert.All(Numbers(shows[1].Split('\n').Single(l => l.StartsWith("zombies at ")), @"(\d+),\d+"), x => Assert.True(x > 100, shows[1]));
+        // Fallen: only the hero's bunker is left, and the zombies (thrown back by its burst) come on.
+        Assert.Equal(new[] { 1000 }, BunkerHP(shows[2]));
+        Assert.Contains("state PLAY", shows[2]);
+    }
+
+    [Fact]
+    public void BunkerHealRaisesTheDamagedFarBunkersHP()
+    {
+        // BunkerHeal (202) level 1 in slot 1: 500 HP over 3.5 s on every bunker, far more than the zombies take.
+        string cast = Repeat("press Canvas/Ingame UI/Skill_1\nrelease Canvas/Ingame UI/Skill_1\ntick 5\n", 3);
+        string output = Play.Run(Wide7 + "tick 4200\nshow\n" + cast + "tick 300\nshow",
+            Wide("i\tPlayerSkillLevel202\t1\ns\tSkill_Slot\t202,0,0\n"), online: false);
+        string[] shows = Shows(output);
+        Assert.Equal(2, shows.Length);
+        int before = BunkerHP(shows[0]).Min(), after = BunkerHP(shows[1]).Min();
+        Assert.InRange(before, 1, 990);
+        Assert.True(after > before + 200, output);
+        Assert.Contains("Skill_1/CoolTime/Count: ", shows[1]);
+    }
 }
