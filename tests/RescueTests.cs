@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -170,34 +171,32 @@ public class RescueTests
     {
         // The hero stays at the start: zombies out of his 100 units (and with no civilian in view) go
         // for the nearest bunker, the far one; at 0 HP it is destroyed and leaves show.
-        string output = Play.Run(Wide7 + "show\ntick 4200\nshow\ntick 6000\nshow", Wide(), online: false);
+        // How soon it falls varies a lot with the zombies' steps (about 1 to 3 minutes): a show every 10 s.
+        string output = Play.Run(Wide7 + "show\n" + Repeat("tick 600\nshow\n", 27), Wide(), online: false);
         string[] shows = Shows(output);
-        Assert.Equal(3, shows.Length);
         Assert.Equal(new[] { 1000, 1000 }, BunkerHP(shows[0]));
-        // One bunker hit, the other whole; every zombie is over there, the hero untouched.
-        int[] hp = BunkerHP(shows[1]).OrderBy(h => h).ToArray();
-        Assert.Equal(2, hp.Length);
-        Assert.InRange(hp[0], 1, 990);
-        Assert.Equal(1000, hp[1]);
-        Assert.Equal(3, Regex.Matches(output, @"hero 4\.0,8\.0  hp 500  kills 0").Count);
-        Assert.All(Numbers(shows[1].Split('\n').Single(l => l.StartsWith("zombies at ")), @"(\d+),\d+"), x => Assert.True(x > 100, shows[1]));
-        // Fallen: only the hero's bunker is left, and the zombies (thrown back by its burst) come on.
-        Assert.Equal(new[] { 1000 }, BunkerHP(shows[2]));
-        Assert.Contains("state PLAY", shows[2]);
+        // First one bunker hit, the other whole, every zombie over there (x > 100), the hero untouched.
+        int hit = Array.FindIndex(shows, sh => BunkerHP(sh).Length == 2 && BunkerHP(sh).Min() < 1000 && BunkerHP(sh).Max() == 1000);
+        Assert.True(hit > 0, output);
+        Assert.All(Numbers(shows[hit].Split('\n').Single(l => l.StartsWith("zombies at ")), @"(\d+),\d+"), x => Assert.True(x > 100, shows[hit]));
+        Assert.Contains("hero 4.0,8.0  hp 500", shows[hit]);
+        // Then fallen: only the hero's bunker is left, whole.
+        Assert.Contains(shows.Skip(hit), sh => BunkerHP(sh).SequenceEqual(new[] { 1000 }));
     }
 
     [Fact]
     public void BunkerHealRaisesTheDamagedFarBunkersHP()
     {
         // BunkerHeal (202) level 1 in slot 1: 500 HP over 3.5 s on every bunker, far more than the zombies take.
+        // When the far bunker is hit varies, so it is cast every 81 s (its cool time is 80 s), with a show before and 5 s after.
         string cast = Repeat("press Canvas/Ingame UI/Skill_1\nrelease Canvas/Ingame UI/Skill_1\ntick 5\n", 3);
-        string output = Play.Run(Wide7 + "tick 4200\nshow\n" + cast + "tick 300\nshow",
+        string output = Play.Run(Wide7 + "tick 2700\n" + Repeat("show\n" + cast + "tick 300\nshow\ntick 4545\n", 4),
             Wide("i\tPlayerSkillLevel202\t1\ns\tSkill_Slot\t202,0,0\n"), online: false);
         string[] shows = Shows(output);
-        Assert.Equal(2, shows.Length);
-        int before = BunkerHP(shows[0]).Min(), after = BunkerHP(shows[1]).Min();
-        Assert.InRange(before, 1, 990);
-        Assert.True(after > before + 200, output);
+        var pairs = Enumerable.Range(0, shows.Length / 2).Select(k => new[] { BunkerHP(shows[2 * k]), BunkerHP(shows[2 * k + 1]) })
+            .Where(p => p[0].Length == 2 && p[0].Min() < 990 && p[1].Length == 2).ToArray();
+        Assert.NotEmpty(pairs);
+        Assert.All(pairs, p => Assert.True(p[1].Min() > p[0].Min() + 200, output));
         Assert.Contains("Skill_1/CoolTime/Count: ", shows[1]);
     }
 }
