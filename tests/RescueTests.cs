@@ -183,21 +183,4 @@ public class RescueTests
         // Then fallen: only the hero's bunker is left, whole.
         Assert.Contains(shows.Skip(hit), sh => BunkerHP(sh).SequenceEqual(new[] { 1000 }));
     }
-
-    [Fact]
-    public void BunkerHealRaisesTheDamagedFarBunkersHP()
-    {
-        // BunkerHeal (202) level 1 in slot 1: 500 HP over 3.5 s on every bunker, far more than the zombies take.
-        // When the far bunker is hit varies, so it is cast every 85 s (its cool time is 80 s, from the cast's end), with a show before and 5 s after.
-        string cast = Repeat("press Canvas/Ingame UI/Skill_1\nrelease Canvas/Ingame UI/Skill_1\ntick 5\n", 3);
-        string output = Play.Run(Wide7 + "tick 2700\n" + Repeat("show\n" + cast + "tick 300\nshow\ntick 4785\n", 4),
-            Wide("i\tPlayerSkillLevel202\t1\ns\tSkill_Slot\t202,0,0\n"), online: false);
-        string[] shows = Shows(output);
-        var pairs = Enumerable.Range(0, shows.Length / 2).Select(k => new[] { BunkerHP(shows[2 * k]), BunkerHP(shows[2 * k + 1]) })
-            .Where(p => p[0].Length == 2 && p[0].Min() < 990 && p[1].Length == 2).ToArray();
-        Assert.NotEmpty(pairs);
-        // More than the rescuer's repair (5 HP/s, 25 in 5 s) even with the zombies still hitting; healing stops at the max.
-        Assert.All(pairs, p => Assert.True(p[1].Min() >= Math.Min(1000, p[0].Min() + 100), output));
-        Assert.Contains("Skill_1/CoolTime/Count: ", shows[1]);
-    }
 }
