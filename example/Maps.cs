@@ -35,10 +35,13 @@ public static class Maps
         int citizens = objective + 4;
         // Stage 7 is wide: a far bunker at x 130 with the spawners and two civilians beside it,
         // more than 100 units from the hero's start, so its zombies go for the bunker, not the hero.
-        bool wide = n == 7;
-        frame(n, wide ? 140 : 40, 16, citizens + (wide ? 2 : 0), new Vector2(4f, 8f), new Vector2(35f, 8f));
+        // Stage 10 is as wide, its zombies coming late from the left: a hero gone far right leaves
+        // them the bunker by the start.
+        bool wide = n == 7, left = n == 10;
+        frame(n, wide || left ? 140 : 40, 16, citizens + (wide ? 2 : 0), new Vector2(4f, 8f), new Vector2(35f, 8f));
         for (int k = 0; k < citizens; k++) civilian(7f + k * 3.5f, k % 2 == 0 ? 3f : 13f);
         var all = wide ? new List<Spawner> { spawner(142f, 4f), spawner(142f, 12f), spawner(134f, 18f), spawner(134f, -2f) }
+            : left ? new List<Spawner> { spawner(-2f, 4f), spawner(-2f, 12f) }
             : new List<Spawner> { spawner(42f, 4f), spawner(42f, 12f), spawner(26f, 18f), spawner(14f, -2f) };
         if (wide) { civilian(124f, 3f); civilian(124f, 13f); bunker(130f, 8f); }
         for (int k = 0; k < 3; k++)
@@ -47,9 +50,9 @@ public static class Maps
             var used = k == 1 ? all.GetRange(0, 2) : new List<Spawner>();
             s_stage.WaveDataList.Add(new WaveData
             {
-                EnemyTime = k == 0 ? 8 : 15,
+                EnemyTime = k == 0 ? (left ? 35 : 8) : 15,
                 Cougher = enemies / 3 + (k == 2 ? enemies % 3 : 0),
-                Giant = (k == 2 ? n / 12 : 0) + (wide ? 2 : 0), // the wide stage's bunker meets giants too
+                Giant = (k == 2 ? n / 12 : 0) + (wide || left ? 2 : 0), // the wide stages' bunkers meet giants too
                 Range = k > 0 ? n / 16 : 0,
                 SpawnerList = used,
                 IndicatorTargetList = used.Count > 0 ? used : new List<Spawner>(all),

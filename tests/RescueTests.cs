@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
@@ -182,5 +183,45 @@ public class RescueTests
         Assert.Contains("hero 4.0,8.0  hp 500", shows[hit]);
         // Then fallen: only the hero's bunker is left, whole.
         Assert.Contains(shows.Skip(hit), sh => BunkerHP(sh).SequenceEqual(new[] { 1000 }));
+    }
+
+    [Fact]
+    public void BunkerHealCastWhileStunAllHoldsTheZombiesRaisesTheFarBunkersHP()
+    {
+        // At 56 s the zombies are at the far bunker; StunAll (Skill_2) holds them, then BunkerHeal
+        // (Skill_1, 500 HP over 3.5 s at level 1) heals it; its rescuer alone repairs 5 HP a second.
+        const string cast = "press Canvas/Ingame UI/Skill_2\nrelease Canvas/Ingame UI/Skill_2\ntick 5\n" +
+            "press Canvas/Ingame UI/Skill_1\nrelease Canvas/Ingame UI/Skill_1\ntick 5\n";
+        string prefs = "i\tPlayerSkillLevel202\t1\ni\tPlayerSkillLevel308\t1\ns\tSkill_Slot\t202,308,0\n";
+        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(Wide7 + "tick 3240\nshow\n" + Repeat(cast, 3) + Repeat("tick 60\nshow\n", 5),
+            Wide(prefs), online: false))).Select(t => Shows(t.Result).Select(sh => BunkerHP(sh).Min()).ToArray()).ToArray();
+        // A run whose bunker was still whole at the cast shows nothing; the others rise by 250 or to full.
+        var hit = runs.Where(hp => hp[0] <= 900).ToArray();
+        Assert.NotEmpty(hit);
+        Assert.All(hit, hp => Assert.True(hp[5] >= Math.Min(hp[0] + 250, 990), string.Join(" ", hp)));
+    }
+
+    [Fact]
+    public void BunkerLeftToTheZombiesFallsAndLetsOutTheCiviliansInside()
+    {
+        // Stage 10 (wide, 600 s in the cached table): down, right along the bottom row and up into
+        // the zone of the bunker (12,12), then far right; the zombies come from the left at 35 s and,
+        // over 100 units from the hero, go for that bunker.
+        string walk = Play.ToHeroScreen + "click GameManager GameStart 10\ntick 120\nstick 0 -1\ntick 60\nstick 1 0\ntick 130\nstick 0 1\ntick 108\nstick 0 0\ntick 240\nshow\n" +
+            "stick 1 0\ntick 1300\nstick 0 0\n" + Repeat("tick 600\nshow\n", 17);
+        var runs = Enumerable.Range(0, 2).Select(i => Task.Run(() => Play.Run(walk,
+            Save("", "\n10\tNORMAL_RESCUE\t3\t11\t60\t", "\n10\tNORMAL_RESCUE\t3\t11\t600\t"), online: false))).Select(t => Shows(t.Result)).ToArray();
+        // A run whose walk met no civilian has nobody inside to let out.
+        var sheltered = runs.Where(sh => Numbers(sh[0], @"bunker (\d+) inside").Single() > 0).ToArray();
+        Assert.NotEmpty(sheltered);
+        Assert.All(sheltered, shows =>
+        {
+            int inside = Numbers(shows[0], @"bunker (\d+) inside").Single();
+            Assert.Contains("civilians 6 ", shows[0]);
+            Assert.Contains(shows, sh => sh.Contains("hero 123.0,") && BunkerHP(sh).Any(hp => hp < 1000));
+            // Gone, and each one inside is out again.
+            Assert.DoesNotContain("bunker ", shows.Last());
+            Assert.Contains($"civilians {6 + inside} ", shows.Last());
+        });
     }
 }
