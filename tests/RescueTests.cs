@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
@@ -83,6 +84,56 @@ public class RescueTests
         Assert.Contains("rescued 1", shows[0]);
         Assert.Contains("Survivors: 2/6", shows[1]);
         Assert.Contains("rescued 2", shows[1]);
+    }
+
+    [Fact]
+    public void TheVehicleButtonSendsAVehicleThatIsNotFullAwayAndItComesBackAfterVehicleTime()
+    {
+        // VehicleMax 3. Along the middle (a little above, clear of the bunker) to the point, then
+        // 15 s there, so a full first trip is back with the rest; then the Vehicle button.
+        // Runs where 1 or 2 wait aboard are read (the followers met on the way vary).
+        const string Cooldown = "look InGame/Field/@VehicleCoolDown\n";
+        var runs = Enumerable.Range(0, 6).Select(i => Task.Run(() => Play.Run(Stage(1) +
+            "stick 0 1\ntick 20\nstick 1 0\ntick 380\nstick 0 -1\ntick 20\nstick 0 0\ntick 900\nshow\n" +
+            "click Canvas/Ingame UI/Vehicle\ntick 120\n" + Cooldown + "look InGame/Field/@VehicleCoolDown/Gauge/Time\nshow\n" +
+            "tick 420\n" + Cooldown + "show\ntick 120\n" + Cooldown + "show",
+            Save(""), online: false))).Select(t => Shows(t.Result)).ToArray();
+        Assert.All(runs, shows => Assert.Equal(4, shows.Length));
+        var waiting = runs.Where(shows => Regex.IsMatch(shows[0], "vehicle seats [12] ")).ToArray();
+        Assert.NotEmpty(waiting);
+        foreach (var shows in waiting)
+        {
+            int rescued = Numbers(shows[0], @"rescued (\d+)").Single();
+            Assert.Contains("Survivors: " + rescued + "/6", shows[0]);
+            // 2 s after the click it has left: its seats are cleared, the cooldown shows 8 s of 10.
+            Assert.Contains("vehicle seats 0 ", shows[1]);
+            Assert.Contains("rescued " + rescued + " ", shows[1]);
+            Assert.Contains("@VehicleCoolDown: children Gauge, Vehicle", shows[1]);
+            Assert.Contains("Gauge/Time: fill 0.798", shows[1]);
+            // 9 s after, still away.
+            Assert.Contains("vehicle seats 0 ", shows[2]);
+            Assert.Contains("rescued " + rescued + " ", shows[2]);
+            Assert.Contains("@VehicleCoolDown: children Gauge, Vehicle", shows[2]);
+            // 11 s after, back (VehicleTime 10 s): the cooldown is gone, it can be called again.
+            Assert.Contains("@VehicleCoolDown: \n", shows[3]);
+        }
+    }
+
+    [Fact]
+    public void SitinHelicopterTakingFewerThanObjectiveCountLosesTheStage()
+    {
+        // The cached table asks for 6 on stage 2, whose map seats 5: every one climbs, and it is lost.
+        string output = Play.Run(Stage(2) + "tick 3900\nshow",
+            Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t60\t6\t5"), online: false);
+        string[] shows = Shows(output);
+        Assert.Single(shows);
+        Assert.Contains("Objective: Object:6", shows[0]);
+        Assert.Contains("Survivors: 5/5", shows[0]);
+        Assert.Contains("state END  zombies 5  civilians 0  rescued 5", shows[0]);
+        // The won run's result shows result_clear and rank_4; this one is defeated.
+        Assert.Contains("[Result UI]", output);
+        Assert.Contains("Clear: result_defeated", output);
+        Assert.Contains("Rank: rank_0", output);
     }
 
     [Fact]
