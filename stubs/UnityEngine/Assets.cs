@@ -142,7 +142,8 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        static void Set(string key, char type, string value) { Data[key] = (type, value); Save(); }
+        // Written through at once, unless the value is the same (the game re-saves its language at every text lookup).
+        static void Set(string key, char type, string value) { if (Data.TryGetValue(key, out var old) && old == (type, value)) return; Data[key] = (type, value); Save(); }
         static bool TryGet(string key, char type, out string value)
         {
             value = null;
