@@ -15,13 +15,6 @@ public class OutgameTests
     static string After(string output, string mark) { return output.Substring(output.LastIndexOf(mark)); }
 
     /// <summary>A save folder whose prefs file already holds these lines ("i\tKey\tValue").</summary>
-    static string SaveWith(params string[] prefs)
-    {
-        string save = Play.NewSave();
-        File.WriteAllText(Path.Combine(save, "playerprefs.txt"), string.Join("\n", prefs) + "\n");
-        return save;
-    }
-
     static string Prefs(string save) { return File.ReadAllText(Path.Combine(save, "playerprefs.txt")); }
 
     [Fact]
@@ -162,7 +155,7 @@ public class OutgameTests
 
         // Theme 2 unlocked: theme 1 shows cleared, theme 2 holds the marker, theme 3 is grey and off.
         output = Play.Run(Play.ToHeroScreen + "click Canvas/Outgame UI/Play\ntick 5\nlook " + map + "Stage_1\nlook " + map + "Stage_2/Client\n" +
-            "look " + map + "Stage_3\nlook " + map + "Stage_3/Client\nclick " + map + "Stage_2\ntick 300\nshow", SaveWith("i\tMax_Theme\t2"));
+            "look " + map + "Stage_3\nlook " + map + "Stage_3/Client\nclick " + map + "Stage_2\ntick 300\nshow", Play.Save("i\tMax_Theme\t2\n"));
         Assert.Contains("Stage_1: sprite map_theme1_1; on", output);
         Assert.Contains("Stage_2/Client: sprite Idle_0; children targetRenderer, Target", output);
         Assert.Contains("Stage_3: sprite map_theme3_0; off", output);
@@ -240,7 +233,7 @@ public class OutgameTests
         // At 1.92 s only the splash; the LoadScene event at 2 s switches to the game scene.
         Assert.Contains("volume 1\n[Splash] splash_8\n[Title UI]\ngold ", output);
 
-        Assert.Contains("Splash: sprite splash_2; silent", Play.Run("tick 40\nlook Splash", SaveWith("i\tbgm_state\t0")));
+        Assert.Contains("Splash: sprite splash_2; silent", Play.Run("tick 40\nlook Splash", Play.Save("i\tbgm_state\t0\n")));
     }
 
     [Fact]

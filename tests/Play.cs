@@ -22,6 +22,21 @@ public static class Play
         return path;
     }
 
+    /// <summary>The save folder of a player who has already played: these prefs (lines "i\tKey\tvalue"),
+    /// and the tables cached offline with the text "from" replaced by "to".</summary>
+    public static string Save(string prefs, string from = null, string to = null)
+    {
+        string save = NewSave();
+        File.WriteAllText(Path.Combine(save, "playerprefs.txt"), prefs);
+        Directory.CreateDirectory(Path.Combine(save, "Data"));
+        foreach (var table in new[] { "StageObject", "Stage", "Item" })
+        {
+            string text = File.ReadAllText(Path.Combine("Data", table + ".tsv"));
+            File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), from == null ? text : text.Replace(from, to));
+        }
+        return save;
+    }
+
     public static string Run(string commands, string save = null, bool online = true)
     {
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")

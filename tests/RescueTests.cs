@@ -24,21 +24,6 @@ public class RescueTests
         return string.Concat(Enumerable.Repeat(commands, times));
     }
 
-    /// <summary>The save folder of a player who has already played: these prefs, and the tables cached
-    /// offline with Stage.tsv's row "from" replaced by "to".</summary>
-    static string Save(string prefs, string from = null, string to = null)
-    {
-        string save = Play.NewSave();
-        File.WriteAllText(Path.Combine(save, "playerprefs.txt"), prefs);
-        Directory.CreateDirectory(Path.Combine(save, "Data"));
-        foreach (var table in new[] { "StageObject", "Stage", "Item" })
-        {
-            string text = File.ReadAllText(Path.Combine("Data", table + ".tsv"));
-            File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), from == null ? text : text.Replace(from, to));
-        }
-        return save;
-    }
-
     /// <summary>Each show's printout, ending with its summary line.</summary>
     static string[] Shows(string output)
     {
@@ -59,7 +44,7 @@ public class RescueTests
             "click Canvas/Ingame UI/Follow\nstick 0 1\ntick 60\nstick 1 0\ntick 96\nstick 0 0\ntick 30\nshow\n" +
             // Following on: down, along the bottom row where civilians wander, up and back into the zone.
             "stick 0 -1\ntick 48\nclick Canvas/Ingame UI/Follow\ntick 72\nstick -1 0\ntick 72\nstick 1 0\ntick 192\nstick 0 1\ntick 60\nstick -1 0\ntick 84\nstick 0 1\ntick 48\nstick 0 0\ntick 180\nshow",
-            Save("i\tPlayerSkillLevel302\t1\n"), online: false);
+            Play.Save("i\tPlayerSkillLevel302\t1\n"), online: false);
         int[] inside = Numbers(output, @"bunker (\d+) inside  hp 1000/1000");
         int[] gold = Numbers(output, @"gold (\d+)  level");
         Assert.Equal(2, inside.Length);
@@ -76,7 +61,7 @@ public class RescueTests
         // Along the bottom row, up, a little back, then along the top row (clear of the bunker) to the point.
         string output = Play.Run(Stage(1) + "stick 0 -1\ntick 60\nstick 1 0\ntick 240\nstick 0 1\ntick 120\nstick -1 0\ntick 80\n" +
             "stick 1 0\ntick 216\nstick 0 -1\ntick 60\nstick 0 0\ntick 120\nshow\ntick 840\nshow",
-            Save("", "\n1\tNORMAL_RESCUE\t3\t10\t60\t2\t5", "\n1\tNORMAL_RESCUE\t1\t10\t60\t2\t5"), online: false);
+            Play.Save("", "\n1\tNORMAL_RESCUE\t3\t10\t60\t2\t5", "\n1\tNORMAL_RESCUE\t1\t10\t60\t2\t5"), online: false);
         string[] shows = Shows(output);
         Assert.Equal(2, shows.Length);
         // One boards and it leaves full; the next waits until it is back VehicleTime (10 s) later.
@@ -97,7 +82,7 @@ public class RescueTests
             "stick 0 1\ntick 20\nstick 1 0\ntick 380\nstick 0 -1\ntick 20\nstick 0 0\ntick 900\nshow\n" +
             "click Canvas/Ingame UI/Vehicle\ntick 120\n" + Cooldown + "look InGame/Field/@VehicleCoolDown/Gauge/Time\nshow\n" +
             "tick 420\n" + Cooldown + "show\ntick 120\n" + Cooldown + "show",
-            Save(""), online: false))).Select(t => Shows(t.Result)).ToArray();
+            Play.Save(""), online: false))).Select(t => Shows(t.Result)).ToArray();
         Assert.All(runs, shows => Assert.Equal(4, shows.Length));
         var waiting = runs.Where(shows => Regex.IsMatch(shows[0], "vehicle seats [12] ")).ToArray();
         Assert.NotEmpty(waiting);
@@ -124,7 +109,7 @@ public class RescueTests
     {
         // The cached table asks for 6 on stage 2, whose map seats 5: every one climbs, and it is lost.
         string output = Play.Run(Stage(2) + "tick 3900\nshow",
-            Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t60\t6\t5"), online: false);
+            Play.Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t60\t6\t5"), online: false);
         string[] shows = Shows(output);
         Assert.Single(shows);
         Assert.Contains("Objective: Object:6", shows[0]);
@@ -134,6 +119,19 @@ public class RescueTests
         Assert.Contains("[Result UI]", output);
         Assert.Contains("Clear: result_defeated", output);
         Assert.Contains("Rank: rank_0", output);
+    }
+
+    [Fact]
+    public void SitinLostWhenTheLastCivilianDiesBeforeAnyClimbs()
+    {
+        // The cached table: 25 s with 150 zombies, all sent at once when they start (15 s left).
+        // The hero stands among the civilians; the ranged zombies' splash around him kills them.
+        string output = Play.Run(Stage(2) + "stick 0 0.6\ntick 40\nstick 0 0\ntick 2400\nshow",
+            Play.Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t25\t2\t150"), online: false);
+        string show = Shows(output).Single();
+        // Nobody climbed and the hero lives: the last death ended it.
+        Assert.Matches(@"state END  zombies \d+  civilians 0  rescued 0  player (?!DEAD)", show);
+        Assert.Contains("Clear: result_defeated", output);
     }
 
     [Fact]
@@ -156,7 +154,7 @@ public class RescueTests
     {
         // 30 zombies on stage 2; the last spawner is the top right one (32,12): its zombies walk in high on the right.
         string output = Play.Run(Stage(2) + "tick 1500\n" + Repeat("tick 60\nshow\n", 35),
-            Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t30"), online: false);
+            Play.Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t30"), online: false);
         var right = output.Split('\n').Where(l => l.StartsWith("zombies at ")).SelectMany(l => l.Substring(11).Split(' '))
             .Select(p => p.Split(',').Select(int.Parse).ToArray()).Where(p => p[0] >= 27 && p[1] >= 10);
         Assert.True(right.Any(), output);
@@ -210,7 +208,7 @@ public class RescueTests
 
     /// <summary>Stage 7 (wide): the far bunker (130,8) has the spawners beside it, over 100 units from
     /// the hero's start (4,8); the cached table gives it 600 s, so time does not run out first.</summary>
-    static string Wide(string prefs = "") => Save(prefs, "\n7\tNORMAL_RESCUE\t3\t11\t60\t", "\n7\tNORMAL_RESCUE\t3\t11\t600\t");
+    static string Wide(string prefs = "") => Play.Save(prefs, "\n7\tNORMAL_RESCUE\t3\t11\t60\t", "\n7\tNORMAL_RESCUE\t3\t11\t600\t");
 
     /// <summary>Started as its stage button does (the stage select shows stage 7 locked).</summary>
     const string Wide7 = Play.ToHeroScreen + "click GameManager GameStart 7\ntick 120\n";
@@ -260,7 +258,7 @@ public class RescueTests
         string walk = Play.ToHeroScreen + "click GameManager GameStart 10\ntick 120\nstick 0 -1\ntick 60\nstick 1 0\ntick 130\nstick 0 1\ntick 108\nstick 0 0\ntick 240\nshow\n" +
             "stick 1 0\ntick 1300\nstick 0 0\n" + Repeat("tick 600\nshow\n", 17);
         var runs = Enumerable.Range(0, 2).Select(i => Task.Run(() => Play.Run(walk,
-            Save("", "\n10\tNORMAL_RESCUE\t3\t11\t60\t", "\n10\tNORMAL_RESCUE\t3\t11\t600\t"), online: false))).Select(t => Shows(t.Result)).ToArray();
+            Play.Save("", "\n10\tNORMAL_RESCUE\t3\t11\t60\t", "\n10\tNORMAL_RESCUE\t3\t11\t600\t"), online: false))).Select(t => Shows(t.Result)).ToArray();
         // A run whose walk met no civilian has nobody inside to let out.
         var sheltered = runs.Where(sh => Numbers(sh[0], @"bunker (\d+) inside").Single() > 0).ToArray();
         Assert.NotEmpty(sheltered);

@@ -13,14 +13,11 @@ public class SkillTests
 {
     const string Ingame = "Canvas/Ingame UI/";
 
-    /// <summary>A save folder whose prefs are a level-20 player's plus the given "i|s KEY VALUE" lines.</summary>
-    static string Save(params string[] prefs)
-    {
-        string save = Play.NewSave();
-        var lines = new[] { "i Selected_Language 1", "i Gold 98720", "i Level 20", "i Max_Stage 10" }.Concat(prefs);
-        File.WriteAllLines(Path.Combine(save, "playerprefs.txt"), lines.Select(l => l.Replace(' ', '\t')));
-        return save;
-    }
+    /// <summary>A level-20 player's prefs plus the given "i|s KEY VALUE" lines.</summary>
+    static string Prefs(params string[] prefs) =>
+        string.Join("\n", new[] { "i Selected_Language 1", "i Gold 98720", "i Level 20", "i Max_Stage 10" }.Concat(prefs).Select(l => l.Replace(' ', '\t'))) + "\n";
+
+    static string Save(params string[] prefs) => Play.Save(Prefs(prefs));
 
     /// <summary>From the hero screen to stage n of the first theme.</summary>
     static string ToStage(int n) => "click Canvas/Outgame UI/Play\ntick 5\nclick Canvas/Outgame UI/WorldMap UI/Stage_1\ntick 5\n" +
@@ -148,10 +145,7 @@ public class SkillTests
     {
         // The player's cached tables, with the grenade thrown at the hero's feet (range 0): the
         // zombies at him are in the blast.
-        string save = Save();
-        Directory.CreateDirectory(Path.Combine(save, "Data"));
-        foreach (var table in new[] { "StageObject", "Stage", "Item" })
-            File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), File.ReadAllText(Path.Combine("Data", table + ".tsv")).Replace("EQUIP\t1/80/5/0", "EQUIP\t1/80/0/0"));
+        string save = Play.Save(Prefs(), "EQUIP\t1/80/5/0", "EQUIP\t1/80/0/0");
         string output = Play.Run(Play.ToHeroScreen + ToStage(3) + PickGrenade + $"release {Ingame}Attack\ntick 30\n" + "stick 1 -0.1\ntick 60\nstick 0 0\ntick 600\nshow\n" +
             $"click {Ingame}Item_1\ntick 40\nshow", save, online: false);
         Assert.Contains("zombies 2", output);

@@ -155,9 +155,8 @@ public class StageTests
     [Fact]
     public void WinningTheFurthestStageAdvancesProgressAndTheThemeAtTenReplaysDoNot()
     {
-        string save = Play.NewSave();
         // GameEnd reads the stage just played from Current_Stage (0-based, set by the stage buttons): the 10th here.
-        File.WriteAllText(Path.Combine(save, "playerprefs.txt"), "i\tMax_Stage\t9\ni\tCurrent_Stage\t9\n");
+        string save = Play.Save("i\tMax_Stage\t9\ni\tCurrent_Stage\t9\n");
         string win = "click GameManager GameStart 1\ntick 120\n" + Rescue + "tick 3000\nshow\n";
         string output = Play.Run(Play.ToHeroScreen + win, save);
         Assert.Equal("result_clear", Lines(output, "Clear: ").Single());
