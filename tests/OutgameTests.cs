@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -13,9 +12,6 @@ public class OutgameTests
     static string Repeat(string line, int n) { return string.Concat(Enumerable.Repeat(line + "\n", n)); }
 
     static string After(string output, string mark) { return output.Substring(output.LastIndexOf(mark)); }
-
-    /// <summary>A save folder whose prefs file already holds these lines ("i\tKey\tValue").</summary>
-    static string Prefs(string save) { return File.ReadAllText(Path.Combine(save, "playerprefs.txt")); }
 
     [Fact]
     public void GoldCheatAddsGoldAndExperienceShownOnTheHeroScreen()
@@ -59,7 +55,7 @@ public class OutgameTests
         Assert.DoesNotContain("Name: Strike", output);
         Assert.Contains("Style_1: sprite style_button_0", output);
         Assert.Contains("Style_2: sprite style_button_1", output);
-        Assert.Contains("PlayerSelectedStyle\t1", Prefs(save));
+        Assert.Contains("PlayerSelectedStyle\t1", Play.Prefs(save));
 
         Assert.Contains("#1/Name: Aegis", Play.Run(ToSkills + "show", save));
     }
@@ -100,13 +96,13 @@ public class OutgameTests
         Assert.Contains("Slot_1: sprite slot_empty", output);
         Assert.Contains("Slot_2: sprite icon_skill_charge", output);
         Assert.DoesNotContain("[SetSkill UI]", After(output, "Slot_2: "));
-        Assert.Contains("Skill_Slot\t0,102,0", Prefs(save));
+        Assert.Contains("Skill_Slot\t0,102,0", Play.Prefs(save));
 
         output = Play.Run(ToSkills + equip + "look Canvas/SetSkill UI/Slot_2\nclick Canvas/SetSkill UI/Slot_1\n" +
             "look Canvas/SetSkill UI/Slot_1\nlook Canvas/SetSkill UI/Slot_2", save);
         Assert.Contains("Slot_1: sprite icon_skill_charge", output);
         Assert.Contains("Slot_2: sprite slot_empty", output);
-        Assert.Contains("Skill_Slot\t102,0,0", Prefs(save));
+        Assert.Contains("Skill_Slot\t102,0,0", Play.Prefs(save));
     }
 
     [Fact]
@@ -125,8 +121,8 @@ public class OutgameTests
         Assert.Contains("Item_5: sprite skill_item_0", output);
         Assert.Contains("ActiveSlot_1: sprite active_slot_1; on; children Icon\n" + Panel + "ActiveSlot_1/Icon: sprite style1_2", output);
         Assert.Contains("ActiveSlot_1: sprite active_slot_0", After(output, "Icon: sprite style1_2"));
-        Assert.Contains("PlayerSelectedSkill\t2\n", Prefs(save));
-        Assert.Contains("PlayerActiveSkill0\t0\n", Prefs(save));
+        Assert.Contains("PlayerSelectedSkill\t2\n", Play.Prefs(save));
+        Assert.Contains("PlayerActiveSkill0\t0\n", Play.Prefs(save));
     }
 
     [Fact]
@@ -187,7 +183,7 @@ public class OutgameTests
         Assert.DoesNotContain("[Credit UI]", After(output, "Credits: alpha"));
 
         output = Play.Run(Play.ToHeroScreen + "show\nlook Managers/AudioManager/outgameBgm\nclick Canvas/Outgame UI/Setting\nlook Canvas/Setting UI/SFX", save);
-        Assert.Contains("Selected_Language\t0", Prefs(save));
+        Assert.Contains("Selected_Language\t0", Play.Prefs(save));
         Assert.Contains("UpgradeLabel: 업그레이드", output);
         Assert.Contains("outgameBgm: playing bgm_outgame volume 0.3", output);
         Assert.Contains("SFX: on 0.6", output);

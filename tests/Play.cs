@@ -37,6 +37,9 @@ public static class Play
         return save;
     }
 
+    /// <summary>The prefs file of a save folder, as the last run left it.</summary>
+    public static string Prefs(string save) => File.ReadAllText(Path.Combine(save, "playerprefs.txt"));
+
     public static string Run(string commands, string save = null, bool online = true)
     {
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -20,11 +19,6 @@ public class StageTests
     static int Number(string line, string name)
     {
         return int.Parse(Regex.Match(line, name + @" (\d+)").Groups[1].Value);
-    }
-
-    static string Prefs(string save)
-    {
-        return File.ReadAllText(Path.Combine(save, "playerprefs.txt"));
     }
 
     [Fact]
@@ -76,7 +70,7 @@ public class StageTests
         // A kill at difficulty 0.05 pays (20 + 1) * 10 gold, saved at once, and 151.5 experience, counted at the end.
         int gold = int.Parse(Lines(output, "gold ").Last().Split(' ')[0]);
         Assert.Equal(98720 + 210 * kills, gold);
-        Assert.Contains("i\tGold\t" + gold, Prefs(save));
+        Assert.Contains("i\tGold\t" + gold, Play.Prefs(save));
         Assert.Equal("" + 210 * kills, Lines(output, "GoldText: ").Single());
         Assert.Equal((151.5f * kills / 581.875f * 100f).ToString("f1") + "%", Lines(output, "ExpText: ").Single());
     }
@@ -135,7 +129,7 @@ public class StageTests
         string hero = output.Substring(output.LastIndexOf("[Outgame UI]"));
         Assert.Contains("Level: LV.1", hero);
         Assert.DoesNotContain("[Result UI]", hero);
-        Assert.Contains("i\tMax_Stage\t1", Prefs(save));
+        Assert.Contains("i\tMax_Stage\t1", Play.Prefs(save));
     }
 
     [Fact]
@@ -149,7 +143,7 @@ public class StageTests
         Assert.DoesNotContain("00:00", Lines(output, "WaveCount: ").Single());
         Assert.Equal("result_defeated", Lines(output, "Clear: ").Single());
         Assert.Equal("rank_0", Lines(output, "Rank: ").Single());
-        Assert.DoesNotContain("Max_Stage", Prefs(save));
+        Assert.DoesNotContain("Max_Stage", Play.Prefs(save));
     }
 
     [Fact]
@@ -160,13 +154,13 @@ public class StageTests
         string win = "click GameManager GameStart 1\ntick 120\n" + Rescue + "tick 3000\nshow\n";
         string output = Play.Run(Play.ToHeroScreen + win, save);
         Assert.Equal("result_clear", Lines(output, "Clear: ").Single());
-        Assert.Contains("i\tMax_Stage\t10", Prefs(save));
-        Assert.Contains("i\tMax_Theme\t2", Prefs(save));
+        Assert.Contains("i\tMax_Stage\t10", Play.Prefs(save));
+        Assert.Contains("i\tMax_Theme\t2", Play.Prefs(save));
 
         output = Play.Run(Play.ToHeroScreen + win, save);
         Assert.Equal("result_clear", Lines(output, "Clear: ").Single());
-        Assert.Contains("i\tMax_Stage\t10", Prefs(save));
-        Assert.Contains("i\tMax_Theme\t2", Prefs(save));
+        Assert.Contains("i\tMax_Stage\t10", Play.Prefs(save));
+        Assert.Contains("i\tMax_Theme\t2", Play.Prefs(save));
     }
 
     [Fact]
