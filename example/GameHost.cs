@@ -28,6 +28,7 @@ public class GameHost
         {
             if (!Execute(line)) break;
         }
+        EngineHost.Quit();
     }
 
     /// <summary>Runs one command; false on quit.</summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using AllSurvivors.Game;
 
 /// <summary>
 /// Shields every civilian for the Invincible stat's duration. The effect list and timer are static,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using AllSurvivors.Game;
 
 /// <summary>
 /// One hit of the kick combo. The caster's beatCount (1 to 5) picks both the KickAttack animation

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using AllSurvivors.Game;
 
 /// <summary>
 /// Heavy punch: the caster lunges forward, then up to five enemies in front are hit one after

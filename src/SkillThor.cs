@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using AllSurvivors.Game;
 
 /// <summary>
 /// Lightning over a square around the caster. range × 4 bolts fall, but damage is applied only on

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using AllSurvivors.Game;
 
 /// <summary>
 /// Three bolts marching forward from the caster.

@@ -190,6 +190,16 @@ public class OutgameTests
     }
 
     [Fact]
+    public void VolumesSetWithTheSettingsWindowOpenAreSavedWhenThePlayerQuits()
+    {
+        string save = Play.NewSave();
+        Play.Run(Play.ToHeroScreen + "click Canvas/Outgame UI/Setting\nclick Canvas/Setting UI/BGM set_value 0.3\n" +
+            "click Canvas/Setting UI/SFX set_value 0.6\nquit", save);
+        Assert.Contains("f\tbgm_state\t0.3", Play.Prefs(save));
+        Assert.Contains("f\teff_state\t0.6", Play.Prefs(save));
+    }
+
+    [Fact]
     public void EscapeClosesTheTopWindowThatAllowsIt()
     {
         string output = Play.Run(ToStageSelect + "key Escape\ntick 1\nshow\nkey Escape\ntick 1\nshow\n" +

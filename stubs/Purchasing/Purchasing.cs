@@ -1,7 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, the in-app purchase package, not available here):
 // the billing calls src/InAppPurchase.cs makes. Initialize answers at once with the products the builder
-// was given; every purchase fails as unpaid (PaymentDeclined). Only a test's own call to
-// StandardPurchasingModule.TestPayNext makes the next purchase of one product go through.
+// was given; every purchase fails as unpaid (PaymentDeclined).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +53,6 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        public PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
         public Product purchasedProduct { get; }
     }
 
@@ -70,12 +68,7 @@ namespace UnityEngine.Purchasing
     public class StandardPurchasingModule
     {
         static readonly StandardPurchasingModule s_instance = new StandardPurchasingModule();
-        internal static readonly HashSet<string> s_payNext = new HashSet<string>();
         public static StandardPurchasingModule Instance() { return s_instance; }
-
-        /// <summary>Test hook, not Unity's: the next InitiatePurchase of this product succeeds
-        /// (ProcessPurchase) instead of failing as unpaid. Nothing in the game or host calls it.</summary>
-        public static void TestPayNext(string productId) { s_payNext.Add(productId); }
     }
 
     public class ConfigurationBuilder
@@ -104,13 +97,7 @@ namespace UnityEngine.Purchasing
             readonly IStoreListener m_listener;
             public Store(IStoreListener listener) { m_listener = listener; }
             public ProductCollection products { get; } = new ProductCollection();
-            public void InitiatePurchase(Product product)
-            {
-                if (product != null && StandardPurchasingModule.s_payNext.Remove(product.definition.id))
-                    m_listener.ProcessPurchase(new PurchaseEventArgs(product));
-                else
-                    m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-            }
+            public void InitiatePurchase(Product product) { m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); }
             public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default; }
             /// <summary>No store account is reachable here, so there is nothing to restore.</summary>
             public void RestoreTransactions(Action<bool> callback) { callback(false); }

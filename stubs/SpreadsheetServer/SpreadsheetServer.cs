@@ -1,5 +1,5 @@
 // Stand-in for the online spreadsheet export service (not available here: no real network) that
-// DataManager.LoadData and TSVTableBase download their tables from with
+// DataManager.LoadData downloads its tables from with
 // GET .../export?format=tsv&id=DOC&gid=N. A small HTTP server on 127.0.0.1 (a free port) answers
 // those GETs from the shipped tables: <dataFolder>/sheets.tsv maps gid -> table name (header row,
 // then "gid<TAB>table"), and the body is <dataFolder>/<table>.tsv as-is. Unknown gid: 404.
@@ -35,11 +35,6 @@ namespace Stubs.SpreadsheetServer
             server.BaseUrl = "http://127.0.0.1:" + ((IPEndPoint)server.m_listener.LocalEndpoint).Port;
             Task.Run(server.AcceptLoop);
             return server;
-        }
-
-        public void Stop()
-        {
-            m_listener.Stop();
         }
 
         async Task AcceptLoop()

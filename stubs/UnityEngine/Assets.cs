@@ -16,8 +16,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { m_bytes = bytes; this.name = name; }
         public byte[] bytes => m_bytes;
         public string text
@@ -89,7 +87,6 @@ namespace UnityEngine
         static string LastSegment(string path) => path.Substring(path.LastIndexOf('/') + 1);
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(TextAsset));
         public static Object[] LoadAll(string path, Type type)
         {
             string folder = path.TrimEnd('/');
@@ -159,9 +156,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) =>
             TryGet(key, 'f', out var v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => TryGet(key, 's', out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
         public static void Save()
         {
             var sb = new StringBuilder();
@@ -221,9 +215,7 @@ namespace UnityEngine
         public bool isDone { get { m_task?.Wait(); return m_done; } }
         public float progress => m_done ? 1f : 0f;
         public string error => m_done ? m_error : null;
-        public byte[] bytes => m_done ? m_bytes ?? new byte[0] : new byte[0];
         public string text => m_done && m_bytes != null ? Encoding.UTF8.GetString(m_bytes) : "";
-        public AssetBundle assetBundle => null;
         public void Dispose() { }
     }
 }

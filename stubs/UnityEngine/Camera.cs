@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         static readonly List<Camera> s_all = new List<Camera>();
@@ -24,19 +22,9 @@ namespace UnityEngine
 
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         float? m_aspect;
         public float aspect { get => m_aspect ?? (float)Screen.width / Screen.height; set => m_aspect = value; }
-        public void ResetAspect() => m_aspect = null;
-        public int pixelWidth => (int)(Screen.width * rect.width);
-        public int pixelHeight => (int)(Screen.height * rect.height);
 
         public Vector3 WorldToViewportPoint(Vector3 p)
         {

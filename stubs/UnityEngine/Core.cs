@@ -2,7 +2,6 @@
 // inspector attributes (Unity engine, not available here). Values come from EngineHost's settings.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
@@ -10,7 +9,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static readonly Stopwatch s_clock = Stopwatch.StartNew();
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
@@ -18,8 +16,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float realtimeSinceStartup => (float)s_clock.Elapsed.TotalSeconds;
 
         internal static void Advance(float dt)
         {
@@ -29,27 +25,17 @@ namespace UnityEngine
             unscaledTime += dt;
             frameCount++;
         }
-        internal static void ResetClock() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0f; frameCount = 0; timeScale = 1f; s_clock.Restart(); }
+        internal static void ResetClock() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0f; frameCount = 0; timeScale = 1f; }
     }
 
     public static class Debug
     {
         public static void Log(object message) { if (EngineHost.Verbose) Console.Error.WriteLine(message); }
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         // The reflection frames of the stand-in's message call are left out.
         public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + string.Join("\n",
             e.ToString().Split('\n').Where(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_") && !l.Contains("UnityEngine.EngineHost.Send"))));
-        public static void LogException(Exception e, Object context) => LogException(e);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void Assert(bool condition, object message = null) { if (!condition) LogError("Assertion failed" + (message != null ? ": " + message : "")); }
-        public static bool isDebugBuild => true;
     }
 
     public enum SystemLanguage
@@ -82,12 +68,8 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage => EngineHost.SystemLanguage;
         public static RuntimePlatform platform => EngineHost.Platform;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => EngineHost.Platform == RuntimePlatform.Android || EngineHost.Platform == RuntimePlatform.IPhonePlayer;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
-        public static void Quit() => EngineHost.Quit();
         /// <summary>Loading is reported to the host through EngineHost.SceneLoadRequested when the
         /// operation activates (allowSceneActivation true).</summary>
         public static AsyncOperation LoadLevelAsync(int index) => new AsyncOperation(index);
@@ -101,8 +83,6 @@ namespace UnityEngine
         public bool isDone { get; private set; }
         public float progress { get; private set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal AsyncOperation(int scene) { m_scene = scene; EngineHost.s_operations.Add(this); }
         internal void Tick()
@@ -112,7 +92,6 @@ namespace UnityEngine
             EngineHost.s_operations.Remove(this);
             progress = 1f; isDone = true;
             EngineHost.RaiseSceneLoad(m_scene);
-            completed?.Invoke(this);
         }
     }
 
@@ -120,9 +99,6 @@ namespace UnityEngine
     {
         public static int width => EngineHost.ScreenWidth;
         public static int height => EngineHost.ScreenHeight;
-        public static float dpi => 160f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class Input
@@ -140,14 +116,8 @@ namespace UnityEngine
         }
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
-        public static bool GetKey(KeyCode key) => s_down.Contains(key);
         public static Vector3 mousePosition => EngineHost.MousePosition;
-        public static bool GetMouseButton(int b) => b < s_mouse.Length && s_mouse[b];
-        public static bool GetMouseButtonDown(int b) => b < s_mouse.Length && s_mouse[b] && !s_prevMouse[b];
         public static bool GetMouseButtonUp(int b) => b < s_mouse.Length && !s_mouse[b] && s_prevMouse[b];
-        public static bool anyKeyDown => s_down.Count > 0;
-        public static int touchCount => 0;
-        public static bool multiTouchEnabled { get; set; }
     }
 
     public enum KeyCode
@@ -164,21 +134,10 @@ namespace UnityEngine
     // ---- inspector attributes: markers only (SerializeField also marks a field as serialized) ----
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8f) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute(int lines = 3) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string item) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 }

@@ -106,9 +106,6 @@ namespace UnityEngine
             g.m_destroyed = true;
         }
 
-        /// <summary>Seeds UnityEngine.Random now and at every Reset.</summary>
-        public static void Seed(int seed) { s_seed = seed; Random.InitState(seed); }
-
         /// <summary>Makes a tree a prefab asset: Resources.Load&lt;GameObject&gt;(path) returns it, no
         /// message reaches it, Instantiate copies of it are ordinary scene objects.</summary>
         public static void RegisterPrefab(string path, GameObject root)
@@ -163,28 +160,6 @@ namespace UnityEngine
                     if (!g.m_destroyed && !g.isAsset) yield return g;
                 }
             }
-        }
-
-        /// <summary>A scene object by path "Root/Child/..." (first root of that name, active or not).</summary>
-        public static GameObject Find(string path)
-        {
-            string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
-            foreach (var g in SceneObjects)
-            {
-                if (g.m_transform.m_parent != null || g.name != parts[0]) continue;
-                if (parts.Length == 1) return g;
-                var t = g.m_transform.Find(parts[1]);
-                if (t != null) return t.gameObject;
-            }
-            return null;
-        }
-
-        /// <summary>All live components of type T in the scene, active or not.</summary>
-        public static T[] FindAll<T>()
-        {
-            var l = new List<T>();
-            foreach (var g in SceneObjects) foreach (var c in g.m_components) if (!c.m_destroyed && c is T t) l.Add(t);
-            return l.ToArray();
         }
 
         // ---- internals used by the stand-in ----

@@ -34,9 +34,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
     }
 
     public interface ISocialPlatform { ILocalUser localUser { get; } }
@@ -45,19 +42,12 @@ namespace UnityEngine.SocialPlatforms
     public class LocalUser : ILocalUser
     {
         public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
-        public bool authenticated { get { return false; } }
-        public string userName { get { return ""; } }
-        public string id { get { return ""; } }
     }
 }
 
 namespace UnityEngine.Assertions
 {
-    /// <summary>Imported by Stage.cs; nothing of it is used.</summary>
-    public class AssertionException : Exception { public AssertionException(string message) : base(message) { } }
-
-    public static class Assert
-    {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) throw new AssertionException(message ?? "Value was False"); }
-    }
+    // Imported by Stage.cs; nothing of it is used. The namespace reaches the game assembly only
+    // with a type in it.
+    static class Assert { }
 }

@@ -85,7 +85,6 @@ namespace UnityEngine
                 switch (m_wait)
                 {
                     case WaitForSeconds _: return Time.time >= m_waitUntil;
-                    case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= m_waitUntil;
                     case Coroutine c: return c.m_done;
                     case AsyncOperation op: return op.isDone;
                     case WWW w: return w.isDone;
@@ -110,7 +109,6 @@ namespace UnityEngine
                 m_wait = y;
                 m_waitFrame = Time.frameCount;
                 if (y is WaitForSeconds ws) m_waitUntil = Time.time + ws.m_seconds;
-                else if (y is WaitForSecondsRealtime wr) m_waitUntil = Time.realtimeSinceStartup + wr.m_seconds;
                 // a finished routine, a done operation: go on at once within this frame
                 if ((y is Coroutine c && c.m_done && c != this) || (y is AsyncOperation op && op.isDone) || (y is WWW w && w.isDone))
                     { m_waitFrame = -1; }
@@ -124,33 +122,5 @@ namespace UnityEngine
     {
         internal readonly float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
-    }
-
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float m_seconds;
-        public WaitForSecondsRealtime(float time) { m_seconds = time; }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_pred;
-        public WaitUntil(Func<bool> predicate) { m_pred = predicate; }
-        public override bool keepWaiting => !m_pred();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_pred;
-        public WaitWhile(Func<bool> predicate) { m_pred = predicate; }
-        public override bool keepWaiting => m_pred();
     }
 }

@@ -10,17 +10,7 @@ namespace UnityEngine
     {
         // Unity's built-in layers, then the project's own (8 and up).
         static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Wall", "BothLayer" };
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => Array.IndexOf(s_names, layerName) is int i && i >= 0 && layerName != "" ? i : -1;
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     public abstract class Collider2D : Behaviour
@@ -30,7 +20,6 @@ namespace UnityEngine
         public bool isTrigger;
         public Vector2 offset;
         public abstract Bounds bounds { get; }
-        public bool OverlapPoint(Vector2 p) { var b = bounds; return p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y; }
     }
 
     public class BoxCollider2D : Collider2D
@@ -54,15 +43,12 @@ namespace UnityEngine
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
-        public Vector2 centroid => point;
-        public Transform transform => collider != null ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
         public static bool queriesHitTriggers = true;
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -104,14 +90,6 @@ namespace UnityEngine
             float a = (min - o) / d, b = (max - o) / d;
             if (a <= b) { t0 = a; t1 = b; n = -1f; } else { t0 = b; t1 = a; n = 1f; }
             return true;
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            foreach (var c in Collider2D.s_all.ToArray())
-                if (!c.m_destroyed && c.enabled && c.m_go != null && c.m_go.activeInHierarchy && (layerMask & (1 << c.m_go.layer)) != 0 && c.OverlapPoint(point))
-                    return c;
-            return null;
         }
     }
 }

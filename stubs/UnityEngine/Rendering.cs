@@ -12,7 +12,6 @@ namespace UnityEngine
         public float x, y, z, w;
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static implicit operator Vector4(Vector2 v) { return new Vector4(v.x, v.y, 0f, 0f); }
-        public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
     }
 
     public class Texture : Object { }
@@ -44,7 +43,6 @@ namespace UnityEngine
         public Vector2 mainTextureScale = Vector2.one;
         public Vector2 mainTextureOffset;
         public void SetVector(int nameID, Vector4 value) { m_vectors[nameID] = value; }
-        public Vector4 GetVector(int nameID) { m_vectors.TryGetValue(nameID, out var v); return v; }
     }
 
     public class Font : Object

@@ -1,17 +1,6 @@
-// Stand-in for UnityEngine.SceneManagement (Unity engine, not available here): one scene; loading
-// another is reported to the host through EngineHost.SceneLoadRequested.
+// Stand-in for UnityEngine.SceneManagement (Unity engine, not available here): Stage.cs imports the
+// namespace and uses nothing of it. The namespace reaches the game assembly only with a type in it.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name => "Main";
-        public int buildIndex => 0;
-        public bool isLoaded => true;
-    }
-
-    public static class SceneManager
-    {
-        public static Scene GetActiveScene() => new Scene();
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Application.LoadLevelAsync(sceneBuildIndex);
-    }
+    static class SceneManager { }
 }

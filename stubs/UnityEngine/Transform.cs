@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Transform / RectTransform (Unity engine, not available here): the
 // parent/children tree and local position, rotation and scale composed into world values.
 // RectTransform keeps anchoredPosition tied to localPosition (x, y).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -39,7 +38,6 @@ namespace UnityEngine
 
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
-        public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public Transform Find(string n)
         {
             var cur = this;
@@ -52,17 +50,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-        public int GetSiblingIndex() => m_parent != null ? m_parent.m_children.IndexOf(this) : 0;
-        public void SetSiblingIndex(int i)
-        {
-            if (m_parent == null) return;
-            var l = m_parent.m_children; l.Remove(this);
-            l.Insert(Math.Max(0, Math.Min(i, l.Count)), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null); }
         public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
 
         public Vector3 localPosition { get => m_lp; set => m_lp = value; }
@@ -80,12 +67,7 @@ namespace UnityEngine
             get => m_parent != null ? m_parent.rotation * m_lr : m_lr;
             set => m_lr = m_parent != null ? Quaternion.Inverse(m_parent.rotation) * value : value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_parent != null ? Vector3.Scale(m_parent.lossyScale, m_ls) : m_ls;
-
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -98,18 +80,7 @@ namespace UnityEngine
             v = Quaternion.Inverse(m_lr) * v;
             return new Vector3(Div(v.x, m_ls.x), Div(v.y, m_ls.y), Div(v.z, m_ls.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.World ? t : TransformDirection(t);
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) m_lr = m_lr * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
             if (relativeTo == Space.Self) m_lr = m_lr * Quaternion.AngleAxis(angle, axis);
@@ -121,8 +92,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
 
         // Used by Instantiate.
         internal virtual void CopyLocalTo(Transform t) { t.m_lp = m_lp; t.m_lr = m_lr; t.m_ls = m_ls; }
@@ -155,8 +124,6 @@ namespace UnityEngine
             get => new Vector2(m_lp.x, m_lp.y);
             set => m_lp = new Vector3(value.x, value.y, m_lp.z);
         }
-        public Vector3 anchoredPosition3D { get => m_lp; set => m_lp = value; }
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
         public Vector2 offsetMin
         {
             get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
@@ -167,8 +134,6 @@ namespace UnityEngine
             get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
             set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta[(int)axis] = size;
 
         internal override void CopyLocalTo(Transform t)
         {

@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         float m_alpha = 1f;
         public float alpha { get { return m_alpha; } set { m_alpha = Mathf.Clamp01(value); } }
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -37,12 +35,11 @@ namespace UnityEngine.UI
         public float fillAmount { get { return m_fillAmount; } set { m_fillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class RawImage : MaskableGraphic { public Texture texture; }
+    public class RawImage : MaskableGraphic { }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public Font font;
         public int fontSize = 14;
         public int resizeTextMaxSize = 40;
         public float pixelsPerUnit { get { return 1f; } }
@@ -105,6 +102,5 @@ namespace UnityEngine.UI
     public class Shadow : UIBehaviour
     {
         public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance = new Vector2(1f, -1f);
     }
 }

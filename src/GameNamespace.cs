@@ -1,4 +1,0 @@
-// Five skill scripts import this namespace with a using directive; nothing in it is used.
-namespace AllSurvivors.Game
-{
-}
