@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 /// <summary>The out-game screens, driven from the start as a player does.</summary>
@@ -9,7 +8,6 @@ public class OutgameTests
     const string ToSkills = Play.ToHeroScreen + "click Canvas/Outgame UI/Skills\ntick 30\n";
     const string ToStageSelect = Play.ToHeroScreen + "click Canvas/Outgame UI/Play\ntick 5\nclick Canvas/Outgame UI/WorldMap UI/Stage_1\ntick 5\n";
 
-    static string Repeat(string line, int n) { return string.Concat(Enumerable.Repeat(line + "\n", n)); }
 
     static string After(string output, string mark) { return output.Substring(output.LastIndexOf(mark)); }
 
@@ -65,7 +63,7 @@ public class OutgameTests
     {
         // Strike costs 1000 + 1100 per level: twelve upgrades cost 84600 of the 98720, the
         // thirteenth (14200) is more than the 14120 left.
-        string output = Play.Run(ToSkills + Repeat("click " + Cell + "1/Upgrade", 13) + "tick 1\nshow\n" +
+        string output = Play.Run(ToSkills + Play.Repeat("click " + Cell + "1/Upgrade\n", 13) + "tick 1\nshow\n" +
             "look " + Cell + "1/Upgrade\nlook " + Cell + "2/Upgrade\n" +
             "click " + Cell + "2/Upgrade\nclick " + Cell + "2 OnClickUpgrade\ntick 1\nshow");
         string first = output.Substring(0, output.IndexOf("/Upgrade: sprite"));

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 /// <summary>
 /// Runs the start (example/) as a player does: a fresh process fed typed commands, its printout
@@ -36,6 +37,9 @@ public static class Play
         }
         return save;
     }
+
+    /// <summary>The same commands typed the given number of times in a row.</summary>
+    public static string Repeat(string commands, int times) => string.Concat(Enumerable.Repeat(commands, times));
 
     /// <summary>The prefs file of a save folder, as the last run left it.</summary>
     public static string Prefs(string save) => File.ReadAllText(Path.Combine(save, "playerprefs.txt"));

@@ -18,11 +18,6 @@ public class RescueTests
         return Theme1 + "click Canvas/StageSelect UI/Stages/Stage_" + n + "\nclick Canvas/StageSelect UI/Stages/Stage_" + n + "\ntick 120\n";
     }
 
-    static string Repeat(string commands, int times)
-    {
-        return string.Concat(Enumerable.Repeat(commands, times));
-    }
-
     /// <summary>Each show's printout, ending with its summary line.</summary>
     static string[] Shows(string output)
     {
@@ -152,7 +147,7 @@ public class RescueTests
     public void SitinZombiesComeFromEverySpawnerIncludingTheLast()
     {
         // 30 zombies on stage 2; the last spawner is the top right one (32,12): its zombies walk in high on the right.
-        string output = Play.Run(Stage(2) + "tick 1500\n" + Repeat("tick 60\nshow\n", 35),
+        string output = Play.Run(Stage(2) + "tick 1500\n" + Play.Repeat("tick 60\nshow\n", 35),
             Play.Save("", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t5", "\n2\tSITIN_RESCUE\t3\t10\t60\t2\t30"), online: false);
         var right = output.Split('\n').Where(l => l.StartsWith("zombies at ")).SelectMany(l => l.Substring(11).Split(' '))
             .Select(p => p.Split(',').Select(int.Parse).ToArray()).Where(p => p[0] >= 27 && p[1] >= 10);
@@ -167,7 +162,7 @@ public class RescueTests
         string walk = "stick 1 0\ntick 8\nstick 0 0\n" + Attack + "stick 0 1\ntick 6\nstick 0 0\n" + Attack +
             "stick -0.3 0\ntick 2\nstick 0 0\n" + Attack + "stick 0 -1\ntick 6\nstick 0 0\n" + Attack;
         // Then down to the wall, up to the escape point's row (7) and on to it.
-        string output = Play.Run(Stage(3) + "show\n" + Repeat(walk, 20) + "show\n" + Repeat(walk, 110) + "show\n" +
+        string output = Play.Run(Stage(3) + "show\n" + Play.Repeat(walk, 20) + "show\n" + Play.Repeat(walk, 110) + "show\n" +
             "stick 0 -1\ntick 180\nstick 0 1\ntick 84\nstick 1 0\ntick 600\nstick 0 0\nshow");
         string[] shows = Shows(output);
         Assert.Equal(4, shows.Length);
@@ -220,7 +215,7 @@ public class RescueTests
         // The hero stays at the start: zombies out of his 100 units (and with no civilian in view) go
         // for the nearest bunker, the far one; at 0 HP it is destroyed and leaves show.
         // How soon it falls varies a lot with the zombies' steps (about 1 to 3 minutes): a show every 10 s.
-        string output = Play.Run(Wide7 + "show\n" + Repeat("tick 600\nshow\n", 27), Wide(), online: false);
+        string output = Play.Run(Wide7 + "show\n" + Play.Repeat("tick 600\nshow\n", 27), Wide(), online: false);
         string[] shows = Shows(output);
         Assert.Equal(new[] { 1000, 1000 }, BunkerHP(shows[0]));
         // First one bunker hit, the other whole, every zombie over there (x > 100), the hero untouched.
@@ -240,7 +235,7 @@ public class RescueTests
         const string cast = "press Canvas/Ingame UI/Skill_2\nrelease Canvas/Ingame UI/Skill_2\ntick 5\n" +
             "press Canvas/Ingame UI/Skill_1\nrelease Canvas/Ingame UI/Skill_1\ntick 5\n";
         string prefs = "i\tPlayerSkillLevel202\t1\ni\tPlayerSkillLevel308\t1\ns\tSkill_Slot\t202,308,0\n";
-        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(Wide7 + "tick 3240\nshow\n" + Repeat(cast, 3) + Repeat("tick 60\nshow\n", 5),
+        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(Wide7 + "tick 3240\nshow\n" + Play.Repeat(cast, 3) + Play.Repeat("tick 60\nshow\n", 5),
             Wide(prefs), online: false))).Select(t => Shows(t.Result).Select(sh => BunkerHP(sh).Min()).ToArray()).ToArray();
         // A run whose bunker was still whole at the cast shows nothing; the others rise by 250 or to full.
         var hit = runs.Where(hp => hp[0] <= 900).ToArray();
@@ -255,7 +250,7 @@ public class RescueTests
         // the zone of the bunker (12,12), then far right; the zombies come from the left at 35 s and,
         // over 100 units from the hero, go for that bunker.
         string walk = Play.ToHeroScreen + "click GameManager GameStart 10\ntick 120\nstick 0 -1\ntick 60\nstick 1 0\ntick 130\nstick 0 1\ntick 108\nstick 0 0\ntick 240\nshow\n" +
-            "stick 1 0\ntick 1300\nstick 0 0\n" + Repeat("tick 600\nshow\n", 17);
+            "stick 1 0\ntick 1300\nstick 0 0\n" + Play.Repeat("tick 600\nshow\n", 17);
         var runs = Enumerable.Range(0, 2).Select(i => Task.Run(() => Play.Run(walk,
             Play.Save("", "\n10\tNORMAL_RESCUE\t3\t11\t60\t", "\n10\tNORMAL_RESCUE\t3\t11\t600\t"), online: false))).Select(t => Shows(t.Result)).ToArray();
         // A run whose walk met no civilian has nobody inside to let out.

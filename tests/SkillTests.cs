@@ -27,10 +27,10 @@ public class SkillTests
     const string ToZombies = "stick 0 -1\ntick 30\nstick 1 0\ntick 95\nstick 0 0\n";
 
     /// <summary>A skill button pressed and let go a few times: the hero may be reeling from a hit at first.</summary>
-    static string Cast(int slot, string then = "") => string.Concat(Enumerable.Repeat($"press {Ingame}Skill_{slot}\nrelease {Ingame}Skill_{slot}\ntick 5\n{then}", 6));
+    static string Cast(int slot, string then = "") => Play.Repeat($"press {Ingame}Skill_{slot}\nrelease {Ingame}Skill_{slot}\ntick 5\n{then}", 6);
 
     /// <summary>Punches a third of a second apart, facing right (a stick too small to walk turns the hero).</summary>
-    static string Punches(int n) => string.Concat(Enumerable.Repeat($"stick 0.05 0\npress {Ingame}Attack\nrelease {Ingame}Attack\nstick 0 0\ntick 20\nshow\n", n));
+    static string Punches(int n) => Play.Repeat($"stick 0.05 0\npress {Ingame}Attack\nrelease {Ingame}Attack\nstick 0 0\ntick 20\nshow\n", n);
 
     static int[] Damage(string output) => Regex.Matches(output, @"@DamageText: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToArray();
 
@@ -242,8 +242,8 @@ public class SkillTests
     {
         // Stage 49: the hero punches right and left into the crowd at him, a third of a second
         // apart, so the combo runs on; HundredPalms 10 widens his reach so most punches land.
-        string punches = string.Concat(Enumerable.Repeat("stick 0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n" +
-            "stick -0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n", 20));
+        string punches = Play.Repeat("stick 0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n" +
+            "stick -0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n", 20);
         var runs = new[] { 4, 4, 3 }.Select(level => Task.Run(() => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 1320\n" + punches,
             Save("i PlayerSkillLevel101 10", "i PlayerSkillLevel105 " + level)))).Select(t => t.Result).ToArray();
         // BeatDown 4: five beats, the fifth 2.5 times the punch (25, give or take a tenth).

@@ -7,7 +7,7 @@ public class StageTests
 {
     const string Pause = "click Canvas/Ingame UI/Pause\n";
     /// <summary>Stage 1: along the lower row of civilians (7,3), (14,3), (21,3), waiting for the followers, to the escape point (35,8).</summary>
-    static readonly string Rescue = "stick 0 -1\ntick 60\n" + string.Concat(Enumerable.Repeat("stick 1 0\ntick 75\nstick 0 0\ntick 50\n", 4)) +
+    static readonly string Rescue = "stick 0 -1\ntick 60\n" + Play.Repeat("stick 1 0\ntick 75\nstick 0 0\ntick 50\n", 4) +
         "stick 0.77 0.64\ntick 94\nstick 0 0\n";
 
     /// <summary>What each show printed after the prefix, in order ("WaveCount: " gives the timer of each show).</summary>
@@ -58,8 +58,8 @@ public class StageTests
     public void AttacksHitZombiesInFrontAndKillsPayGoldAndExperience()
     {
         // By the right wall the first waves come straight at the hero; he punches right, then left.
-        string punches = string.Concat(Enumerable.Repeat("stick 1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 10\nshow\ntick 10\n" +
-            "stick -1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 20\n", 40));
+        string punches = Play.Repeat("stick 1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 10\nshow\ntick 10\n" +
+            "stick -1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 20\n", 40);
         string save = Play.NewSave();
         string output = Play.Run(Play.ToStage1 + "stick 1 0\ntick 600\nstick 0 0\n" + punches + "tick 3000\nshow", save);
         Assert.Contains("@DamageText: ", output);
