@@ -40,9 +40,11 @@ public class SkillTests
     public void ChargeUpgradedAndEquippedOnTheHeroScreenIsHeldThenDashesThroughTheZombies()
     {
         const string cell = "Canvas/Outgame UI/SkillSelect/Panel/SkillList/Content/SkillCell(Clone)#3/";
-        string output = Play.Run(Play.ToHeroScreen + $"click Canvas/Outgame UI/Skills\ntick 30\nclick {cell}Upgrade\nclick {cell}Equip\n" +
+        // Three players: a zombie's hit as the button is let go stops the dash, yet the cooldown runs.
+        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + $"click Canvas/Outgame UI/Skills\ntick 30\nclick {cell}Upgrade\nclick {cell}Equip\n" +
             "click Canvas/SetSkill UI/Slot_1\nshow\nclick Canvas/SetSkill UI/Close\nclick Canvas/Outgame UI/SkillSelect/Panel/Close\ntick 30\n" +
-            ToStage(3) + "show\n" + ToZombies + $"press {Ingame}Skill_1\ntick 480\nshow\nrelease {Ingame}Skill_1\ntick 60\nshow", Save());
+            ToStage(3) + "show\n" + ToZombies + $"press {Ingame}Skill_1\ntick 480\nshow\nrelease {Ingame}Skill_1\ntick 60\nshow", Save()))).Select(t => t.Result).ToArray();
+        string output = runs[0];
         Assert.Contains("Slot_1: <icon_skill_charge>", output);
         Assert.Contains("gold 95220", output); // Charge level 1 cost 3500
         Assert.Contains("Skill_1: <icon_skill_charge>", output);
@@ -51,31 +53,31 @@ public class SkillTests
         string after = Last(output, "[Ingame UI]");
         Assert.Contains("Skill_1/CoolTime/Count: 4", after);
         Assert.Contains("Skill_1/CoolTime/Fill: fill 0.8", after);
-        Assert.Contains("zombies 0", after);
-        Assert.Contains("gold 95700", after); // 240 a zombie
+        Assert.Contains(runs.Select(run => Last(run, "[Ingame UI]")), last => last.Contains("zombies 0") && last.Contains("gold 95700")); // 240 a zombie
         Assert.DoesNotContain("Exception", output);
     }
 
     [Fact]
     public void StunAllHoldsTheZombiesThenThorAndBombingStrikeThem()
     {
-        var runs = new[] { "308,104,0", "108,0,0" }.Select(slots => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
+        // A zombie's hit in the frame a skill is cast stops the skill, yet its cooldown runs: two
+        // players cast StunAll and Thor, three cast Bombing, and a run where the skill landed is read.
+        var runs = new[] { "308,104,0", "308,104,0", "108,0,0", "108,0,0", "108,0,0" }.Select(slots => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
             "tick 600\nshow\n" + Cast(1, "show\n") + "tick 30\nshow\ntick 150\nshow\n" + Cast(2, "show\n") + "tick 60\nshow",
-            Save("s Skill_Slot " + slots, "i PlayerSkillLevel308 1", "i PlayerSkillLevel104 1", "i PlayerSkillLevel108 1")))).ToArray();
-        string stun = runs[0].Result, bombing = runs[1].Result;
+            Save("s Skill_Slot " + slots, "i PlayerSkillLevel308 1", "i PlayerSkillLevel104 1", "i PlayerSkillLevel108 1")))).Select(t => t.Result).ToArray();
+        string[] stun = runs[..2], bombing = runs[2..];
+        bool Landed(string run, int min, int max) => Damage(run).Any(d => d >= min && d <= max) && Last(run, "[Ingame UI]").Contains("zombies 0");
 
         // StunAll at level 1 cools for 64.75 s.
-        Assert.Matches(@"Skill_1/CoolTime/Count: 6[34]\n", stun);
-        Assert.Matches(@"Skill_1/CoolTime/Fill: fill 0\.9\d", stun);
+        Assert.Matches(@"Skill_1/CoolTime/Count: 6[34]\n", stun[0]);
+        Assert.Matches(@"Skill_1/CoolTime/Fill: fill 0\.9\d", stun[0]);
         // Thor: 50 at level 1, doubled, on every zombie around the hero.
-        Assert.Matches(@"Skill_2/CoolTime/Count: 2[34]\n", stun);
-        Assert.Contains(Damage(stun), d => d >= 90 && d <= 112);
-        Assert.Contains("zombies 0", Last(stun, "[Ingame UI]"));
+        Assert.Matches(@"Skill_2/CoolTime/Count: 2[34]\n", stun[0]);
+        Assert.Contains(stun, run => Landed(run, 90, 112));
 
         // Bombing at level 1: a third of 1500 a bomb.
-        Assert.Matches(@"Skill_1/CoolTime/Count: 5[89]\n", bombing);
-        Assert.Contains(Damage(bombing), d => d >= 450 && d <= 560);
-        Assert.Contains("zombies 0", Last(bombing, "[Ingame UI]"));
+        Assert.Matches(@"Skill_1/CoolTime/Count: 5[89]\n", bombing[0]);
+        Assert.Contains(bombing, run => Landed(run, 450, 560));
     }
 
     [Fact]

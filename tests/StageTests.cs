@@ -79,13 +79,14 @@ public class StageTests
     public void WavesComeAtTheirTimesWithTheAlertAndIndicatorsAndHuntTheHero()
     {
         // The stage clock is at 1.5 s after Play.ToStage1; the first wave comes at 8 s, its alert 2.5 s before.
-        string output = Play.Run(Play.ToStage1 + "show\ntick 300\nshow\ntick 120\nshow\ntick 2520\nshow");
+        string output = Play.Run(Play.ToStage1 + "show\ntick 300\nshow\ntick 150\nshow\ntick 2520\nshow");
         var hero = Lines(output, "hero ");
         var status = Lines(output, "gold ");
         Assert.Equal(new[] { "Zombies incoming!" }, Lines(output, "Alert: "));
         Assert.Contains("indicators 4", hero[0]);
         Assert.Contains("zombies 0", status[1]);
-        // Wave 1 (one cougher) is out; the indicators now point at wave 2's two spawners.
+        // Wave 1 (one cougher) is out, and its queuing (0.1 to 0.5 s) is done: the indicators now point
+        // at wave 2's two spawners.
         Assert.Contains("zombies 1", status[2]);
         Assert.Contains("indicators 2", hero[2]);
         Assert.Contains("state PLAY", status[3]);
