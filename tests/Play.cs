@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 
 /// <summary>
 /// Runs the start (example/) as a player does: a fresh process fed typed commands, its printout
@@ -36,6 +38,14 @@ public static class Play
             File.WriteAllText(Path.Combine(save, "Data", table + ".txt"), from == null ? text : text.Replace(from, to));
         }
         return save;
+    }
+
+    /// <summary>Several players at once, one run each: the printouts of play(player), in the players' order.
+    /// The game's random makes runs differ, so a test reads what every run shows or what one shows.</summary>
+    public static string[] Players<T>(IEnumerable<T> players, Func<T, string> play)
+    {
+        Task<string>[] runs = players.Select(player => Task.Run(() => play(player))).ToArray();
+        return runs.Select(run => run.Result).ToArray();
     }
 
     /// <summary>The same commands typed the given number of times in a row.</summary>

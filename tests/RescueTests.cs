@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
@@ -72,11 +71,11 @@ public class RescueTests
         // 15 s there, so a full first trip is back with the rest; then the Vehicle button.
         // Runs where 1 or 2 wait aboard are read (the followers met on the way vary).
         const string Cooldown = "look InGame/Field/@VehicleCoolDown\n";
-        var runs = Enumerable.Range(0, 6).Select(i => Task.Run(() => Play.Run(Stage(1) +
+        var runs = Play.Players(Enumerable.Range(0, 6), i => Play.Run(Stage(1) +
             "stick 0 1\ntick 20\nstick 1 0\ntick 380\nstick 0 -1\ntick 20\nstick 0 0\ntick 900\nshow\n" +
             "click Canvas/Ingame UI/Vehicle\ntick 120\n" + Cooldown + "look InGame/Field/@VehicleCoolDown/Gauge/Time\nshow\n" +
             "tick 420\n" + Cooldown + "show\ntick 120\n" + Cooldown + "show",
-            Play.Save(""), online: false))).Select(t => Shows(t.Result)).ToArray();
+            Play.Save(""), online: false)).Select(Shows).ToArray();
         Assert.All(runs, shows => Assert.Equal(4, shows.Length));
         var waiting = runs.Where(shows => Regex.IsMatch(shows[0], "vehicle seats [12] ")).ToArray();
         Assert.NotEmpty(waiting);
@@ -216,8 +215,7 @@ public class RescueTests
         // for the nearest bunker, the far one; at 0 HP it is destroyed and leaves show.
         // How soon it falls varies a lot with the zombies' steps (about 1 to 3 minutes, now and then
         // much longer): three players, a show every 10 s.
-        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(Wide7 + "show\n" + Play.Repeat("tick 600\nshow\n", 27), Wide(), online: false)))
-            .Select(t => Shows(t.Result)).ToArray();
+        var runs = Play.Players(Enumerable.Range(0, 3), i => Play.Run(Wide7 + "show\n" + Play.Repeat("tick 600\nshow\n", 27), Wide(), online: false)).Select(Shows).ToArray();
         Assert.Contains(runs, shows =>
         {
             Assert.Equal(new[] { 1000, 1000 }, BunkerHP(shows[0]));
@@ -239,8 +237,8 @@ public class RescueTests
         const string cast = "press Canvas/Ingame UI/Skill_2\nrelease Canvas/Ingame UI/Skill_2\ntick 5\n" +
             "press Canvas/Ingame UI/Skill_1\nrelease Canvas/Ingame UI/Skill_1\ntick 5\n";
         string prefs = "i\tPlayerSkillLevel202\t1\ni\tPlayerSkillLevel308\t1\ns\tSkill_Slot\t202,308,0\n";
-        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(Wide7 + "tick 3240\nshow\n" + Play.Repeat(cast, 3) + Play.Repeat("tick 60\nshow\n", 5),
-            Wide(prefs), online: false))).Select(t => Shows(t.Result).Select(sh => BunkerHP(sh).Min()).ToArray()).ToArray();
+        var runs = Play.Players(Enumerable.Range(0, 3), i => Play.Run(Wide7 + "tick 3240\nshow\n" + Play.Repeat(cast, 3) + Play.Repeat("tick 60\nshow\n", 5),
+            Wide(prefs), online: false)).Select(run => Shows(run).Select(sh => BunkerHP(sh).Min()).ToArray()).ToArray();
         // A run whose bunker was still whole at the cast shows nothing; the others rise by 250 or to full.
         var hit = runs.Where(hp => hp[0] <= 900).ToArray();
         Assert.NotEmpty(hit);
@@ -255,8 +253,8 @@ public class RescueTests
         // over 100 units from the hero, go for that bunker.
         string walk = Play.ToHeroScreen + "click GameManager GameStart 10\ntick 120\nstick 0 -1\ntick 60\nstick 1 0\ntick 130\nstick 0 1\ntick 108\nstick 0 0\ntick 240\nshow\n" +
             "stick 1 0\ntick 1300\nstick 0 0\n" + Play.Repeat("tick 600\nshow\n", 17);
-        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(walk,
-            Play.Save("", "\n10\tNORMAL_RESCUE\t3\t11\t60\t", "\n10\tNORMAL_RESCUE\t3\t11\t600\t"), online: false))).Select(t => Shows(t.Result)).ToArray();
+        var runs = Play.Players(Enumerable.Range(0, 3), i => Play.Run(walk,
+            Play.Save("", "\n10\tNORMAL_RESCUE\t3\t11\t60\t", "\n10\tNORMAL_RESCUE\t3\t11\t600\t"), online: false)).Select(Shows).ToArray();
         // A run whose walk met no civilian has nobody inside to let out, and now and then the bunker
         // holds out longer than the run.
         var sheltered = runs.Where(sh => Numbers(sh[0], @"bunker (\d+) inside").Single() > 0).ToArray();

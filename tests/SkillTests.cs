@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
@@ -41,9 +40,9 @@ public class SkillTests
     {
         const string cell = "Canvas/Outgame UI/SkillSelect/Panel/SkillList/Content/SkillCell(Clone)#3/";
         // Three players: a zombie's hit as the button is let go stops the dash, yet the cooldown runs.
-        var runs = Enumerable.Range(0, 3).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + $"click Canvas/Outgame UI/Skills\ntick 30\nclick {cell}Upgrade\nclick {cell}Equip\n" +
+        var runs = Play.Players(Enumerable.Range(0, 3), i => Play.Run(Play.ToHeroScreen + $"click Canvas/Outgame UI/Skills\ntick 30\nclick {cell}Upgrade\nclick {cell}Equip\n" +
             "click Canvas/SetSkill UI/Slot_1\nshow\nclick Canvas/SetSkill UI/Close\nclick Canvas/Outgame UI/SkillSelect/Panel/Close\ntick 30\n" +
-            ToStage(3) + "show\n" + ToZombies + $"press {Ingame}Skill_1\ntick 480\nshow\nrelease {Ingame}Skill_1\ntick 60\nshow", Save()))).Select(t => t.Result).ToArray();
+            ToStage(3) + "show\n" + ToZombies + $"press {Ingame}Skill_1\ntick 480\nshow\nrelease {Ingame}Skill_1\ntick 60\nshow", Save()));
         string output = runs[0];
         Assert.Contains("Slot_1: <icon_skill_charge>", output);
         Assert.Contains("gold 95220", output); // Charge level 1 cost 3500
@@ -62,9 +61,9 @@ public class SkillTests
     {
         // A zombie's hit in the frame a skill is cast stops the skill, yet its cooldown runs: two
         // players cast StunAll and Thor, three cast Bombing, and a run where the skill landed is read.
-        var runs = new[] { "308,104,0", "308,104,0", "108,0,0", "108,0,0", "108,0,0" }.Select(slots => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
+        var runs = Play.Players(new[] { "308,104,0", "308,104,0", "108,0,0", "108,0,0", "108,0,0" }, slots => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
             "tick 600\nshow\n" + Cast(1, "show\n") + "tick 30\nshow\ntick 150\nshow\n" + Cast(2, "show\n") + "tick 60\nshow",
-            Save("s Skill_Slot " + slots, "i PlayerSkillLevel308 1", "i PlayerSkillLevel104 1", "i PlayerSkillLevel108 1")))).Select(t => t.Result).ToArray();
+            Save("s Skill_Slot " + slots, "i PlayerSkillLevel308 1", "i PlayerSkillLevel104 1", "i PlayerSkillLevel108 1")));
         string[] stun = runs[..2], bombing = runs[2..];
         bool Landed(string run, int min, int max) => Damage(run).Any(d => d >= min && d <= max) && Last(run, "[Ingame UI]").Contains("zombies 0");
 
@@ -105,8 +104,8 @@ public class SkillTests
         // the punches' reach, so only the runs that land a punch are read.
         var strong = new[] { "i PlayerSkillLevel100 5", "i PlayerSkillLevel101 5", "i PlayerSkillLevel103 10" };
         var falcon = new[] { "i PlayerSkillLevel105 0", "i PlayerSkillLevel106 1" };
-        var runs = Enumerable.Range(0, 6).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + (i == 0 ? "click Canvas/Outgame UI/Skills\ntick 30\nshow\n" : "") +
-            ToStage(3) + ToZombies + "show\ntick 120\n" + Punches(36), Save(i < 3 ? strong : falcon)))).Select(t => t.Result).ToArray();
+        var runs = Play.Players(Enumerable.Range(0, 6), i => Play.Run(Play.ToHeroScreen + (i == 0 ? "click Canvas/Outgame UI/Skills\ntick 30\nshow\n" : "") +
+            ToStage(3) + ToZombies + "show\ntick 120\n" + Punches(36), Save(i < 3 ? strong : falcon)));
 
         // The hero screen sums them up: damage 25 + 5 a Strike level, reach 2.8 + 0.2 a
         // HundredPalms level, speed 5 + 0.15 an Evasion level.
@@ -164,9 +163,9 @@ public class SkillTests
         // The hero steps back from the zombies and calls Thor: bolts fall around him and those
         // landing near a zombie strike it (30). Each run where one struck must end with the camera
         // on the hero (CameraFollow throws every frame once its target is null).
-        var runs = Enumerable.Range(0, 4).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
+        var runs = Play.Players(Enumerable.Range(0, 4), i => Play.Run(Play.ToHeroScreen + ToStage(3) + ToZombies +
             "tick 600\nstick -1 0\ntick 30\n" + Cast(2, "show\n") + "stick 0 0\ntick 60\nshow\nstick 1 0\ntick 60\nshow",
-            Save("s Skill_Slot 0,104,0", "i PlayerSkillLevel104 1")))).Select(t => t.Result).ToArray();
+            Save("s Skill_Slot 0,104,0", "i PlayerSkillLevel104 1")));
         var struck = runs.Where(r => Damage(r).Any(d => d >= 27 && d <= 34)).ToArray();
         Assert.NotEmpty(struck);
         Assert.All(struck, run => Assert.DoesNotContain("NullReferenceException", run));
@@ -224,8 +223,8 @@ public class SkillTests
     {
         // Stage 49: the hero waits below the bunker at (12, 12) until the first zombies are at him.
         // Left alone, they take 40 HP or more from him in the next two and a half seconds.
-        var runs = Enumerable.Range(0, 2).Select(i => Task.Run(() => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 120\nstick 1 0.25\ntick 96\nstick 0 0\ntick 1200\nshow\n" +
-            Cast(2) + "tick 30\nshow\ntick 150\nshow", Save("s Skill_Slot 0,208,0", "i PlayerSkillLevel208 1")))).Select(t => t.Result.Split("[Ingame UI]")).ToArray();
+        var runs = Play.Players(Enumerable.Range(0, 2), i => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 120\nstick 1 0.25\ntick 96\nstick 0 0\ntick 1200\nshow\n" +
+            Cast(2) + "tick 30\nshow\ntick 150\nshow", Save("s Skill_Slot 0,208,0", "i PlayerSkillLevel208 1"))).Select(run => run.Split("[Ingame UI]")).ToArray();
         foreach (var shows in runs)
         {
             Assert.DoesNotContain("@EnemyHP", shows[1]);
@@ -246,8 +245,8 @@ public class SkillTests
         // apart, so the combo runs on; HundredPalms 10 widens his reach so most punches land.
         string punches = Play.Repeat("stick 0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n" +
             "stick -0.05 0\npress " + Ingame + "Attack\nrelease " + Ingame + "Attack\nstick 0 0\ntick 20\nshow\n", 20);
-        var runs = new[] { 4, 4, 3 }.Select(level => Task.Run(() => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 1320\n" + punches,
-            Save("i PlayerSkillLevel101 10", "i PlayerSkillLevel105 " + level)))).Select(t => t.Result).ToArray();
+        var runs = Play.Players(new[] { 4, 4, 3 }, level => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 1320\n" + punches,
+            Save("i PlayerSkillLevel101 10", "i PlayerSkillLevel105 " + level)));
         // BeatDown 4: five beats, the fifth 2.5 times the punch (25, give or take a tenth).
         Assert.Contains(runs.Take(2), r => Damage(r).Any(d => d >= 56));
         Assert.All(runs.Take(2).SelectMany(Damage), d => Assert.True(d >= 22 && d <= 28 || d >= 56 && d <= 70, "" + d));
