@@ -261,8 +261,7 @@ public class Bunker : ObjectBase {
             list[i].SetVelocity(((Vector2)(list[i].cachedTransform.position - cachedTransform.position)).normalized * 15f);
 
 
-            // Deals no damage here; only the stun is applied.
-            list[i].DecHP(0, stunTime);
+            list[i].DecHP(damage, stunTime);
         }
         if (!isDestroy)
         {

@@ -490,9 +490,10 @@ public abstract class Character : ObjectBase, IQuadTreeObject
 
 	public static void BroadcastEvent(EVENT evt, params System.Object[] args)
 	{
-		// The indexer throws if no listener was ever added for evt. A key whose listeners were all
-		// removed holds null and is skipped.
-		BroadcastListener listener = _broadcastListener [evt];
+		// An event no listener was ever added for, or whose listeners were all removed, finds null
+		// and is skipped.
+		BroadcastListener listener;
+		_broadcastListener.TryGetValue (evt, out listener);
 
 		if (listener != null) {
 			listener (args);

@@ -98,8 +98,8 @@ public class CharacterCivilian : Character
 
         targetBunker = null;
 
-        // These listeners are removed only in Dead(); a civilian that leaves by vehicle or touch
-        // rescue keeps them registered.
+        // These listeners are removed in Dead() and in OnRemove(), so a civilian that leaves by
+        // vehicle or touch rescue keeps none of them.
         Character.AddBroadcastListener(Character.EVENT.COUGH, BroadcastEvent_COUGH);
         Character.AddBroadcastListener(Character.EVENT.ASSAULT, BroadcastEvent_ASSAULT);
 
@@ -226,13 +226,13 @@ public class CharacterCivilian : Character
                             MoveBy(lastMoveDirection * Random.Range(_lastMoveMin, _lastMoveMax));
                             break;
                         case STANCE.STAYING:
-                            MoveTo(lastMoveDirection);
+                            MoveTo(cachedTransform.position);
                             break;
                         case STANCE.RECON:
                             // Recon alternates between a short and a long move on each idle
                             // timeout.
-                            if (reconSwitch) MoveTo(lastMoveDirection * _lastMoveMin);
-                            else MoveTo(lastMoveDirection * _lastMoveMax);
+                            if (reconSwitch) MoveBy(lastMoveDirection * _lastMoveMin);
+                            else MoveBy(lastMoveDirection * _lastMoveMax);
                             reconSwitch = !reconSwitch;
                             break;
                     }
@@ -373,14 +373,15 @@ public class CharacterCivilian : Character
                     }
                     break;
                 case STANCE.ESCAPE:
-                    // The first escape frame gives one random push of 1 to 2 right and 0 to 1 up.
+                    // The first escape frame gives one random push of 1 to 2 right and 0 to 1 up,
+                    // and arms the escape timer as escape() does, so the exit below ends the stance
+                    // instead of the push coming again every frame.
                     if (!m_isEscape)
                     {
                         m_isEscape = true;
+                        m_escapeTimer = 5.0f;
                         MoveBy(new Vector2(Random.Range(1, 3), Random.Range(0, 2)));
                     }
-                    // m_escapeTimer only counts down while m_isEscape is set and is clamped at 0,
-                    // so this exit fires only if something else has set the timer to 1 or more.
                     if (m_escapeTimer >= 1)
                     {
                         _stance = STANCE.AROUND;
@@ -506,6 +507,8 @@ public class CharacterCivilian : Character
     public override void OnRemove()
     {
         base.OnRemove();
+        RemoveBroadcastListener(EVENT.COUGH, BroadcastEvent_COUGH);
+        RemoveBroadcastListener(EVENT.ASSAULT, BroadcastEvent_ASSAULT);
 
         // Any removal, including boarding a vehicle, drops the civilian from the player's
         // followers.

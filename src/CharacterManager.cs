@@ -189,11 +189,13 @@ public class CharacterManager : Singleton<CharacterManager>
         int charactersCount = AllCharacterList.Count;
 
         Player.OnRemove();
-        // Recycles right away and also queues, so Update later calls OnRemove and Recycle again
-        // for the same object.
+        // Removes and recycles right away, without the queue, so a character spawned again from
+        // the pool before the next Update is not taken away with the old ones.
         for (int i = 0; i < charactersCount; i++)
         {
-            RemoveCharacter(AllCharacterList[i]);
+            CollisionManager.instance.RemoveObject(AllCharacterList[i]);
+            AllCharacterList[i].OnRemove();
+            _instanceList.Remove(AllCharacterList[i]);
             ObjectPool.Recycle(_prefabs[(int)AllCharacterList[i].GetCharacterType() - 1].name, AllCharacterList[i].cachedGameObject);
         }
 
@@ -443,9 +445,8 @@ public class CharacterManager : Singleton<CharacterManager>
                 if (!character.isDead())
                 {
                     offset = (Vector2)character.cachedTransform.position - position;
-                    // Unlike the TYPE overload, the bearing is not wrapped, so arcs that cross
-                    // ±180° can miss targets.
-                    distanceFromDirection = Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg - direction;
+                    // The bearing is wrapped into -180 to 180, as in the TYPE overload.
+                    distanceFromDirection = Mathf.DeltaAngle(direction, Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg);
 
                     if (offset.sqrMagnitude <= range && Mathf.Abs(distanceFromDirection) <= angle * 0.5f)
                     {
@@ -569,8 +570,7 @@ public class CharacterManager : Singleton<CharacterManager>
         for (int i = 0; i < count; i++)
         {
             character = _instanceList[i];
-            // This overload has no TEAM.ALL case.
-            if (character.GetTeam() == team && !character.isDead())
+            if ((character.GetTeam() == team || team == Character.TEAM.ALL) && !character.isDead())
             {
                 if (rect.Contains(character.cachedTransform.position))
                 {

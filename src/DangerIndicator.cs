@@ -96,6 +96,8 @@ public class DangerIndicator : ObjectBase
                     curAngle = 0;
 
                     curDir = Vector2.down;
+                    SetIndicatorAnimation();
+                    prevDir = curDir;
                 }
                 else
                 {

@@ -25,6 +25,7 @@ public class EffectAutoRecycle : ObjectBase
     this.callback = action;
     this.targetObject = target;
     this.callTime = time;
+    this.deltaTime = 0.0f;
   }
 
   /// <summary>
@@ -37,7 +38,8 @@ public class EffectAutoRecycle : ObjectBase
       return;
     if ((double) this.deltaTime >= (double) this.callTime)
     {
-      // Setting deltaTime to -2 makes the callback fire once; later frames return at the -1 check.
+      // Setting deltaTime to -2 makes the callback fire once; later frames return at the -1 check
+      // until SetCallback arms it again.
       this.deltaTime = -2f;
       this.callback.Invoke();
     }

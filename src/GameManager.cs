@@ -97,6 +97,7 @@ public class GameManager : Singleton<GameManager> {
         {
             RescueCount = 0;
             cachedExp = 0;
+            tempGold = 0;
             isPause = false;
             currentStageNumber = stage;
             inBunkerCitizensCount = 0;
@@ -351,14 +352,14 @@ public class GameManager : Singleton<GameManager> {
 	public void OnClickContinue() {
 		isPause = false;
 
-        StageManager.Instance.CurrentStage.ClearStage(false);
-        CollisionManager.Instance.ObjectListClear();
-
-        AudioManager.Instance.StopIngameBGM();
-        // If the game has ended, this returns to the out-game screen. Otherwise it only closes the
-        // result window and resumes play.
+        // If the game has ended, this clears the stage and returns to the out-game screen.
+        // Otherwise it only closes the result window and resumes play.
         if (state == GameManager.STATE.END)
         {
+            StageManager.Instance.CurrentStage.ClearStage(false);
+            CollisionManager.Instance.ObjectListClear();
+
+            AudioManager.Instance.StopIngameBGM();
             ((UIWindowLoadingScreen)UIWindow.Get("Loading UI")).Loading(WindowOutGame, () =>
             {
                 AudioManager.Instance.PlayOutgameBGM();

@@ -88,6 +88,8 @@ public class SkillCharge : Skill
         {
             List<Character> damageTargets = Singleton<CharacterManager>.instance.GetCharacterInRect(Character.TEAM.ENEMY,
                      beater.cachedTransform.position, 1, 2, 15);
+            // The beater is always inside its own box; only the others are contacts.
+            damageTargets.Remove(beater);
 
             if (damageTargets.Count > 0)
             {

@@ -10,9 +10,9 @@ public class SkillCure : Skill
     {
         caster.PlayAnimation("player", false, 0.1f);
 
-        // Every enemy-team hit is cast to CharacterCougher, so only coughers may be in that team
-        // within this box.
+        // Only the coughers among the enemy-team hits are cured; other zombies in the box are left.
         List<Character> damageTargets = Singleton<CharacterManager>.instance.GetCharacterInRect(Character.TEAM.ENEMY, caster.cachedTransform.position + new Vector3(1.5f * caster.GetDirection(), 0), 3, 3, 3); // maxcount 명시 광역이지만 최대3명
+        damageTargets.RemoveAll(target => !(target is CharacterCougher));
         if (damageTargets.Count > 0)
         {
             int targetCount = damageTargets.Count;

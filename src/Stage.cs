@@ -357,7 +357,7 @@ public class Stage : ObjectBase
                 if (currentStageTime <= 1) {
                     EscapePointInfo.Vehicle.CallRescue(StageManager.StageType.SITIN_RESCUE);
                     currentStageTime = 0;
-                    Singleton<GameManager>.instance.WindowInGame.WaveCount.text = restTimeStringSitIn + " " + "00" + ":" + "00";
+                    Singleton<GameManager>.instance.WindowInGame.RescueText.text = restTimeStringSitIn + " " + "00" + ":" + "00";
                 }
                 else {
                     currentStageTime -= Time.deltaTime * GameManager.timeScale;

@@ -48,8 +48,8 @@ public class ThunderBolt : ObjectBase {
 
         yield return new WaitForSeconds(0.6f);
 
-        // The camera goes back to the player if it still points elsewhere (at this bolt).
-        if (Singleton<CameraFollow>.instance.playerTransform != Singleton<CharacterManager>.instance.Player.cachedTransform)
+        // The camera goes back to the player only if it still points at this bolt.
+        if (Singleton<CameraFollow>.instance.playerTransform == cachedTransform)
         {
             Singleton<CameraFollow>.instance.playerTransform = Singleton<CharacterManager>.instance.Player.cachedTransform;
         }

@@ -44,9 +44,9 @@ public class UIStageProgress : ObjectBase
 	private void RefreshProgress()
 	{
 		var curX = playerTrans.position.x;
-		// Progress is player x over escape-point x, e.g. 50 of 200 gives 0.25. The slider keeps
-		// the value within its own range.
-		var value = curX / stageMax;
+		// Progress is the player's way from the stage start to the escape point, e.g. 50 of 200
+		// gives 0.25. The slider keeps the value within its own range.
+		var value = (curX - stageMin) / (stageMax - stageMin);
 		ProgressSlider.value = value;
 	}
 

@@ -89,13 +89,12 @@ public class UIWindowResult : UIWindow
 
         GoldText.text = Singleton<GameManager>.instance.tempGold.ToString();
 
-        // Run gold is shown once and then reset, so opening this again shows 0.
-        Singleton<GameManager>.instance.tempGold = 0;
-
         ingameUI = Singleton<GameManager>.instance.WindowInGame;
 
         if (Singleton<GameManager>.instance.state == GameManager.STATE.END)
         {
+            // Run gold is reset once the result of the run is shown; the pause screen keeps it.
+            Singleton<GameManager>.instance.tempGold = 0;
             cachedAnimator.runtimeAnimatorController = resultController;
             pauseTitle.SetActive(false);
             ImageButton.sprite = SpritesButton[0];

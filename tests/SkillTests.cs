@@ -219,7 +219,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void GetOutStunsAndPushesTheZombiesAroundTheBunkerSoTheHeroBesideItIsLeftAlone()
+    public void GetOutBlastsTheZombiesAroundTheBunkerSoTheHeroBesideItIsLeftAlone()
     {
         // Stage 49: the hero waits below the bunker at (12, 12) until the first zombies are at him.
         // Left alone, they take 40 HP or more from him in the next two and a half seconds.
@@ -228,14 +228,14 @@ public class SkillTests
         foreach (var shows in runs)
         {
             Assert.DoesNotContain("@EnemyHP", shows[1]);
-            // Those caught are stunned without a blow: their HP bars show, full.
-            Assert.All(Regex.Matches(shows[2], "@EnemyHP: (.*)"), m => Assert.Equal("100 %", m.Groups[1].Value));
+            // Those caught take the blast's damage, 1600 + 400 a level (give or take a tenth), and fall.
+            Assert.All(Damage(shows[2]), d => Assert.InRange(d, 1818, 2222));
             Assert.DoesNotContain("Exception", string.Concat(shows));
         }
         // The hero may be reeling from blows all through the presses, and a zombie or two may come
         // from beyond the bunker's reach: one run of the two is enough.
         int Hp(string show) => int.Parse(Regex.Match(show, @"hero \S+  hp (\d+)").Groups[1].Value);
-        Assert.Contains(runs, shows => shows[2].Contains("Skill_2/CoolTime/Count: 54") && shows[2].Contains("@EnemyHP: 100 %") && Hp(shows[2]) - Hp(shows[3]) <= 30);
+        Assert.Contains(runs, shows => shows[2].Contains("Skill_2/CoolTime/Count: 54") && !shows[2].Contains("kills 0") && Hp(shows[2]) - Hp(shows[3]) <= 30);
     }
 
     [Fact]

@@ -54,14 +54,16 @@ public class StageTests
         Assert.InRange(hero[3][3], 8f, 10f);
     }
 
+    /// <summary>Stage 1 by the right wall, where the first waves come straight at the hero; he punches right, then left.</summary>
+    static readonly string Punches = Play.ToStage1 + "stick 1 0\ntick 600\nstick 0 0\n" +
+        Play.Repeat("stick 1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 10\nshow\ntick 10\n" +
+            "stick -1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 20\n", 40);
+
     [Fact]
     public void AttacksHitZombiesInFrontAndKillsPayGoldAndExperience()
     {
-        // By the right wall the first waves come straight at the hero; he punches right, then left.
-        string punches = Play.Repeat("stick 1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 10\nshow\ntick 10\n" +
-            "stick -1 0\npress Canvas/Ingame UI/Attack\nrelease Canvas/Ingame UI/Attack\nstick 0 0\ntick 20\n", 40);
         string save = Play.NewSave();
-        string output = Play.Run(Play.ToStage1 + "stick 1 0\ntick 600\nstick 0 0\n" + punches + "tick 3000\nshow", save);
+        string output = Play.Run(Punches + "tick 3000\nshow", save);
         Assert.Contains("@DamageText: ", output);
         Assert.Contains("@EnemyHP: ", output);
         Assert.Contains("Combo/Count: ", output);
@@ -115,6 +117,16 @@ public class StageTests
         Assert.Contains("[Outgame UI]", menu);
         Assert.DoesNotContain("[Ingame UI]", menu);
         Assert.DoesNotContain("[GameOver UI]", menu);
+    }
+
+    [Fact]
+    public void GoldOfARunLeftByRetryIsNotInTheResultOfTheNextRun()
+    {
+        // After the retry the hero stands still and kills nothing until the time runs out.
+        string output = Play.Run(Punches + Pause + "click Canvas/GameOver UI/Retry\ntick 3900\nshow");
+        Assert.True(Lines(output, "hero ").Max(l => Number(l, "kills")) > 0, output);
+        Assert.Contains("state END", output);
+        Assert.Equal("0", Lines(output, "GoldText: ").Single());
     }
 
     [Fact]
