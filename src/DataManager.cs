@@ -72,7 +72,8 @@ public class DataManager : Singleton<DataManager> {
         {
             string path = Application.persistentDataPath + "/Data/" + ((DocumentType)i).ToString() + ".txt";
             
-            String aa = File.ReadAllText(path);
+            // A table never downloaded (offline at the first start) is read as empty.
+            String aa = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
             switch (i)
             {
                 case (int)DocumentType.StageObject:
@@ -97,7 +98,11 @@ public class DataManager : Singleton<DataManager> {
 
         string dataString = www.text;
 
-        writeDataToTextAsset(www.text, "/Data/" + type.ToString());
+        // A failed download keeps the table cached by an earlier one.
+        if (string.IsNullOrEmpty(www.error))
+        {
+            writeDataToTextAsset(www.text, "/Data/" + type.ToString());
+        }
 
         finishLoad(type);
     }
@@ -176,7 +181,7 @@ public class DataManager : Singleton<DataManager> {
                 data = new float[row.Length - 1];
                 for (int j = 1; j < row.Length; j++)
                 {
-                    data[j - 1] = float.Parse(row[j]);
+                    data[j - 1] = float.Parse(row[j], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 break;
             }

@@ -16,7 +16,8 @@ public class DraggableUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
     private Vector3 endPos;
 
     /// <summary>
-    /// The static holds the last DraggableUI to wake, not the object actually being dragged.
+    /// Until a drag begins, the static holds the last DraggableUI to wake; OnBeginDrag sets it to
+    /// the object actually being dragged.
     /// </summary>
     void Awake()
     {
@@ -30,6 +31,7 @@ public class DraggableUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
     /// </summary>
     public void OnBeginDrag( PointerEventData eventData )
     {
+        DraggedObject = this.gameObject;
         orgPos = transform.position;
 
         if (BeginDragEvent != null)

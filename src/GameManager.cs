@@ -53,8 +53,8 @@ public class GameManager : Singleton<GameManager> {
     }
 	// Use this for initialization
 	void Start () {
-        Gold = NSPlayerPrefs.GetInt("Gold", 0);
-        Gold = 98720;
+        // A first start begins with 98720 gold; a saved balance is kept.
+        Gold = NSPlayerPrefs.GetInt("Gold", 98720);
         AudioManager.Instance.PlayTitlegameBGM();
         // The sign-in result is not used, and gameplay does not wait for it.
         Social.localUser.Authenticate((bool result) => {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -11,10 +12,10 @@ public class ItemManager : Singleton<ItemManager> {
     Dictionary<int, ItemData> itemInfoDic = new Dictionary<int, ItemData>();
     public void SetData(string content) {
         // Expects tab-separated lines with a header row. Carriage returns are stripped first so
-        // the last column still parses.
+        // the last column still parses, and line breaks at the end make no blank last row.
         if (!string.IsNullOrEmpty(content))
         {            
-            string[] lines = content.Split('\n');
+            string[] lines = content.TrimEnd('\r', '\n').Split('\n');
             for (int i = 0; i < lines.Length; i++)
             {
                 lines[i] = lines[i].Replace("\r", string.Empty);
@@ -33,7 +34,7 @@ public class ItemManager : Singleton<ItemManager> {
                 // Column 3 holds "damage/range/radius". For example, "10/2.5/1" gives damage 10,
                 // range 2.5 and radius 1. Fewer than three parts throws an exception.
                 string[] splitStr2 = row[3].Split('/');
-                float[] applyData = splitStr2.Select(a => float.Parse(a)).ToArray();
+                float[] applyData = splitStr2.Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
                 itemInfo.Damage = applyData[0];
                 itemInfo.Range = applyData[1];
 

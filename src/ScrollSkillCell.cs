@@ -101,8 +101,9 @@ public class ScrollSkillCell : ScrollCell
             else
                 textPrice.text = "MAX LEVEL";
 
-            // Button sprite index 0 means affordable, 1 means short of gold and 2 means locked.
-            if (Singleton<GameManager>.instance.Gold >= price)
+            // Button sprite index 0 means affordable, 1 means short of gold or at the last level,
+            // and 2 means locked.
+            if (price != -5 && Singleton<GameManager>.instance.Gold >= price)
 			{
 				buttonImage.sprite = buttonSprites[0];
 				textLevelUp.color = new Color(0.7294f,0.2705f,0.2313f);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -198,15 +199,15 @@ public class StageManager : Singleton<StageManager>
     {
         if(!string.IsNullOrEmpty(contents))
         {
-            string[] rows = contents.Split('\n');
+            // Line breaks at the end of the text make no blank last row.
+            string[] rows = contents.TrimEnd('\r', '\n').Split('\n');
 
             for(int i = 0; i < rows.Length; i++)
             {
                 rows[i] = rows[i].Replace("\r", string.Empty);
             }
 
-            // Starting at 1 skips the header; a trailing blank line still splits and fails at
-            // int.Parse.
+            // Starting at 1 skips the header.
             for(int i = 1; i < rows.Length; i++)
             {
                 string[] row = rows[i].Split('\t');
@@ -219,9 +220,8 @@ public class StageManager : Singleton<StageManager>
                 data.Type = row[2].ToEnum<InteractionObject.InteractionType>(InteractionObject.InteractionType.EXPLOSIVE);
 
                 string[] valueTxt = row[3].Split('/');
-                // float.Parse uses the current culture, so decimal separators in the table must
-                // match it.
-                data.Values = valueTxt.Select(float.Parse).ToArray();
+                // The table writes decimals with a point, whatever the device's culture.
+                data.Values = valueTxt.Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
 
                 InterObjectDic[data.ObjectID] = data;
             }
@@ -236,8 +236,8 @@ public class StageManager : Singleton<StageManager>
     {
         if (!string.IsNullOrEmpty(contents))
         {
-            //엔터로 나누고
-            string[] rows = contents.Split('\n');
+            //엔터로 나누고 (끝의 줄바꿈은 빈 행을 만들지 않는다)
+            string[] rows = contents.TrimEnd('\r', '\n').Split('\n');
             //엔터 제거
             for (int i = 0; i < rows.Length; i++)
             {
@@ -255,8 +255,8 @@ public class StageManager : Singleton<StageManager>
                 // Unknown type text becomes NORMAL_RESCUE.
                 data.Type = row[1].ToEnum<StageManager.StageType>(StageManager.StageType.NORMAL_RESCUE);
                 data.VehicleMax = int.Parse(row[2]);
-                data.VehicleTime = float.Parse(row[3]);
-                data.ClearTime = float.Parse(row[4]);
+                data.VehicleTime = float.Parse(row[3], CultureInfo.InvariantCulture);
+                data.ClearTime = float.Parse(row[4], CultureInfo.InvariantCulture);
                 data.ObjectiveCount = int.Parse(row[5]);
                 data.EnemyAmount = int.Parse(row[6]);
 

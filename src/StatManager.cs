@@ -109,7 +109,8 @@ public class StatManager : Singleton<StatManager>
 
         if (!string.IsNullOrEmpty(contents))
         {
-            string[] rows = contents.Split('\n');
+            // Line breaks at the end of the text make no blank last row.
+            string[] rows = contents.TrimEnd('\r', '\n').Split('\n');
 
             //0번째 행은 무시한다.
             for (int i = 0; i < rows.Length - 1; i++)
@@ -117,13 +118,13 @@ public class StatManager : Singleton<StatManager>
                 string[] row = rows[i + 1].Split('\t');
                 for (int j = 0; j < row.Length; j++)
                 {
-                    // Blank cells become "0" so int.Parse succeeds; a blank text or bool column
-                    // also turns into "0".
+                    // Blank cells become "0" so int.Parse succeeds; a blank text column also turns
+                    // into "0", and a blank active column reads as false.
                     if (string.IsNullOrEmpty(row[j]))
                         row[j] = "0";
                 }
 
-                SkillDataList.Add(new SkillData(int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[2]), int.Parse(row[3]), row[4], row[5], row[6], Resources.Load<Sprite>("Sprites/SkillIcon/" + row[7]), bool.Parse(row[8])));
+                SkillDataList.Add(new SkillData(int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[2]), int.Parse(row[3]), row[4], row[5], row[6], Resources.Load<Sprite>("Sprites/SkillIcon/" + row[7]), row[8] != "0" && bool.Parse(row[8])));
             }
         }
         else

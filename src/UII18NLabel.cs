@@ -151,7 +151,7 @@ public class UII18NLabel : MonoBehaviour
 
 		label.Rebuild(CanvasUpdate.PreRender);
 
-		switch (I18NLanguage.None)
+		switch (Singleton<GameManager>.instance.getLanguage())
 		{
 			case I18NLanguage.Italian:
 				{
@@ -215,7 +215,7 @@ public class UII18NLabel : MonoBehaviour
 		material.mainTexture = label.font.material.mainTexture;
 		label.GetComponent<Renderer>().material = material;
 
-		switch (I18NLanguage.None)
+		switch (Singleton<GameManager>.instance.getLanguage())
 		{
 			case I18NLanguage.Italian:
 				{

@@ -21,8 +21,9 @@ public class OutgameTests
         Assert.Contains("Level: LV.6", output);
         Assert.Contains("Exp: 5.3%", output);
         Assert.Contains("expFull: fill 0.053", output);
-        // Level and experience are read back from the saved prefs at the next launch.
+        // Gold, level and experience are read back from the saved prefs at the next launch.
         output = Play.Run(Play.ToHeroScreen + "show", save);
+        Assert.Contains("Gold: 108720", output);
         Assert.Contains("Level: LV.6", output);
         Assert.Contains("Exp: 5.3%", output);
     }

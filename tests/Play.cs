@@ -54,7 +54,8 @@ public static class Play
     /// <summary>The prefs file of a save folder, as the last run left it.</summary>
     public static string Prefs(string save) => File.ReadAllText(Path.Combine(save, "playerprefs.txt"));
 
-    public static string Run(string commands, string save = null, bool online = true)
+    /// <summary>env: more settings for the start, each "NAME=value".</summary>
+    public static string Run(string commands, string save = null, bool online = true, params string[] env)
     {
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")
         {
@@ -66,6 +67,7 @@ public static class Play
         start.Environment["UNITY_PERSISTENT_DATA_PATH"] = save ?? NewSave();
         start.Environment["UNITY_INTERNET_REACHABILITY"] = online ? "ReachableViaLocalAreaNetwork" : "NotReachable";
         start.Environment["UNITY_SYSTEM_LANGUAGE"] = "English";
+        foreach (string setting in env) start.Environment[setting.Split('=')[0]] = setting.Substring(setting.IndexOf('=') + 1);
         using (var process = Process.Start(start))
         {
             var error = process.StandardError.ReadToEndAsync();
