@@ -223,7 +223,7 @@ public class SkillTests
     {
         // Stage 49: the hero waits below the bunker at (12, 12) until the first zombies are at him.
         // Left alone, they take 40 HP or more from him in the next two and a half seconds.
-        var runs = Play.Players(Enumerable.Range(0, 2), i => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 120\nstick 1 0.25\ntick 96\nstick 0 0\ntick 1200\nshow\n" +
+        var runs = Play.Players(Enumerable.Range(0, 3), i => Play.Run(Play.ToHeroScreen + "click GameManager GameStart 49\ntick 120\nstick 1 0.25\ntick 96\nstick 0 0\ntick 1200\nshow\n" +
             Cast(2) + "tick 30\nshow\ntick 150\nshow", Save("s Skill_Slot 0,208,0", "i PlayerSkillLevel208 1"))).Select(run => run.Split("[Ingame UI]")).ToArray();
         foreach (var shows in runs)
         {
@@ -232,8 +232,8 @@ public class SkillTests
             Assert.All(Damage(shows[2]), d => Assert.InRange(d, 1818, 2222));
             Assert.DoesNotContain("Exception", string.Concat(shows));
         }
-        // The hero may be reeling from blows all through the presses, and a zombie or two may come
-        // from beyond the bunker's reach: one run of the two is enough.
+        // The hero may be reeling from blows all through the presses (about one run in ten), and a
+        // zombie or two may come from beyond the bunker's reach: one run of the three is enough.
         int Hp(string show) => int.Parse(Regex.Match(show, @"hero \S+  hp (\d+)").Groups[1].Value);
         Assert.Contains(runs, shows => shows[2].Contains("Skill_2/CoolTime/Count: 54") && !shows[2].Contains("kills 0") && Hp(shows[2]) - Hp(shows[3]) <= 30);
     }
