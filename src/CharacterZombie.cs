@@ -64,63 +64,63 @@ public class CharacterZombie : Character
   protected override void AI()
   {
     Stage currentStage = Singleton<StageManager>.instance.CurrentStage;
-    Vector2 vector2_1 = Vector2.zero;
-    Vector2 vector2_2 = Vector2.zero;
+    Vector2 areaMin = Vector2.zero;
+    Vector2 areaMax = Vector2.zero;
     switch (Singleton<StageManager>.instance.CurrentStageType)
     {
       case StageManager.StageType.NORMAL_RESCUE:
       case StageManager.StageType.SCROLL_RESCUE:
-        vector2_1 = (Vector2) currentStage.stageData.MinPos;
-        vector2_2 = (Vector2) currentStage.stageData.MaxPos;
+        areaMin = currentStage.stageData.MinPos;
+        areaMax = currentStage.stageData.MaxPos;
         break;
       case StageManager.StageType.SITIN_RESCUE:
-        vector2_1 = (Vector2) currentStage.BoxColliderArea.bounds.min;
-        vector2_2 = (Vector2) currentStage.BoxColliderArea.bounds.max;
+        areaMin = currentStage.BoxColliderArea.bounds.min;
+        areaMax = currentStage.BoxColliderArea.bounds.max;
         break;
     }
     // AI only runs until the zombie has walked inside the stage area; once IsSpawned is set, later
     // calls return at once.
-    if (IsSpawned || !((Object) currentStage != (Object) null))
+    if (IsSpawned || currentStage == null)
       return;
     // Shrink the area by one unit on each side so a zombie counts as spawned only when it is one
     // unit inside the edge.
-    ++vector2_1.x;
-    ++vector2_1.y;
-    --vector2_2.x;
-    --vector2_2.y;
-    Vector2 vector2_3 = (Vector2) cachedTransform.position;
-    Vector2 _position = vector2_3;
+    ++areaMin.x;
+    ++areaMin.y;
+    --areaMax.x;
+    --areaMax.y;
+    Vector2 position = cachedTransform.position;
+    Vector2 nextPos = position;
     // Assume inside; any edge test below that fails clears IsSpawned and lets the zombie pass
     // through walls while it steps in.
     IsSpawned = true;
     _isIgnoreColision = false;
     // Each outside axis nudges the target one unit inward, so a zombie past a corner moves
     // diagonally, e.g. (-3,-3) with min (0,0) heads to (-2,-2).
-    if ((double) vector2_1.x > (double) vector2_3.x)
+    if (areaMin.x > position.x)
     {
-      ++_position.x;
+      ++nextPos.x;
       IsSpawned = false;
       _isIgnoreColision = true;
     }
-    if ((double) vector2_1.y > (double) vector2_3.y)
+    if (areaMin.y > position.y)
     {
-      ++_position.y;
+      ++nextPos.y;
       IsSpawned = false;
       _isIgnoreColision = true;
     }
-    if ((double) vector2_2.x < (double) vector2_3.x)
+    if (areaMax.x < position.x)
     {
-      --_position.x;
+      --nextPos.x;
       IsSpawned = false;
       _isIgnoreColision = true;
     }
-    if ((double) vector2_2.y < (double) vector2_3.y)
+    if (areaMax.y < position.y)
     {
-      --_position.y;
+      --nextPos.y;
       IsSpawned = false;
       _isIgnoreColision = true;
     }
-    this.MoveTo(_position);
+    this.MoveTo(nextPos);
   }
 
   /// <summary>
@@ -146,41 +146,41 @@ public class CharacterZombie : Character
         Radius = 4;
         break;
     }
-    this.targetCharacter = Singleton<CharacterManager>.instance.GetCharacterNearest(Character.TYPE.CIVILIAN, (Vector2) this.cachedTransform.position, (float) Radius);
-    this.targetPlayer = Singleton<CharacterManager>.instance.GetCharacterNearest(Character.TYPE.PLAYER, (Vector2) this.cachedTransform.position, (float) Radius);
+    this.targetCharacter = Singleton<CharacterManager>.instance.GetCharacterNearest(Character.TYPE.CIVILIAN, this.cachedTransform.position, Radius);
+    this.targetPlayer = Singleton<CharacterManager>.instance.GetCharacterNearest(Character.TYPE.PLAYER, this.cachedTransform.position, Radius);
     // Civilians being rescued or riding the vehicle are dropped, as are civilians horizontally
     // outside the camera view.
-    if ((Object) this.targetCharacter != (Object) null)
+    if (this.targetCharacter != null)
     {
-      Vector2 vector2_1 = (Vector2) Camera.main.ViewportToWorldPoint(Vector2.one);
-      Vector2 vector2_2 = (Vector2) Camera.main.ViewportToWorldPoint(Vector2.zero);
+      Vector2 viewMax = Camera.main.ViewportToWorldPoint(Vector2.one);
+      Vector2 viewMin = Camera.main.ViewportToWorldPoint(Vector2.zero);
       // The cast assumes GetCharacterNearest with CIVILIAN only returns CharacterCivilian objects.
       CharacterCivilian targetCharacter = (CharacterCivilian) this.targetCharacter;
       if (targetCharacter._stance == CharacterCivilian.STANCE.TOUCH_RESCUE || targetCharacter._stance == CharacterCivilian.STANCE.RIDE_VEHICLE)
-        this.targetCharacter = (Character) null;
-      else if ((double) targetCharacter.cachedTransform.position.x > (double) vector2_1.x || (double) targetCharacter.cachedTransform.position.x < (double) vector2_2.x)
-        this.targetCharacter = (Character) null;
+        this.targetCharacter = null;
+      else if (targetCharacter.cachedTransform.position.x > viewMax.x || targetCharacter.cachedTransform.position.x < viewMin.x)
+        this.targetCharacter = null;
     }
-    if ((Object) this.targetCharacter != (Object) null || (Object) this.targetPlayer != (Object) null)
+    if (this.targetCharacter != null || this.targetPlayer != null)
     {
-      this.targetBunker = (Bunker) null;
-      this.targetVehicle = (EscapeVehicle) null;
+      this.targetBunker = null;
+      this.targetVehicle = null;
       // A player in range always wins over a civilian, and the civilian target is cleared.
-      if ((Object) this.targetPlayer != (Object) null)
+      if (this.targetPlayer != null)
       {
         this.TargetTrans = this.targetPlayer.cachedTransform;
-        this.targetCharacter = (Character) null;
+        this.targetCharacter = null;
       }
       else
         this.TargetTrans = this.targetCharacter.cachedTransform;
     }
     else
     {
-      if (!((Object) this.targetCharacter == (Object) null))
+      if (this.targetCharacter != null)
         return;
-      this.targetCharacter = (Character) null;
-      this.targetBunker = Stage.instance.getBunkerNearest((Vector2) this.cachedTransform.position);
-      if ((Object) this.targetBunker != (Object) null)
+      this.targetCharacter = null;
+      this.targetBunker = Stage.instance.getBunkerNearest(this.cachedTransform.position);
+      if (this.targetBunker != null)
       {
         this.TargetTrans = this.targetBunker.cachedTransform;
       }
@@ -203,7 +203,7 @@ public class CharacterZombie : Character
   {
     base.Dead();
     ObjectPool.Recycle("@EnemyHP", this.m_cachedEnemyHP.cachedGameObject);
-    this.m_cachedEnemyHP = (EnemyHP) null;
+    this.m_cachedEnemyHP = null;
     Singleton<CharacterManager>.instance.ZombieList.Remove(this);
   }
 
@@ -214,28 +214,27 @@ public class CharacterZombie : Character
   protected void MoveCalcul()
   {
     // The spot sits 0.5 units out for characters and 1 unit out for bunkers.
-    float num1 = 0.5f;
-    if ((Object) this.targetCharacter == (Object) null && (Object) this.targetBunker != (Object) null)
-      num1 = 1f;
-    Vector2 vector2_1 = (Vector2) this.TargetTrans.position + new Vector2(0.0f, 0.5f);
+    float spotDistance = 0.5f;
+    if (this.targetCharacter == null && this.targetBunker != null)
+      spotDistance = 1f;
+    Vector2 targetPos = (Vector2) this.TargetTrans.position + new Vector2(0.0f, 0.5f);
     float attackOffset = this.m_attackOffset;
-    if ((Object) this.targetCharacter != (Object) null)
+    if (this.targetCharacter != null)
     {
       // For character targets the offset angle is folded to within 60 degrees of 180 or 0, e.g. 75
       // gives 15 and then -45; -30 gives 210.
-      float num2 = attackOffset % 60f;
-      double num3 = (double) num2;
-      attackOffset = (float) (num3 < 0.0 ? (double) num2 + 240.0 : (double) num2 + -60.0);
+      float folded = attackOffset % 60f;
+      attackOffset = folded < 0f ? folded + 240f : folded - 60f;
     }
-    float num4 = attackOffset * ((float)Mathf.PI / 180f);
+    float angle = attackOffset * Mathf.Deg2Rad;
     // The x term is scaled by 3, so the ring is an ellipse three times wider than tall.
-    Vector2 vector2_2 = vector2_1 + new Vector2(Mathf.Cos(num4) * 3f, Mathf.Sin(num4)) * num1;
-    Vector2 vector2_3 = vector2_2 - vector2_1;
-    RaycastHit2D raycastHit2D = Physics2D.Raycast(vector2_1, vector2_3, Mathf.Sqrt(vector2_3.sqrMagnitude), 1 << LayerMask.NameToLayer("Wall"));
+    Vector2 spot = targetPos + new Vector2(Mathf.Cos(angle) * 3f, Mathf.Sin(angle)) * spotDistance;
+    Vector2 toSpot = spot - targetPos;
+    RaycastHit2D hit = Physics2D.Raycast(targetPos, toSpot, Mathf.Sqrt(toSpot.sqrMagnitude), 1 << LayerMask.NameToLayer("Wall"));
     // If a wall lies between, stop 0.3 units short of the hit point on the target's side.
-    if ((bool) raycastHit2D)
-      vector2_2 = raycastHit2D.point + (vector2_1 - raycastHit2D.point).normalized * 0.3f;
-    this.MoveTo(vector2_2);
+    if (hit)
+      spot = hit.point + (targetPos - hit.point).normalized * 0.3f;
+    this.MoveTo(spot);
   }
 
   /// <summary>
@@ -244,7 +243,7 @@ public class CharacterZombie : Character
   /// </summary>
   protected override IEnumerator MOVE()
   {
-    yield return (object) null;
+    yield return null;
     this.PlayAnimation("Walk", true, 0.1f);
     this._wayPoint.Clear();
     while (this._state == Character.STATE.MOVE)
@@ -262,50 +261,50 @@ public class CharacterZombie : Character
       }
       if (!GameManager.isPause)
       {
-        Vector2 position = (Vector2) this.cachedTransform.position;
-        float num2 = this._moveSpeed * Time.deltaTime * GameManager.timeScale;
+        Vector2 position = this.cachedTransform.position;
+        float speed = this._moveSpeed * Time.deltaTime * GameManager.timeScale;
         // The step is halved, so the zombie moves at half of _moveSpeed per second.
-        float num3 = num2 * 0.5f;
+        speed *= 0.5f;
         // While holding a direction after a wall hit, dist stays fixed so the zombie keeps sliding
         // the same way.
         if (this._isIgnoreColision || !this.holdDrirection)
           this.dist = destPosition - position;
         Vector3 localScale = this.spriteAnimation.transform.localScale;
-        if ((double) this.dist.x < 0.0)
+        if (this.dist.x < 0f)
         {
           localScale.x = -Mathf.Abs(localScale.x);
           this.spriteAnimation.transform.localScale = localScale;
           this._direction = -1;
         }
-        else if ((double) this.dist.x > 0.0)
+        else if (this.dist.x > 0f)
         {
           localScale.x = Mathf.Abs(localScale.x);
           this.spriteAnimation.transform.localScale = localScale;
           this._direction = 1;
         }
-        Vector2 vector2 = this.dist.normalized * num3;
+        Vector2 step = this.dist.normalized * speed;
         if (!this._isIgnoreColision)
         {
-          RaycastHit2D raycastHit2D = Physics2D.Raycast(position, vector2.normalized, vector2.magnitude, 1 << LayerMask.NameToLayer("Wall"));
-          if ((bool) raycastHit2D)
+          RaycastHit2D hit = Physics2D.Raycast(position, step.normalized, step.magnitude, 1 << LayerMask.NameToLayer("Wall"));
+          if (hit)
           {
             // Test each axis on its own to tell whether the wall blocks x, y or only the diagonal.
-            bool flag1 = (bool) Physics2D.Raycast(position, (Vector2) new Vector3(vector2.x, 0.0f, 0.0f).normalized, Mathf.Abs(vector2.x), 1 << LayerMask.NameToLayer("Wall"));
-            bool flag2 = (bool) Physics2D.Raycast(position, (Vector2) new Vector3(0.0f, vector2.y, 0.0f).normalized, Mathf.Abs(vector2.y), 1 << LayerMask.NameToLayer("Wall"));
-            bool flag3 = flag1 ^ flag2;
+            bool horizontalCheck = Physics2D.Raycast(position, new Vector3(step.x, 0.0f, 0.0f).normalized, Mathf.Abs(step.x), 1 << LayerMask.NameToLayer("Wall"));
+            bool verticalCheck = Physics2D.Raycast(position, new Vector3(0.0f, step.y, 0.0f).normalized, Mathf.Abs(step.y), 1 << LayerMask.NameToLayer("Wall"));
+            bool xor = horizontalCheck ^ verticalCheck;
             // While sliding, the move snaps to one axis at full step; blocked on neither or on
             // both axes, the second branch overrides the first.
             if (this.holdDrirection)
             {
-              if (flag1 || !flag3)
+              if (horizontalCheck || !xor)
               {
-                vector2.x = 0.0f;
-                vector2.y = (double) vector2.y < 0.0 ? -num3 : num3;
+                step.x = 0.0f;
+                step.y = step.y < 0f ? -speed : speed;
               }
-              if (flag2 || !flag3)
+              if (verticalCheck || !xor)
               {
-                vector2.x = (double) vector2.x < 0.0 ? -num3 : num3;
-                vector2.y = 0.0f;
+                step.x = step.x < 0f ? -speed : speed;
+                step.y = 0.0f;
               }
             }
             else
@@ -313,72 +312,72 @@ public class CharacterZombie : Character
               // A detour search: step up to 100 offsets perpendicular to the blocked axis, each at
               // least 0.2 units, and keep the first one that has a clear path on the original axis
               // and a clear path to reach it.
-              this.holdDrirection = flag1 || flag2;
-              List<Vector2> vector2List = new List<Vector2>();
-              if (flag1 || !flag3)
+              this.holdDrirection = horizontalCheck || verticalCheck;
+              List<Vector2> result = new List<Vector2>();
+              if (horizontalCheck || !xor)
               {
-                float num4 = Mathf.Max(0.2f, Mathf.Abs(vector2.normalized.y));
+                float offset = Mathf.Max(0.2f, Mathf.Abs(step.normalized.y));
                 for (int index = 1; index <= 100; ++index)
                 {
-                  if (!(bool) Physics2D.Raycast(position + new Vector2(0.0f, num4 * (float) index), new Vector2(vector2.x, 0.0f).normalized, Mathf.Abs(vector2.x), 1 << LayerMask.NameToLayer("Wall")))
+                  if (!Physics2D.Raycast(position + new Vector2(0.0f, offset * index), new Vector2(step.x, 0.0f).normalized, Mathf.Abs(step.x), 1 << LayerMask.NameToLayer("Wall")))
                   {
-                    if (!(bool) Physics2D.Raycast(position, new Vector2(0.0f, num4 * (float) index).normalized, num4 * (float) index, 1 << LayerMask.NameToLayer("Wall")))
-                      vector2List.Add(position + new Vector2(0.0f, num4 * (float) index));
+                    if (!Physics2D.Raycast(position, new Vector2(0.0f, offset * index).normalized, offset * index, 1 << LayerMask.NameToLayer("Wall")))
+                      result.Add(position + new Vector2(0.0f, offset * index));
                     break;
                   }
                 }
                 for (int index = 1; index <= 100; ++index)
                 {
-                  if (!(bool) Physics2D.Raycast(position + new Vector2(0.0f, -num4 * (float) index), new Vector2(vector2.x, 0.0f).normalized, Mathf.Abs(vector2.x), 1 << LayerMask.NameToLayer("Wall")))
+                  if (!Physics2D.Raycast(position + new Vector2(0.0f, -offset * index), new Vector2(step.x, 0.0f).normalized, Mathf.Abs(step.x), 1 << LayerMask.NameToLayer("Wall")))
                   {
-                    if (!(bool) Physics2D.Raycast(position, new Vector2(0.0f, -num4 * (float) index).normalized, num4 * (float) index, 1 << LayerMask.NameToLayer("Wall")))
-                      vector2List.Add(position + new Vector2(0.0f, -num4 * (float) index));
+                    if (!Physics2D.Raycast(position, new Vector2(0.0f, -offset * index).normalized, offset * index, 1 << LayerMask.NameToLayer("Wall")))
+                      result.Add(position + new Vector2(0.0f, -offset * index));
                     break;
                   }
                 }
               }
-              if (flag2 || !flag3)
+              if (verticalCheck || !xor)
               {
-                float num4 = Mathf.Max(0.2f, Mathf.Abs(vector2.normalized.x));
+                float offset = Mathf.Max(0.2f, Mathf.Abs(step.normalized.x));
                 for (int index = 1; index <= 100; ++index)
                 {
-                  if (!(bool) Physics2D.Raycast(position + new Vector2(num4 * (float) index, 0.0f), new Vector2(0.0f, vector2.y).normalized, Mathf.Abs(vector2.y), 1 << LayerMask.NameToLayer("Wall")))
+                  if (!Physics2D.Raycast(position + new Vector2(offset * index, 0.0f), new Vector2(0.0f, step.y).normalized, Mathf.Abs(step.y), 1 << LayerMask.NameToLayer("Wall")))
                   {
-                    if (!(bool) Physics2D.Raycast(position, new Vector2(num4 * (float) index, 0.0f).normalized, num4 * (float) index, 1 << LayerMask.NameToLayer("Wall")))
-                      vector2List.Add(position + new Vector2(num4 * (float) index, 0.0f));
+                    if (!Physics2D.Raycast(position, new Vector2(offset * index, 0.0f).normalized, offset * index, 1 << LayerMask.NameToLayer("Wall")))
+                      result.Add(position + new Vector2(offset * index, 0.0f));
                     break;
                   }
                 }
                 for (int index = 1; index <= 100; ++index)
                 {
-                  if (!(bool) Physics2D.Raycast(position + new Vector2(-num4 * (float) index, 0.0f), new Vector2(0.0f, vector2.y).normalized, Mathf.Abs(vector2.y), 1 << LayerMask.NameToLayer("Wall")))
+                  if (!Physics2D.Raycast(position + new Vector2(-offset * index, 0.0f), new Vector2(0.0f, step.y).normalized, Mathf.Abs(step.y), 1 << LayerMask.NameToLayer("Wall")))
                   {
-                    if (!(bool) Physics2D.Raycast(position, new Vector2(-num4 * (float) index, 0.0f).normalized, num4 * (float) index, 1 << LayerMask.NameToLayer("Wall")))
-                      vector2List.Add(position + new Vector2(-num4 * (float) index, 0.0f));
+                    if (!Physics2D.Raycast(position, new Vector2(-offset * index, 0.0f).normalized, offset * index, 1 << LayerMask.NameToLayer("Wall")))
+                      result.Add(position + new Vector2(-offset * index, 0.0f));
                     break;
                   }
                 }
               }
               // Of the candidates, the one closest to the destination becomes the single waypoint.
-              if (vector2List.Count > 0)
+              if (result.Count > 0)
               {
                 this._wayPoint.Clear();
-                Vector2 closest = vector2List[0];
-                for (int index = 1; index < vector2List.Count; ++index)
+                Vector2 closest = result[0];
+                for (int index = 1; index < result.Count; ++index)
                 {
-                  if ((destPosition - vector2List[index]).sqrMagnitude < (destPosition - closest).sqrMagnitude)
-                    closest = vector2List[index];
+                  if ((destPosition - result[index]).sqrMagnitude < (destPosition - closest).sqrMagnitude)
+                    closest = result[index];
                 }
                 this._wayPoint.Enqueue(closest);
                 this.holdDrirection = false;
-                yield return (object) null;
+                yield return null;
                 continue;
               }
               // No way around was found, so the zombie stops where it is.
               this._wayPoint.Clear();
               this._destPosition = position;
               this.holdDrirection = false;
-              yield return (object) null;
+              yield return null;
               continue;
             }
           }
@@ -390,10 +389,10 @@ public class CharacterZombie : Character
         float distance = Vector2.Distance(destPosition, position);
         // Within 0.1 units it snaps onto the point; reaching a waypoint continues without
         // yielding, reaching the destination goes to IDLE.
-        if ((double) distance < 0.10000000149011612)
+        if (distance < 0.1f)
         {
           position = destPosition;
-          this.cachedTransform.position = (Vector3) position;
+          this.cachedTransform.position = position;
           if (this._wayPoint.Count > 0)
           {
             this._wayPoint.Dequeue();
@@ -402,10 +401,10 @@ public class CharacterZombie : Character
           this.SetState(Character.STATE.IDLE);
           break;
         }
-        position += vector2;
-        this.cachedTransform.position = (Vector3) position;
+        position += step;
+        this.cachedTransform.position = position;
       }
-      yield return (object) null;
+      yield return null;
     }
     this.NextState();
   }

@@ -40,7 +40,7 @@ public class Cough : ObjectBase
       return;
     this.timer += Time.deltaTime * GameManager.timeScale;
     // The timer follows game time scale and freezes while paused.
-    if ((double) this.timer < (double) this.Duration)
+    if (this.timer < this.Duration)
       return;
     ObjectPool.Recycle(this.name, this.gameObject);
   }

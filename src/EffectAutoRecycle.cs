@@ -34,9 +34,9 @@ public class EffectAutoRecycle : ObjectBase
   /// </summary>
   private void Update()
   {
-    if (Mathf.Approximately(this.callTime, 0.0f) || !((Object) this.targetObject != (Object) null))
+    if (Mathf.Approximately(this.callTime, 0.0f) || this.targetObject == null)
       return;
-    if ((double) this.deltaTime >= (double) this.callTime)
+    if (this.deltaTime >= this.callTime)
     {
       // Setting deltaTime to -2 makes the callback fire once; later frames return at the -1 check
       // until SetCallback arms it again.
@@ -45,7 +45,7 @@ public class EffectAutoRecycle : ObjectBase
     }
     else
     {
-      if ((double) this.deltaTime <= -1.0)
+      if (this.deltaTime <= -1f)
         return;
       this.deltaTime += Time.deltaTime * GameManager.timeScale;
     }
@@ -55,10 +55,10 @@ public class EffectAutoRecycle : ObjectBase
   {
     while (true)
     {
-      yield return (object) new WaitForSeconds(this.duration);
+      yield return new WaitForSeconds(this.duration);
       ObjectPool.Recycle(this.name, this.cachedGameObject);
       // With no delay set, the callback fires right after the effect is recycled.
-      if (this.callback != null && (Object) this.targetObject != (Object) null && Mathf.Approximately(this.callTime, 0.0f))
+      if (this.callback != null && this.targetObject != null && Mathf.Approximately(this.callTime, 0.0f))
         this.callback.Invoke();
       break;
     }

@@ -39,7 +39,7 @@ public class EscapePoint : ObjectBase
     this.radiusY = extents.y;
     this.player = Singleton<CharacterManager>.instance.Player;
     this.sheetData = stage.SheetData;
-    this.EscapePos = (Vector2) this.RadiusRenderer.transform.position;
+    this.EscapePos = this.RadiusRenderer.transform.position;
     this.ArrowAnimation();
     switch (stage.SheetData.Type)
     {
@@ -48,7 +48,7 @@ public class EscapePoint : ObjectBase
         this.Vehicle.cachedTransform.localScale = Vector3.one;
         this.Vehicle.Init(this, this.sheetData);
         // In normal stages the cooldown display is spawned only once and reused.
-        if (!((Object) this.CoolDown == (Object) null))
+        if (this.CoolDown != null)
           break;
         this.CoolDown = ObjectPool.Spawn("@VehicleCoolDown", Vector3.zero, Singleton<GameManager>.instance.ingameFieldTransform).GetComponent<VehicleCoolDown>();
         this.CoolDown.Init(this.cachedTransform);
@@ -78,7 +78,7 @@ public class EscapePoint : ObjectBase
       case StageManager.StageType.NORMAL_RESCUE:
         this.CheckPlayerInRadius();
         // Boarding goes on only while the vehicle is here, civilians are waiting and seats remain.
-        if (!this.VehicleArrived || this.RescueList.Count <= 0 || (int) this.Vehicle.CurrentSeatNum >= (int) this.Vehicle.MaxSeatNum)
+        if (!this.VehicleArrived || this.RescueList.Count <= 0 || this.Vehicle.CurrentSeatNum >= this.Vehicle.MaxSeatNum)
           break;
         this.Vehicle.RideVehicleNormal();
         break;
@@ -96,7 +96,7 @@ public class EscapePoint : ObjectBase
   {
     // Each vehicle goes back to the pool key it was spawned from, so this switch has to match
     // Init.
-    if ((Object) this.Vehicle != (Object) null)
+    if (this.Vehicle != null)
     {
       switch (this.sheetData.Type)
       {
@@ -111,26 +111,26 @@ public class EscapePoint : ObjectBase
           break;
       }
       this.Vehicle.OnRemove();
-      this.Vehicle = (EscapeVehicle) null;
+      this.Vehicle = null;
     }
-    if (!((Object) this.CoolDown != (Object) null))
+    if (this.CoolDown == null)
       return;
     ObjectPool.Recycle("@VehicleCoolDown", this.CoolDown.gameObject);
-    this.CoolDown = (VehicleCoolDown) null;
+    this.CoolDown = null;
   }
 
   private void CheckPlayerInRadius()
   {
     // Rescue is called only when the player is inside the ellipse with followers in tow.
-    if (!Singleton<CollisionManager>.instance.CircleContains(this.radiusX, this.radiusY, this.EscapePos, (Vector2) this.player.cachedTransform.position) || !this.player.IsFollowOn || this.player.FollowerList.Count <= 0)
+    if (!Singleton<CollisionManager>.instance.CircleContains(this.radiusX, this.radiusY, this.EscapePos, this.player.cachedTransform.position) || !this.player.IsFollowOn || this.player.FollowerList.Count <= 0)
       return;
     this.Vehicle.CallRescue(StageManager.StageType.NORMAL_RESCUE);
     foreach (CharacterCivilian follower in this.player.FollowerList)
       follower._stance = CharacterCivilian.STANCE.ARRIVED_RESCUE_POINT;
     if (this.RescueList == null)
-      this.RescueList = new List<CharacterCivilian>((IEnumerable<CharacterCivilian>) this.player.FollowerList);
+      this.RescueList = new List<CharacterCivilian>(this.player.FollowerList);
     else
-      this.RescueList.AddRange((IEnumerable<CharacterCivilian>) this.player.FollowerList);
+      this.RescueList.AddRange(this.player.FollowerList);
     // Followers move to RescueList; clearing the list stops them from being added again next
     // frame.
     this.player.FollowerList.Clear();
