@@ -237,8 +237,8 @@ public class Bunker : ObjectBase {
         float burstDamage = (float)Singleton<StatManager>.instance.getValue(StatManager.SkillName.BunkerBurst);
 
         // Stun time is 10 percent of burst damage; the knockback range is 6 plus 0.2 per level of
-        // skill 204.
-        bombBunker(burstDamage, burstDamage * 0.1f, Singleton<StatManager>.instance.getSkillLevel(204) * 0.2f + 6, true);
+        // BunkerBurst.
+        bombBunker(burstDamage, burstDamage * 0.1f, Singleton<StatManager>.instance.getSkillLevel((int)StatManager.SkillName.BunkerBurst) * 0.2f + 6, true);
         
         cachedCivilians = 0;
         ObjectPool.Spawn("@DestroyedShelter", cachedTransform.position + new Vector3(0, 0.18f, 0));

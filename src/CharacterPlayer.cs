@@ -345,8 +345,8 @@ public class CharacterPlayer : Character
     {
         SetState(STATE.ATTACKREADY);
         kiTimer = 0.0f;
-        // Charging only happens when skill 102 has been learned; kiTimer is capped at 1.5 seconds.
-        if (Singleton<StatManager>.instance.getSkillLevel(102) > 0.0f)
+        // Charging only happens when Charge has been learned; kiTimer is capped at 1.5 seconds.
+        if (Singleton<StatManager>.instance.getSkillLevel((int)StatManager.SkillName.Charge) > 0.0f)
         {
             if (GetState() == STATE.ATTACKREADY)
             {

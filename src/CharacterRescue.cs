@@ -110,8 +110,8 @@ public class CharacterRescue : Character
                     {
                         m_attackOffset = Random.Range(-180.0f, 180.0f);
                         // Every 0.5 seconds the rescuer moves to a random point 2 units around the
-                        // bunker; 0.0174532925 converts degrees to radians.
-                        Vector2 moveTarget = (Vector2)TargetTrans.position + new Vector2(0.0f, 0.5f) + new Vector2(Mathf.Cos(m_attackOffset * 0.0174532925f), Mathf.Sin(m_attackOffset * 0.0174532925f)).normalized * 2.0f;
+                        // bunker.
+                        Vector2 moveTarget = (Vector2)TargetTrans.position + new Vector2(0.0f, 0.5f) + new Vector2(Mathf.Cos(m_attackOffset * Mathf.Deg2Rad), Mathf.Sin(m_attackOffset * Mathf.Deg2Rad)).normalized * 2.0f;
                         MoveTo(moveTarget);
                         m_attackTimer = 0.0f;
                     }

@@ -30,7 +30,7 @@ public class SkillAttack : Skill {
         // A finished combo wraps back to 1: with beat 5, count 5 becomes 0, then 1.
         m_nBeatCount %= beat;
         m_nBeatCount++;
-        if (m_nBeatCount == beat && StatManager.instance.getSkillLevel(106) > 0) {
+        if (m_nBeatCount == beat && StatManager.instance.getSkillLevel((int)StatManager.SkillName.FalconPunch) > 0) {
             // The rest is skipped here, so no reset is scheduled and the count stays at beat until
             // the next call wraps it.
             yield return caster.StartCoroutine(new SkillMegaFist().Action(caster));

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 /// <summary>
-/// Cooldown button for one skill slot. A press fires the skill on release. Skill 102 is charged
+/// Cooldown button for one skill slot. A press fires the skill on release. Charge is charged
 /// while the button is held.
 /// </summary>
 public class SkillButton : ObjectBase, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
@@ -79,9 +79,9 @@ public class SkillButton : ObjectBase, IPointerDownHandler, IPointerUpHandler, I
         {
             if (cachedSkillIndex != 0 && m_isCanUseSkill)
             {
-                // Skill 102 can also fire from ATTACKREADY, the state its charge puts the player
+                // Charge can also fire from ATTACKREADY, the state its charge puts the player
                 // in.
-                if (m_cachedPlayer.GetState() == Character.STATE.IDLE || m_cachedPlayer.GetState() == Character.STATE.MOVE || (cachedSkillIndex == 102 && m_cachedPlayer.GetState() == Character.STATE.ATTACKREADY))
+                if (m_cachedPlayer.GetState() == Character.STATE.IDLE || m_cachedPlayer.GetState() == Character.STATE.MOVE || (cachedSkillIndex == (int)StatManager.SkillName.Charge && m_cachedPlayer.GetState() == Character.STATE.ATTACKREADY))
                 {
                     coolTimeObject.SetActive(true);
                     m_isCanUseSkill = false;
@@ -126,14 +126,14 @@ public class SkillButton : ObjectBase, IPointerDownHandler, IPointerUpHandler, I
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        if (cachedSkillIndex == 102)
+        if (cachedSkillIndex == (int)StatManager.SkillName.Charge)
         {
-            // The player cannot move while skill 102 is held.
+            // The player cannot move while Charge is held.
             Singleton<CharacterManager>.instance.Player.canMove = false;
         }
         if (m_isCanUseSkill)
         {
-            if (cachedSkillIndex == 102)
+            if (cachedSkillIndex == (int)StatManager.SkillName.Charge)
             {
                 if (m_cachedPlayer.GetState() == Character.STATE.IDLE || m_cachedPlayer.GetState() == Character.STATE.MOVE)
                 {
@@ -147,7 +147,7 @@ public class SkillButton : ObjectBase, IPointerDownHandler, IPointerUpHandler, I
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (cachedSkillIndex == 102)
+        if (cachedSkillIndex == (int)StatManager.SkillName.Charge)
         {
             Singleton<CharacterManager>.instance.Player.canMove = true;
         }
@@ -161,7 +161,7 @@ public class SkillButton : ObjectBase, IPointerDownHandler, IPointerUpHandler, I
 
         StopCoroutine("ChargeTimer");
 
-        if (cachedSkillIndex == 102 && m_cachedPlayer.GetState() == Character.STATE.ATTACKREADY)
+        if (cachedSkillIndex == (int)StatManager.SkillName.Charge && m_cachedPlayer.GetState() == Character.STATE.ATTACKREADY)
         {
             // Leaving the button drops a charge in progress back to IDLE without firing.
             m_cachedPlayer._state = Character.STATE.IDLE;

@@ -28,7 +28,7 @@ public class SkillDemolish : Skill
         {
             bunker.changeBunkerHP(-damage);
 
-            if (Singleton<StatManager>.instance.getSkillLevel(207) != 0)
+            if (Singleton<StatManager>.instance.getSkillLevel((int)StatManager.SkillName.Spike) != 0)
             {
                 // Spike damage comes back onto the zombie: damage plus damage * 100 / the Spike
                 // value.

@@ -32,9 +32,9 @@ public class SkillGetOut : Skill
 
         yield return new WaitForSeconds(0.4f);
 
-        // Each level of skill 208 adds 0.2 to the base of 10 passed as the third argument, so
+        // Each level of GetOut adds 0.2 to the base of 10 passed as the third argument, so
         // level 3 passes 10.6.
-        int level = Singleton<StatManager>.instance.getSkillLevel(208);
+        int level = Singleton<StatManager>.instance.getSkillLevel((int)StatManager.SkillName.GetOut);
 
         for (int i = 0; i < bunkers.Count; i++)
         {

@@ -21,31 +21,31 @@ public class SkillManager : Singleton<SkillManager>
         {
             switch (skillIndex)
             {
-                case 102:
+                case (int)StatManager.SkillName.Charge:
                     m_cachedSkills.Add(skillIndex, new SkillCharge());
                     break;
-                case 104:
+                case (int)StatManager.SkillName.Thor:
                     m_cachedSkills.Add(skillIndex, new SkillThor());
                     break;
-                case 108:
+                case (int)StatManager.SkillName.Bombing:
                     m_cachedSkills.Add(skillIndex, new SkillBombing());
                     break;
-                case 202:
+                case (int)StatManager.SkillName.Heal:
                     m_cachedSkills.Add(skillIndex, new SkillBunkerHeal());
                     break;
-                case 208:
+                case (int)StatManager.SkillName.GetOut:
                     m_cachedSkills.Add(skillIndex, new SkillGetOut());
                     break;
-                case 205:
+                case (int)StatManager.SkillName.Warp:
                     m_cachedSkills.Add(skillIndex, new SkillWarp());
                     break;
-                case 306:
+                case (int)StatManager.SkillName.GoBunker:
                     m_cachedSkills.Add(skillIndex, new SkillFindBunker());
                     break;
-                case 307:
+                case (int)StatManager.SkillName.Invincible:
                     m_cachedSkills.Add(skillIndex, new SkillInvincible());
                     break;
-                case 308:
+                case (int)StatManager.SkillName.StunAll:
                     m_cachedSkills.Add(skillIndex, new SkillStun());
                     break;
                 default:
