@@ -32,7 +32,7 @@ public class CharacterBoss : CharacterZombie
 		characterAttr.variations = 7;
 		SetStyle(characterAttr);
 		// With difficulty 4, MaxHP = 500 + 50 * 2 = 600.
-		MaxHP = 500 + 50 * ((float)Singleton<GameManager>.instance.difficulty * 0.5f);
+		MaxHP = 500 + 50 * (Singleton<GameManager>.instance.difficulty * 0.5f);
 
 		// Runs after MaxHP and the style are set, and _moveSpeed is copied from MoveSpeed only
 		// after it returns.
@@ -171,7 +171,7 @@ public class CharacterBoss : CharacterZombie
         {
             if (m_cachedEnemyHP == null)
             {
-                m_cachedEnemyHP = ObjectPool.Spawn("@EnemyHP", (Vector3)Vector2.zero, Singleton<GameManager>.instance.ingameFieldTransform).GetComponent<EnemyHP>();
+                m_cachedEnemyHP = ObjectPool.Spawn("@EnemyHP", Vector3.zero, Singleton<GameManager>.instance.ingameFieldTransform).GetComponent<EnemyHP>();
                 m_cachedEnemyHP.enemyHPFull.fillAmount = GetHP() / GetMaxHP();
                 m_cachedEnemyHP.cachedTransform.localScale = Vector3.one;
                 m_cachedEnemyHP.setTarget(cachedTransform);

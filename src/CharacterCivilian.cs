@@ -321,7 +321,7 @@ public class CharacterCivilian : Character
 
                             // A dead zone of about 0.32 units (square root of 0.1) stops followers
                             // from jittering around the follow spot.
-                            if (((Vector2)vecTargetPos - (Vector2)cachedTransform.position).sqrMagnitude > 0.1f)
+                            if ((vecTargetPos - (Vector2)cachedTransform.position).sqrMagnitude > 0.1f)
                             {
                                 _moveSpeed = MoveSpeed;
                                 MoveTo(vecTargetPos);

@@ -313,7 +313,7 @@ public class CharacterManager : Singleton<CharacterManager>
                 diffX = position.x < character.cachedTransform.position.x;
                 diffY = position.y < character.cachedTransform.position.y;
 
-                distance = Vector2.Distance(character.cachedTransform.position, (Vector2)position);
+                distance = Vector2.Distance(character.cachedTransform.position, position);
 
                 if (distance <= range && positiveX == diffX && positiveY == diffY) {
                     return character;

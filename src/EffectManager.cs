@@ -98,7 +98,7 @@ public class EffectManager : Singleton<EffectManager> {
         }
         // Pooled objects are reused, so the sprite animation is reset and restarted on every spawn
         // instead of relying on Awake.
-        SpriteAnimation animation = returnObj.GetComponent<SpriteAnimation>() as SpriteAnimation;
+        SpriteAnimation animation = returnObj.GetComponent<SpriteAnimation>();
         if(animation != null)
         {
             animation.init();

@@ -157,7 +157,7 @@ public class ScrollSkillCell : ScrollCell
         var skillTypeLocal = (StatManager.SkillName)m_fixedIdx;
 
 
-        switch ((StatManager.SkillName)m_fixedIdx)
+        switch (skillTypeLocal)
         {
 
             case StatManager.SkillName.Strike:

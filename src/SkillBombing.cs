@@ -98,7 +98,7 @@ public class SkillBombing : Skill
         for(int i=0; i< (Count *1.5f);i++)
         {
             Transform effect =
-                ObjectPool.Spawn("@CarpetBomb", (Vector2)pos + new Vector2(1.6f * (i / 1.5f*direction), 6), null).transform;
+                ObjectPool.Spawn("@CarpetBomb", pos + new Vector2(1.6f * (i / 1.5f*direction), 6), null).transform;
 
             effect.position += new Vector3(0, Random.Range(-.4f, .4f), 0);
             effect.position = new Vector3(effect.position.x, effect.position.y, -15 + effect.position.y);

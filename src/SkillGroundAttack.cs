@@ -15,7 +15,7 @@ public class SkillGroundAttack : Skill
         if (Singleton<StageManager>.instance.CurrentStage != null)
         {
             // The caster must be a CharacterBoss, or this cast throws.
-            zCaster = (CharacterZombie)(CharacterBoss)caster;
+            zCaster = (CharacterBoss)caster;
 
             caster.PlayAnimation("Attack2", false, .1f);
 
