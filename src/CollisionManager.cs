@@ -87,25 +87,19 @@ public class CollisionManager : Singleton<CollisionManager> {
 	/// to be in the list, so callers filter it out.
 	/// </summary>
 	public List<IQuadTreeObject> GetCollisionList(IQuadTreeObject source, Vector2 boundSize) {
-		List<IQuadTreeObject> collisionList = null;
-
 		// The Rect is built at the origin first and then re-centred, so boundSize stays the full
 		// width and height. For example, a 2x2 box at (5,5) spans 4 to 6.
 		Rect bound = new Rect(Vector2.zero, boundSize);
 		bound.center = source.GetPosition();
 
-		collisionList = stageQuadTree.RetrieveObjectsInArea(bound);
-		return collisionList;
+		return stageQuadTree.RetrieveObjectsInArea(bound);
 	}
 
 	public List<IQuadTreeObject> GetCollisionList(Vector2 position, Vector2 boundSize, bool GetQuad = false) {
-		List<IQuadTreeObject> collisionList = null;
-
 		Rect bound = new Rect(Vector2.zero, boundSize);
 		bound.center = position;
 
-		collisionList = stageQuadTree.RetrieveObjectsInArea(bound, GetQuad);
-		return collisionList;
+		return stageQuadTree.RetrieveObjectsInArea(bound, GetQuad);
 	}
 	
 	void OnDrawGizmos() {

@@ -96,8 +96,6 @@ public class DataManager : Singleton<DataManager> {
 
         yield return www;
 
-        string dataString = www.text;
-
         // A failed download keeps the table cached by an earlier one.
         if (string.IsNullOrEmpty(www.error))
         {
@@ -143,8 +141,7 @@ public class DataManager : Singleton<DataManager> {
 
     public static int[] getSplitIntData(string baseStringData, string prefix)
     {
-        string baseString = baseStringData;
-        string[] lines = baseString.Split('\n');
+        string[] lines = baseStringData.Split('\n');
 
         string[] row = null;
         int[] data = null;
@@ -168,8 +165,7 @@ public class DataManager : Singleton<DataManager> {
 
     public static float[] getSplitFloatData(string baseStringData, string prefix)
     {
-        string baseString = baseStringData;
-        string[] lines = baseString.Split('\n');
+        string[] lines = baseStringData.Split('\n');
 
         string[] row = null;
         float[] data = null;

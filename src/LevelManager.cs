@@ -6,11 +6,9 @@ public class LevelManager : Singleton<LevelManager>
 
     public float getMaxExp()
     {
-        float _maxExp = 0;
         // The cost at level 1 is 550 + 1·31.875 = 581.875. At level 10 it is 550 + 100·31.875 =
         // 3737.5.
-        _maxExp = 550 + Mathf.Pow(getHeroLevel(), 2) * 0.85f * 37.5f;
-        return _maxExp;
+        return 550 + Mathf.Pow(getHeroLevel(), 2) * 0.85f * 37.5f;
     }
     public float getCurExp()
     {

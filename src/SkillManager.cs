@@ -15,7 +15,6 @@ public class SkillManager : Singleton<SkillManager>
 
     public static Skill GetSkill(int skillIndex)
     {
-        Skill ret = null;
         // Instances are created on the first request only; later calls return the same object.
         if (!m_cachedSkills.ContainsKey(skillIndex))
         {
@@ -52,8 +51,6 @@ public class SkillManager : Singleton<SkillManager>
                     break;
             }
         }
-        ret = m_cachedSkills[skillIndex];
-
-        return ret;
+        return m_cachedSkills[skillIndex];
     }
 }

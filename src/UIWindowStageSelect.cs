@@ -162,14 +162,13 @@ public class UIWindowStageSelect : UIWindow
         int maxThemaIndex = NSPlayerPrefs.GetInt("Max_Theme", 1);
         int themaIndex = NSPlayerPrefs.GetInt("Selected_Theme", 1);
 
-        GameObject obj = null;
         // The preview cache is 0-based while selectedStage is 1-based.
-        obj = Instantiate(Singleton<ResourcesManager>.instance.previewCache[selectedStage-1]);
-        if (obj != null)
+        GameObject preview = Instantiate(Singleton<ResourcesManager>.instance.previewCache[selectedStage-1]);
+        if (preview != null)
         {
-            obj.transform.SetParent(PreviewParent);
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
+            preview.transform.SetParent(PreviewParent);
+            preview.transform.localPosition = Vector3.zero;
+            preview.transform.localScale = Vector3.one;
         }
     }
     #endregion
