@@ -68,11 +68,11 @@ public class CameraFollow : Singleton<CameraFollow>{
                 float xTemp = Mathf.Max(0, xRange - xRange * (targetCamera.orthographicSize / xRange * targetCamera.aspect));
                 float yTemp = Mathf.Max(0, yRange - yRange * (targetCamera.orthographicSize / yRange));
 
-                float xPos = Mathf.Abs(playerTransform.position.x - cachedTransform.position.x);
+                float xDistance = Mathf.Abs(playerTransform.position.x - cachedTransform.position.x);
 
                 // Speed is inversely proportional to distance, so the lerp step stays about
                 // constant; at zero distance it becomes infinite.
-                cameraSpeed = 10f / xPos; 
+                cameraSpeed = 10f / xDistance; 
             
 
                 tempPos = Vector2.Lerp(cachedTransform.position, new Vector2(

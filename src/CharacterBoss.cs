@@ -154,10 +154,10 @@ public class CharacterBoss : CharacterZombie
             dec += dec / 100; // 적 데미지 = 유저 공격력 + (유저 공격력 / 100 * 적 데미지 증가율)
             dec = Random.Range(dec / 100 * 90, dec / 100 * 110); // 데미지 랜덤배율 90~110% 적용
             ComboText.instance.increaseCombo();
-            DamageText obj = ObjectPool.Spawn("@DamageText", Vector3.zero, Singleton<GameManager>.instance.ingameFieldTransform).GetComponent<DamageText>();
-            obj.cachedTransform.position = cachedTransform.position;
-            obj.cachedTransform.localScale = Vector3.one;
-            obj.setDamage(dec, cachedTransform);
+            DamageText damageText = ObjectPool.Spawn("@DamageText", Vector3.zero, Singleton<GameManager>.instance.ingameFieldTransform).GetComponent<DamageText>();
+            damageText.cachedTransform.position = cachedTransform.position;
+            damageText.cachedTransform.localScale = Vector3.one;
+            damageText.setDamage(dec, cachedTransform);
             AudioManager.Instance.Play(AudioManager.PlayerSoundType.Attack_1);
         }
 

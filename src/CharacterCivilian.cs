@@ -794,9 +794,9 @@ public class CharacterCivilian : Character
         if (m_linker != null && TargetTrans != null)
         {
             m_linker.transform.position = cachedTransform.position;
-            Vector2 vector2 = TargetTrans.position - m_linker.transform.position;
+            Vector2 toTarget = TargetTrans.position - m_linker.transform.position;
 
-            float angle = Mathf.Atan2(vector2.y, vector2.x) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan2(toTarget.y, toTarget.x) * Mathf.Rad2Deg;
             m_linker.transform.localRotation = Quaternion.Euler(Vector3.forward * angle);
             float distance = Vector2.Distance(m_linker.transform.position, TargetTrans.position);
 

@@ -289,8 +289,8 @@ public class CharacterManager : Singleton<CharacterManager>
     bool positiveX = false;
     bool positiveY = false;
 
-    bool diffX = false;
-    bool diffY = false;
+    bool targetPositiveX = false;
+    bool targetPositiveY = false;
 
     /// <summary>
     /// Returns the first match in list order, not the nearest. A target counts as ahead only when
@@ -310,12 +310,12 @@ public class CharacterManager : Singleton<CharacterManager>
                 positiveX = direction.x > 0;
                 positiveY = direction.y > 0;
 
-                diffX = position.x < character.cachedTransform.position.x;
-                diffY = position.y < character.cachedTransform.position.y;
+                targetPositiveX = position.x < character.cachedTransform.position.x;
+                targetPositiveY = position.y < character.cachedTransform.position.y;
 
                 distance = Vector2.Distance(character.cachedTransform.position, position);
 
-                if (distance <= range && positiveX == diffX && positiveY == diffY) {
+                if (distance <= range && positiveX == targetPositiveX && positiveY == targetPositiveY) {
                     return character;
                 } else {
                     character = null;

@@ -114,7 +114,7 @@ public class CollisionManager : Singleton<CollisionManager> {
         // segment back to angle zero undrawn.
         int segments = 50;
 
-        Quaternion Angle = Quaternion.Euler(0, 0, 0);
+        Quaternion rotation = Quaternion.Euler(0, 0, 0);
         Vector2 prevPoint = Vector2.zero;
         Vector2 thisPoint;
         float angle = 0f;
@@ -122,7 +122,7 @@ public class CollisionManager : Singleton<CollisionManager> {
         while (angle < (Mathf.PI * 2f))
         {
             thisPoint = new Vector2((x * Mathf.Cos(angle)), y * Mathf.Sin(angle));
-            thisPoint = Angle * thisPoint;
+            thisPoint = rotation * thisPoint;
             if (angle > 0)
             {
                 Debug.DrawLine(position + prevPoint, position + thisPoint, color, Time.deltaTime);
@@ -146,10 +146,10 @@ public class CollisionManager : Singleton<CollisionManager> {
             return false;
         }
 
-        Vector2 normalized = new Vector2(target.x - position.x, target.y - position.y);
+        Vector2 offset = new Vector2(target.x - position.x, target.y - position.y);
         // This is the standard ellipse test (dx²/x² + dy²/y² ≤ 1). With x=2, y=1 and an offset of
         // (1,0), the value is 0.25, which counts as inside.
-        float value = ((normalized.x * normalized.x) / (x * x)) + ((normalized.y * normalized.y) / (y * y));
+        float value = ((offset.x * offset.x) / (x * x)) + ((offset.y * offset.y) / (y * y));
         return value <= 1;
     }
 }

@@ -73,17 +73,17 @@ public class DataManager : Singleton<DataManager> {
             string path = Application.persistentDataPath + "/Data/" + ((DocumentType)i).ToString() + ".txt";
             
             // A table never downloaded (offline at the first start) is read as empty.
-            String aa = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
+            String tableText = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
             switch (i)
             {
                 case (int)DocumentType.StageObject:
-                    StageManager.Instance.SetObjectData(aa);
+                    StageManager.Instance.SetObjectData(tableText);
                     break;
                 case (int)DocumentType.Stage:
-                    StageManager.Instance.SetStageSheetData(aa);
+                    StageManager.Instance.SetStageSheetData(tableText);
                     break;
                 case (int)DocumentType.Item:
-                    ItemManager.Instance.SetData(aa);
+                    ItemManager.Instance.SetData(tableText);
                     break;
             }
         }
@@ -108,14 +108,14 @@ public class DataManager : Singleton<DataManager> {
     public void writeDataToTextAsset(string str, string uniquePath)
     {
         string path = Application.persistentDataPath + uniquePath;
-        string path2 = path + ".txt";
+        string filePath = path + ".txt";
 
         if (!File.Exists(path) && !Directory.Exists(path))
         {
             Directory.CreateDirectory(path);
         }
         
-        File.WriteAllText(path2, str);        
+        File.WriteAllText(filePath, str);        
     }
 
     private void writeDataToResourcesPathForEditor(string str, string uniquePath)

@@ -22,7 +22,7 @@ public class EscapeVehicle : ObjectBase, IQuadTreeObject
     private int rideNum;
     private VehicleUI vehicleUI;
     private StageSheetData sheetData;
-    private float deltaTime;
+    private float offscreenTime;
     public Transform LadderTrans;
     public Transform ImageTrans;
     public Transform HitTrans;
@@ -78,7 +78,7 @@ public class EscapeVehicle : ObjectBase, IQuadTreeObject
                 curHP = maxHP;
                 vehicleUI = ObjectPool.Spawn("@VehicleUI", Vector3.zero, Singleton<GameManager>.instance.ingameFieldTransform).GetComponent<VehicleUI>();
                 vehicleUI.Init(this);
-                deltaTime = 0f;
+                offscreenTime = 0f;
                 
                 StageEnd = false;
                 var cPos = Singleton<CharacterManager>.instance.Player.cachedTransform.position;
@@ -100,15 +100,15 @@ public class EscapeVehicle : ObjectBase, IQuadTreeObject
         var minView = Singleton<CameraFollow>.instance.targetCamera.ViewportToWorldPoint(new Vector2(0, 0.5f));
         if (sheetData != null && sheetData.Type == StageManager.StageType.SCROLL_RESCUE)
         {
-            // A scroll vehicle left behind is pulled toward the left screen edge. deltaTime only
-            // grows here, so once the summed off-screen time reaches 1 s the lerp factor is 1 and
-            // the vehicle snaps to the edge.
+            // A scroll vehicle left behind is pulled toward the left screen edge. offscreenTime
+            // only grows here, so once the summed off-screen time reaches 1 s the lerp factor is 1
+            // and the vehicle snaps to the edge.
             if (cachedTransform.position.x < minView.x)
             {
-                deltaTime += Time.deltaTime;
-                var targetPos = new Vector3(minView.x, cachedTransform.position.y, cachedTransform.position.z);
-                targetPos = Vector3.Lerp(cachedTransform.position, targetPos, deltaTime);
-                cachedTransform.position = targetPos;
+                offscreenTime += Time.deltaTime;
+                var edgePos = new Vector3(minView.x, cachedTransform.position.y, cachedTransform.position.z);
+                edgePos = Vector3.Lerp(cachedTransform.position, edgePos, offscreenTime);
+                cachedTransform.position = edgePos;
             }
         }
     }

@@ -26,7 +26,7 @@ public class FireBall : ObjectBase
 
     private IEnumerator fireballMoveUpdate()
     {
-        var hitCharacter = new List<Character>();
+        var alreadyHit = new List<Character>();
         m_fireBallTransform.localPosition = Vector3.zero;
         var position = Vector3.zero;
         // Local waypoints: out to x=6 below the line, back above it, then home to the origin.
@@ -60,11 +60,11 @@ public class FireBall : ObjectBase
             for (int i = 0; i < count; i++)
             {
                 var hitCount = 0;
-                // hitCharacter holds the enemies already hit on the current leg. It is cleared at
+                // alreadyHit holds the enemies already hit on the current leg. It is cleared at
                 // each waypoint, so the same enemy can be hit again on the next leg.
-                for (int a = 0; a < hitCharacter.Count; a++)
+                for (int a = 0; a < alreadyHit.Count; a++)
                 {
-                    if (hitCharacter[a] == hitCharacters[i])
+                    if (alreadyHit[a] == hitCharacters[i])
                     {
                         hitCount++;
                     }
@@ -88,7 +88,7 @@ public class FireBall : ObjectBase
                     hitCharacters[i].PlayAnimation("Damage", false, 0.1f);
                     hitCharacters[i].DecHP(Damage, 0.3f);
                     hitCharacters[i].SetVelocity(new Vector3(1f * hitCharacters[i].GetDirection(), 0f, 0f));
-                    hitCharacter.Add(hitCharacters[i]);
+                    alreadyHit.Add(hitCharacters[i]);
                     
                     yield return new WaitForSeconds(0.04f);
                     Singleton<CameraFollow>.instance.setCameraSize(7);
@@ -102,7 +102,7 @@ public class FireBall : ObjectBase
             {
                 if (curTargetIndex < targetPosition.Length - 1)
                 {
-                    hitCharacter.Clear();
+                    alreadyHit.Clear();
                     if (curTargetIndex == 0)
                     {
                         Singleton<EffectManager>.instance.playEffect(EffectManager.effectType.PushEffect,

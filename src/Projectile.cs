@@ -110,10 +110,10 @@ public class Projectile : ObjectBase, IQuadTreeObject {
     private float CalcParabolicOffset(Vector2 start, Vector2 current, Vector2 end, float height) {
         float length = (end - start).magnitude;
         float currentDist = (current - start).magnitude;
-        float dist = currentDist / length;
+        float t = currentDist / length;
         // height * (1 - (2|t - 0.5|)^2): zero at both ends, full height halfway, and 0.75 * height
         // at t = 0.25.
-        return height * (1 - Mathf.Abs(dist - 0.5f) * 2 * (Mathf.Abs(dist - 0.5f) * 2));
+        return height * (1 - Mathf.Abs(t - 0.5f) * 2 * (Mathf.Abs(t - 0.5f) * 2));
     }
 
     public Vector2 GetPosition() {

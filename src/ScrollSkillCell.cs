@@ -152,7 +152,7 @@ public class ScrollSkillCell : ScrollCell
     /// </summary>
     string returnExplaination(string i18nExplaination)
     {
-        string lp = string.Empty;
+        string explanation = string.Empty;
 
         var skillTypeLocal = (StatManager.SkillName)m_fixedIdx;
 
@@ -161,127 +161,127 @@ public class ScrollSkillCell : ScrollCell
         {
 
             case StatManager.SkillName.Strike:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.HundredPalms:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Charge:
                 StatManager.ActiveSkillData temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
                 break;
 
             case StatManager.SkillName.Evasion:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Thor:
                 temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.skillValue2, temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.skillValue2, temp.coolTime);
                 break;
 
             case StatManager.SkillName.BeatDown:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.FalconPunch:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Splash:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Bombing:
                 temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.skillValue2, temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.skillValue2, temp.coolTime);
                 break;
 
             case StatManager.SkillName.Aegis:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Sanctuary:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Heal:
                 temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
                 break;
 
             case StatManager.SkillName.BunkerGuardian:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.BunkerBurst:
                 // The second argument is a tenth of the first, e.g. 30 and 3.
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal) * 0.1f);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal) * 0.1f);
                 break;
 
             case StatManager.SkillName.Warp:
                 temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.coolTime);
                 break;
 
             case StatManager.SkillName.Fort:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Spike:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.GetOut:
                 temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.skillValue2, temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.skillValue2, temp.coolTime);
                 break;
 
             case StatManager.SkillName.FastEvasion:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.TheBrave:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
 
             case StatManager.SkillName.Thanks:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.MyMoney:
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (float)Singleton<StatManager>.instance.getValue(skillTypeLocal));
                 break;
 
             case StatManager.SkillName.Slowly:
                 // The value is a multiplier shown as a percentage change, e.g. 1.2 shows 20.
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (((float)Singleton<StatManager>.instance.getValue(skillTypeLocal) - 1) * 100));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (((float)Singleton<StatManager>.instance.getValue(skillTypeLocal) - 1) * 100));
                 break;
 
             case StatManager.SkillName.Stun:
                 // The multiplier's excess is shown times ten, e.g. 1.5 shows 5.
-                lp = string.Format(I18NTexts.Get(i18nExplaination), (((float)Singleton<StatManager>.instance.getValue(skillTypeLocal) - 1) * 10));
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), (((float)Singleton<StatManager>.instance.getValue(skillTypeLocal) - 1) * 10));
                 break;
 
 
             case StatManager.SkillName.GoBunker:
-                lp = "";
+                explanation = "";
                 break;
 
             case StatManager.SkillName.Invincible:
                 temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
                 break;
 
             case StatManager.SkillName.StunAll:
                 temp = (StatManager.ActiveSkillData)Singleton<StatManager>.instance.getValue(skillTypeLocal);
-                lp = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
+                explanation = string.Format(I18NTexts.Get(i18nExplaination), temp.skillValue1, temp.coolTime);
                 break;
         }
-        return lp;
+        return explanation;
     }
 
     public void openSettingActiveSkill()

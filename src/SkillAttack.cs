@@ -72,8 +72,8 @@ public class SkillAttack : Skill {
                         Vector2 effectPos = list[i].cachedTransform.position + new Vector3(0, 0.75f, 0);
                         // The effect is pulled 0.3 toward the caster from 0.75 above the enemy.
                         effectPos += ((Vector2)caster.cachedTransform.position - effectPos).normalized * 0.3f;
-                        var previewEffect = EffectManager.instance.playEffect(EffectManager.effectType.HitEffect5, effectPos).transform;
-                        previewEffect.transform.localScale = Vector2.one * Random.Range(4f, 5f);
+                        var hitEffect = EffectManager.instance.playEffect(EffectManager.effectType.HitEffect5, effectPos).transform;
+                        hitEffect.transform.localScale = Vector2.one * Random.Range(4f, 5f);
                         #endregion
                         list[i].cameraAnimation.Play();
                         list[i].PlayAnimation("Damage", false, 0.1f);
@@ -107,8 +107,8 @@ public class SkillAttack : Skill {
                         #region 이펙트
                         Vector2 effectPos = list[i].cachedTransform.position + new Vector3(0.2f, 0.75f, 0);
                         effectPos += ((Vector2)caster.cachedTransform.position - effectPos).normalized * 0.15f;
-                        var previewEffect = EffectManager.instance.playEffect(EffectManager.effectType.HitEffect5, effectPos).transform;
-                        previewEffect.transform.localScale = Vector2.one * Random.Range(1f, 2f);
+                        var hitEffect = EffectManager.instance.playEffect(EffectManager.effectType.HitEffect5, effectPos).transform;
+                        hitEffect.transform.localScale = Vector2.one * Random.Range(1f, 2f);
                         #endregion
                         list[i].cameraAnimation.Play();
                         list[i].PlayAnimation("Damage", false, 0.1f);

@@ -25,12 +25,12 @@ public class SkillSelectActive : ObjectBase
         }
         else if (isActived && !isRegistered)
         {
-            float lp = NSPlayerPrefs.GetInt("PlayerActiveSkill" + idx, 0);
+            float storedSkillIdx = NSPlayerPrefs.GetInt("PlayerActiveSkill" + idx, 0);
 
             // The hundreds digit minus one gives the hero style and the ones digit minus one the
             // skill. For example, 203 gives style 1, skill 2.
-            int heroIdx = (int)((lp / 100f) % 10) - 1;
-            int skillIdx = (int)(lp % 10) - 1;
+            int heroIdx = (int)((storedSkillIdx / 100f) % 10) - 1;
+            int skillIdx = (int)(storedSkillIdx % 10) - 1;
 
             iconIamge.sprite = UIWindowOutgame.Instance.HeroStyleList[heroIdx].skillSprites[skillIdx];
 
@@ -57,11 +57,11 @@ public class SkillSelectActive : ObjectBase
         }
         else
         {
-            SkillSelectItem lp = UIWindowOutgame.Instance.activeBridge;
+            SkillSelectItem pendingItem = UIWindowOutgame.Instance.activeBridge;
 
             buttonImage.sprite = buttonSprites[1];
-            NSPlayerPrefs.SetInt("PlayerActiveSkill" + idx, lp.fixedIdx);
-            iconIamge.sprite = lp.SkillIcon.sprite;
+            NSPlayerPrefs.SetInt("PlayerActiveSkill" + idx, pendingItem.fixedIdx);
+            iconIamge.sprite = pendingItem.SkillIcon.sprite;
 
             UIWindowOutgame.Instance.activeBridge = null;
             cachedAnimation.Stop();

@@ -39,7 +39,7 @@ public class SkillSelectItem : MonoBehaviour
         // Same fixed-index scheme as the upgrade cells, e.g. style 1, row 2 gives 202.
         fixedIdx = (skillStyle + 1) * 100 + idx;
 
-        RectTransform lp = ButtonBg.GetComponent<RectTransform>();
+        RectTransform bgRect = ButtonBg.GetComponent<RectTransform>();
 
         if (Singleton<LevelManager>.instance.getHeroLevel() >= LevelLock)
         {
@@ -86,7 +86,7 @@ public class SkillSelectItem : MonoBehaviour
 				}
 			}
 			// The selected background is enlarged to 40 from the usual 36.
-			lp.sizeDelta = new Vector2(40f, 40f);
+			bgRect.sizeDelta = new Vector2(40f, 40f);
 
 
 

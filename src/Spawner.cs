@@ -56,15 +56,15 @@ public class Spawner : ObjectBase
 
                 if (StageManager.instance.CurrentStageType == StageManager.StageType.SCROLL_RESCUE)
                 {
-                    Vector2 GetCameraPos = CameraFollow.instance.targetCamera.ViewportToWorldPoint(new Vector2(1, 1));
+                    Vector2 cameraTopRight = CameraFollow.instance.targetCamera.ViewportToWorldPoint(new Vector2(1, 1));
 
                     // In scroll-rescue stages a spawner the camera has passed moves 1 unit beyond
                     // the camera's right edge, so zombies appear off screen.
-                    if(GetCameraPos.x > cachedTransform.position.x)
+                    if(cameraTopRight.x > cachedTransform.position.x)
                     {
-                        Vector2 SetPos = cachedTransform.position;
-                        SetPos.x = GetCameraPos.x + 1;
-                        cachedTransform.position = SetPos;
+                        Vector2 newPos = cachedTransform.position;
+                        newPos.x = cameraTopRight.x + 1;
+                        cachedTransform.position = newPos;
                     }
                 }
 

@@ -153,10 +153,10 @@ public class Stage : ObjectBase
         }
 
 
-        Transform getChild = cachedTransform.Find("Objects");
+        Transform objectsRoot = cachedTransform.Find("Objects");
 
         // Init Interactive objects
-        interObjectList = new List<InteractionObject>(getChild.GetComponentsInChildren<InteractionObject>());
+        interObjectList = new List<InteractionObject>(objectsRoot.GetComponentsInChildren<InteractionObject>());
         for(int i=0; i<  interObjectList.Count; i++) {
             // Every non-digit is stripped from the object name and the remaining digits are
             // joined, so "Crate12" gives 12 and "Box2_3" gives 23. A name with no digits leaves an
@@ -221,11 +221,11 @@ public class Stage : ObjectBase
         {
             if (bunkers[i] != null)
             {
-                Transform obj = bunkers[i].cachedTransform;
+                Transform bunkerTransform = bunkers[i].cachedTransform;
 
-                if (Vector2.Distance(obj.position, position) <= nearestDist)
+                if (Vector2.Distance(bunkerTransform.position, position) <= nearestDist)
                 {
-                    nearestDist = Vector2.Distance(obj.position, position);
+                    nearestDist = Vector2.Distance(bunkerTransform.position, position);
                     nearestObj = bunkers[i];
                 }
             }
@@ -416,18 +416,18 @@ public class Stage : ObjectBase
                 // finished queuing. isSpawnComplete starts true, so the first wave's indicators
                 // show at once. Setting it false here stops them being created again.
                 if (wave < WaveDataList.Count && showIndicator && isSpawnComplete) {
-                    List<Spawner> spawnerList = WaveDataList[wave].IndicatorTargetList;
+                    List<Spawner> indicatorTargets = WaveDataList[wave].IndicatorTargetList;
                     // A null list logs and returns, which skips updating the indicator positions
                     // for that frame.
-                    if (spawnerList == null) {
+                    if (indicatorTargets == null) {
                         Debug.LogError("target list is empty");
                         return;
                     }
-                    for (int i = 0; i < spawnerList.Count; i++) {
-                        DangerIndicator de = ObjectPool.Spawn("@DangerIndicator", Vector3.zero,
+                    for (int i = 0; i < indicatorTargets.Count; i++) {
+                        DangerIndicator indicator = ObjectPool.Spawn("@DangerIndicator", Vector3.zero,
 							Singleton<GameManager>.instance.WindowInGame.transform.GetChild(0)).GetComponent<DangerIndicator>();
-                        de.Init(spawnerList[i].cachedTransform, DangerIndicator.IndicatorType.ENEMY, WaveDataList[wave].EnemyTime);
-                        indicatorList.Add(de);
+                        indicator.Init(indicatorTargets[i].cachedTransform, DangerIndicator.IndicatorType.ENEMY, WaveDataList[wave].EnemyTime);
+                        indicatorList.Add(indicator);
                     }
                     showIndicator = false;
                     isSpawnComplete = false;
@@ -448,10 +448,10 @@ public class Stage : ObjectBase
                         return;
                     }
                     for (int i = 0; i < targetList.Count; i++) {
-                        DangerIndicator de = ObjectPool.Spawn("@DangerIndicator", Vector3.zero,
+                        DangerIndicator indicator = ObjectPool.Spawn("@DangerIndicator", Vector3.zero,
 							Singleton<GameManager>.instance.WindowInGame.transform.GetChild(0)).GetComponent<DangerIndicator>();
-                        de.Init(targetList[i], DangerIndicator.IndicatorType.ITEM);
-                        indicatorList.Add(de);
+                        indicator.Init(targetList[i], DangerIndicator.IndicatorType.ITEM);
+                        indicatorList.Add(indicator);
                     }
                     showIndicator = false;
                 }
@@ -459,8 +459,8 @@ public class Stage : ObjectBase
                     for(int i=0; i<indicatorList.Count; i++) {
                         // Indexes are collected first and then removed from the highest down, so a
                         // removal never shifts an index still waiting to be removed.
-                        var getInter = indicatorList[i].GetTarget().GetComponent<InteractionObject>();
-                        if (getInter != null && !getInter.ObjectRenderer.enabled) {
+                        var interaction = indicatorList[i].GetTarget().GetComponent<InteractionObject>();
+                        if (interaction != null && !interaction.ObjectRenderer.enabled) {
                             ObjectPool.Recycle("@DangerIndicator", indicatorList[i].gameObject);
                             indicatorRemoveList.Add(i);
                         }

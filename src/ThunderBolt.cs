@@ -15,19 +15,19 @@ public class ThunderBolt : ObjectBase {
     {
         // Hits every ENEMY-team character within 2.5 of the bolt, one after another, with a short
         // slow-motion pause each.
-        List<Character> civilian = Singleton<CharacterManager>.instance.GetCharacterInRange(Character.TEAM.ENEMY, cachedTransform.position.ToVec2(), 2.5f, new Vector2(0f, 0.5f));
-        if (civilian.Count >= 1)
+        List<Character> enemies = Singleton<CharacterManager>.instance.GetCharacterInRange(Character.TEAM.ENEMY, cachedTransform.position.ToVec2(), 2.5f, new Vector2(0f, 0.5f));
+        if (enemies.Count >= 1)
         {
             // The camera follows the bolt only when something was hit.
             Singleton<CameraFollow>.instance.playerTransform = cachedTransform;
         }
-        for (int i = 0; i < civilian.Count; ++i)
+        for (int i = 0; i < enemies.Count; ++i)
         {
-            civilian[i].PlayAnimation("Damage", false, 0.1f);
-            civilian[i].DecHP(damage, 0.3f);
-            civilian[i].cameraAnimation.Play();
-            civilian[i].SetVelocity(new Vector3(5f * Singleton<CharacterManager>.instance.Player.GetDirection(), 0f, 0f));
-            Vector2 effectPos = civilian[i].cachedTransform.position.ToVec2() + new Vector2(0f, 0.75f);
+            enemies[i].PlayAnimation("Damage", false, 0.1f);
+            enemies[i].DecHP(damage, 0.3f);
+            enemies[i].cameraAnimation.Play();
+            enemies[i].SetVelocity(new Vector3(5f * Singleton<CharacterManager>.instance.Player.GetDirection(), 0f, 0f));
+            Vector2 effectPos = enemies[i].cachedTransform.position.ToVec2() + new Vector2(0f, 0.75f);
             effectPos += (cachedTransform.position.ToVec2() - effectPos).normalized * 0.3f;
             Transform effect = Singleton<EffectManager>.instance.playEffect(EffectManager.effectType.HitEffect5, effectPos).transform;
             effect.transform.localScale = Vector2.one * UnityEngine.Random.Range(4f, 5f);
@@ -36,9 +36,9 @@ public class ThunderBolt : ObjectBase {
             // The wait is divided by the 0.8 time scale so the pause lasts 0.0625 seconds.
             yield return new WaitForSeconds(0.05f / GameManager.timeScale);
 
-            if (civilian[i].isDead())
+            if (enemies[i].isDead())
             {
-                civilian[i].SetVelocity(new Vector3(12f * civilian[i].GetDirection(), 0f, 4f));
+                enemies[i].SetVelocity(new Vector3(12f * enemies[i].GetDirection(), 0f, 4f));
             }
 
             // The time scale goes back to 1 after each hit, so it never stays slowed between

@@ -15,11 +15,11 @@ public class UIButtonStage : MonoBehaviour
 
 	public void Reload()
 	{
-		// Selected_Theme is 1-based with a default of 1. iFrom is the zero-based theme.
-		int iFrom = NSPlayerPrefs.GetInt("Selected_Theme", 1) - 1;
-		// The object name must contain "_N". The global stage number is iFrom*10+N, e.g. theme 2
-		// with "Stage_3" gives 13.
-		this.m_stageNum = iFrom * 10 + int.Parse(base.name.Split(new char[] { '_' })[1]);
+		// Selected_Theme is 1-based with a default of 1. themeIndex is the zero-based theme.
+		int themeIndex = NSPlayerPrefs.GetInt("Selected_Theme", 1) - 1;
+		// The object name must contain "_N". The global stage number is themeIndex*10+N, e.g.
+		// theme 2 with "Stage_3" gives 13.
+		this.m_stageNum = themeIndex * 10 + int.Parse(base.name.Split(new char[] { '_' })[1]);
 		int maxTmpProgress = 5;
 		// Stage maxTmpProgress+1 is the open stage. Stages up to maxTmpProgress show as cured, and
 		// later ones are locked with their button disabled.
@@ -58,10 +58,10 @@ public class UIButtonStage : MonoBehaviour
 
 	public void OnSelectStage()
 	{
-		UIWindowStageSelect w1 = (UIWindowStageSelect)UIWindow.Get("StageSelect UI");
+		UIWindowStageSelect stageSelect = (UIWindowStageSelect)UIWindow.Get("StageSelect UI");
 		// A first tap only selects the stage and moves the marker. A second tap on the same stage
 		// starts it.
-		if (w1.selectedStage == m_stageNum)
+		if (stageSelect.selectedStage == m_stageNum)
 		{
 			// Current_Stage is stored zero-based.
 			NSPlayerPrefs.SetInt("Current_Stage", m_stageNum - 1);
@@ -69,14 +69,14 @@ public class UIButtonStage : MonoBehaviour
 		}
 		else
 		{
-			int iFrom = NSPlayerPrefs.GetInt("Selected_Theme", 1) - 1;
+			int themeIndex = NSPlayerPrefs.GetInt("Selected_Theme", 1) - 1;
 			// Subtracting the theme offset and 1 gives N-1, this button's index in
 			// StageButtonList.
-			w1.TargetStage.SetParent(w1.StageButtonList[m_stageNum - iFrom * 10 - 1].transform);
-			w1.TargetStage.localScale = Vector3.one;
-			w1.TargetStage.anchoredPosition = new Vector2(-1, 35f);
-			w1.selectedStage = m_stageNum;
-			w1.RefreshPreview();
+			stageSelect.TargetStage.SetParent(stageSelect.StageButtonList[m_stageNum - themeIndex * 10 - 1].transform);
+			stageSelect.TargetStage.localScale = Vector3.one;
+			stageSelect.TargetStage.anchoredPosition = new Vector2(-1, 35f);
+			stageSelect.selectedStage = m_stageNum;
+			stageSelect.RefreshPreview();
 		}
 	}
 

@@ -161,10 +161,10 @@ public class UII18NLabel : MonoBehaviour
 					}
 					if (isReposition)
 					{
-						float pixelPerUnit = 1f / label.pixelsPerUnit;
+						float unitsPerPixel = 1f / label.pixelsPerUnit;
 						// The lift scales with the final font size. For example, size 40 at
 						// pixelsPerUnit 1 moves up about 4.7 units.
-						rt.anchoredPosition = (defaultPosition + Vector3.up * (0.118382f * label.fontSize * pixelPerUnit));
+						rt.anchoredPosition = (defaultPosition + Vector3.up * (0.118382f * label.fontSize * unitsPerPixel));
 					}
 				}
 				break;
@@ -176,8 +176,8 @@ public class UII18NLabel : MonoBehaviour
 					}
 					if (isReposition)
 					{
-						float pixelPerUnit = 1f / label.pixelsPerUnit;
-						rt.anchoredPosition = (defaultPosition + Vector3.up * (0.115382f * label.fontSize * pixelPerUnit));
+						float unitsPerPixel = 1f / label.pixelsPerUnit;
+						rt.anchoredPosition = (defaultPosition + Vector3.up * (0.115382f * label.fontSize * unitsPerPixel));
 					}
 				}
 				break;

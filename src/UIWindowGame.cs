@@ -137,29 +137,29 @@ public class UIWindowGame : UIWindow
 	public void BossWarning(Spawner bossSpawner)
 	{
 		WarningImage.gameObject.SetActive(true);
-		Sequence s1 = DOTween.Sequence();
+		Sequence imageSequence = DOTween.Sequence();
 		// The image blinks between 0 and 0.7 alpha while the text pulses. Both sequences run about
 		// 2.1 s.
-		s1.Append(WarningImage.DOFade(0f, 0.3f));
-		s1.Append(WarningImage.DOFade(0.7f, 0.3f));
-		s1.Append(WarningImage.DOFade(0f, 0.3f));
-		s1.Append(WarningImage.DOFade(0.7f, 0.3f));
-		s1.Append(WarningImage.DOFade(0f, 0.3f));
-		s1.Append(WarningImage.DOFade(0.7f, 0.3f));
-		s1.Append(WarningImage.DOFade(0f, 0.3f));
-		Sequence s2 = DOTween.Sequence();
-		s2.Append(WarningText.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.3f));
-		s2.Append(WarningText.transform.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
-		s2.Append(WarningText.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.3f));
-		s2.Append(WarningText.transform.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
-		s2.Append(WarningText.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.3f));
-		s2.Append(WarningText.transform.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
-		s2.Append(WarningText.transform.DOScale(new Vector3(0.5f, 0.5f, 1f), 0.3f));
-		s2.Play();
-		s1.Play();
+		imageSequence.Append(WarningImage.DOFade(0f, 0.3f));
+		imageSequence.Append(WarningImage.DOFade(0.7f, 0.3f));
+		imageSequence.Append(WarningImage.DOFade(0f, 0.3f));
+		imageSequence.Append(WarningImage.DOFade(0.7f, 0.3f));
+		imageSequence.Append(WarningImage.DOFade(0f, 0.3f));
+		imageSequence.Append(WarningImage.DOFade(0.7f, 0.3f));
+		imageSequence.Append(WarningImage.DOFade(0f, 0.3f));
+		Sequence textSequence = DOTween.Sequence();
+		textSequence.Append(WarningText.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.3f));
+		textSequence.Append(WarningText.transform.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
+		textSequence.Append(WarningText.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.3f));
+		textSequence.Append(WarningText.transform.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
+		textSequence.Append(WarningText.transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.3f));
+		textSequence.Append(WarningText.transform.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
+		textSequence.Append(WarningText.transform.DOScale(new Vector3(0.5f, 0.5f, 1f), 0.3f));
+		textSequence.Play();
+		imageSequence.Play();
 		// The boss is queued only when the blinking ends, so it never spawns before the warning
 		// finishes.
-		s1.OnComplete(delegate
+		imageSequence.OnComplete(delegate
 		{
 			bossSpawner.SpawnQueue.Enqueue(Character.TYPE.BOSS);
 			WarningImage.gameObject.SetActive(false);
@@ -182,9 +182,9 @@ public class UIWindowGame : UIWindow
 		else
 		{
 			// For example, 125 becomes "02:05".
-			int num = count / 60;
-			int num2 = count % 60;
-			WaveTimeText.text = string.Format("{0:00}:{1:00}", num, num2);
+			int minutes = count / 60;
+			int seconds = count % 60;
+			WaveTimeText.text = string.Format("{0:00}:{1:00}", minutes, seconds);
 		}
 		Color color = WaveTimeText.color;
 		// Green and blue follow count/max while red is unchanged, so a full red tints toward red

@@ -117,9 +117,9 @@ public class UIWindowStageSelect : UIWindow
         {
             // Position within the theme is clamped to 0 to 9, so it always indexes one of the ten
             // stage buttons.
-            int _level = Mathf.Abs(clearLevel - (themaIndex - 1) * 10);
-            _level = Mathf.Clamp(_level, 0, 9);
-            TargetStage.SetParent(StageButtonList[_level].transform);
+            int buttonIndex = Mathf.Abs(clearLevel - (themaIndex - 1) * 10);
+            buttonIndex = Mathf.Clamp(buttonIndex, 0, 9);
+            TargetStage.SetParent(StageButtonList[buttonIndex].transform);
             TargetStage.localScale = Vector3.one;
             TargetStage.anchoredPosition = new Vector2(-1,35);
             TargetStage.gameObject.SetActive(true);

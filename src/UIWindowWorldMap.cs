@@ -46,10 +46,10 @@ public class UIWindowWorldMap : UIWindow
     /// </summary>
     void OnEnable()
     {
-        int currentID = NSPlayerPrefs.GetInt("Max_Stage");
+        int maxStage = NSPlayerPrefs.GetInt("Max_Stage");
         for (int i = 0; i < m_stageButtons.Length; i++)
         {
-            if (currentID == i) m_stageButtons[i].interactable = true;
+            if (maxStage == i) m_stageButtons[i].interactable = true;
             else
                 m_stageButtons[i].interactable = false;
         }

@@ -34,18 +34,18 @@ public class WorldmapUI : Singleton<WorldmapUI>
     /// </summary>
     public void Reload( )
     {
-        int stageIndex = NSPlayerPrefs.GetInt("Max_Theme", 1) - 1;
+        int maxThemeIndex = NSPlayerPrefs.GetInt("Max_Theme", 1) - 1;
 
-        TargetObj.SetParent(StageClient[stageIndex].transform);
+        TargetObj.SetParent(StageClient[maxThemeIndex].transform);
         TargetObj.localScale = Vector3.one;
         TargetObj.anchoredPosition = new Vector2(0, 39);
 
         Sprite[] sprites = Singleton<ResourcesManager>.instance.GetAnimation("Idle");
-        StageClient[stageIndex].playAnimation("Idle", 0.1f, true);
+        StageClient[maxThemeIndex].playAnimation("Idle", 0.1f, true);
         // Reload Stage Object List
         for (int i = 0; i < StageClient.Length; i++)
         {
-            if (i <= stageIndex)
+            if (i <= maxThemeIndex)
             {
                 StageClient[i].forceStopAnimation(false);
                 StageClient[i].targetImage.color = Color.white;
